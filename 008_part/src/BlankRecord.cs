@@ -1,0 +1,10 @@
+/// <summary>
+/// Empty placeholder type with no fields and no behaviour.
+/// </summary>
+internal class BlankRecord
+{
+	
+	public BlankRecord()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Has no members or state.
+/// </summary>
+internal class NullResourceSource {
+
+	public NullResourceSource() {
+	}
+}

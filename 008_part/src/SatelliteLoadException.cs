@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Exception type with no message or extra data of its own.
+/// </summary>
+internal class SatelliteLoadException : Exception
+{
+	public SatelliteLoadException()
+	{
+	}
+}

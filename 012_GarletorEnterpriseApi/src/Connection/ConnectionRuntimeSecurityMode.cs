@@ -1,0 +1,21 @@
+namespace Garletor.Enterprise.Api.Connection
+{
+    /// <summary>
+    /// Indicates what security mode the current client API server connection instance will run under.
+    /// </summary>
+	public enum ConnectionRuntimeSecurityMode
+	{
+        /// <summary>
+		/// Run under the current service principal.
+		/// </summary>
+		Service = 0,
+        /// <summary>
+		/// Run under the current thread principal.
+		/// </summary>
+        Thread = 1,
+        /// <summary>
+		/// Run under the current configured principal.
+		/// </summary>
+        Configured = 2
+    }
+}

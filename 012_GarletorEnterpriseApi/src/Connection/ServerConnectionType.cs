@@ -1,0 +1,21 @@
+namespace Garletor.Enterprise.Api.Connection
+{
+    /// <summary>
+    /// Represents the different server types.
+    /// </summary>
+    public enum ServerConnectionType
+    {
+        /// <summary>
+        /// Local windows inter process communication
+        /// </summary>
+        Ipc = 0,
+        /// <summary>
+        /// Microsoft WCF with network tcp binding.
+        /// </summary>
+        Tcp = 1,
+        /// <summary>
+        /// Microsoft WCF with network http binding.
+        /// </summary>
+        Http = 2        
+    }
+}

@@ -1,0 +1,11 @@
+namespace Garletor.Enterprise.Api.DataContract.Platform
+{
+	public enum TaskThreadModel
+	{
+		/// <summary>
+		/// SingleThreaded is zero and is the default.
+		/// </summary>
+		SingleThreaded,
+		Multithreaded
+	}
+}

@@ -1,0 +1,43 @@
+using BelroTec.Api.Security;
+using Garletor.Enterprise.Api.Entities;
+using Garletor.Enterprise.Api.Sql;
+
+namespace Garletor.Enterprise.Api.Entities
+{
+    /// <summary>
+    /// Constants for the ceaf group field map type.
+    /// </summary>
+    public static class CeafGroupFieldMapConstants
+    {
+        /// <summary>
+        /// The Ceaf object type string for this type.
+        /// </summary>
+        public const string CeafObjectType = "gfm";
+
+        /// <summary>
+        /// Holds field name constants for the fields in the database for this type.
+        /// </summary>
+        public static class FieldNames
+        {
+            /// <summary>
+            /// The name of the ldap guid field in the database.
+            /// </summary>
+            public const string LdapGuidField = "gfm_guid";
+
+            /// <summary>
+            /// The name of the ldap name field in the database.
+            /// </summary>
+            public const string LdapNameField = "gfm_objName";
+
+            /// <summary>
+            /// The name of the ldap description field in the database.
+            /// </summary>
+            public const string LdapDescriptionField = "gfm_objDesc";
+
+            /// <summary>
+            /// The name of the ldap e-mail address field in the database.
+            /// </summary>
+            public const string LdapEmailField = "gfm_grpEmail";
+        }
+    }
+}

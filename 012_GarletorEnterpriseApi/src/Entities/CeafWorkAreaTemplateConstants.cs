@@ -1,0 +1,29 @@
+using BelroTec.Api.Security;
+using BelroTec.Utilities.Xml;
+using Garletor.Enterprise.Api.Entities;
+using Garletor.Enterprise.Api.Sql;
+
+namespace Garletor.Enterprise.Api.Entities
+{
+    /// <summary>
+    /// Holds constants for the ceaf work area template type.
+    /// </summary>
+    public static class CeafWorkAreaTemplateConstants
+    {
+        /// <summary>
+        /// The Ceaf object type string for this type.
+        /// </summary>
+        public const string CeafObjectType = "wat";
+
+        /// <summary>
+        /// Holds field name constants for the fields in the database for this type.
+        /// </summary>
+        public static class FieldNames
+        {
+            /// <summary>
+            /// The name of the dynamic folders field in the database.
+            /// </summary>
+            public const string PropertyDynamicFolders = "watDynamicFolders";
+        }
+    }
+}

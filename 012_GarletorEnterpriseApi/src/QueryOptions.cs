@@ -1,0 +1,23 @@
+using System;
+
+namespace Garletor.Enterprise.Api
+{
+    /// <summary>
+    /// Each flag is a distinct bit, so options combine with |. For example, IncludeDefinitions |
+    /// IncludeTags gives 0x82.
+    /// </summary>
+    [Flags]
+    public enum QueryOptions
+    {
+        None = 0x0, 
+        ExcludeObjects = 0x1,
+        IncludeDefinitions = 0x2,        
+        IncludeValidation = 0x4,
+        ExcludeRelatedObjects = 0x8,
+        IncludeUnassociatedRelatedObjects = 0x10,
+        IncludeTimestamps = 0x20,
+        IncludeParentData = 0x40,
+        IncludeTags = 0x80,
+        IncludeAuditing = 0x100
+    }
+}

@@ -1,0 +1,14 @@
+namespace Garletor.Enterprise.Api
+{
+    /// <summary>
+    /// Values are implicit and follow order, with CurrentOrganization as 0, the default.
+    /// </summary>
+    public enum SearchScope
+    {
+        CurrentOrganization, 
+        AvailableOrganizations,        
+        CurrentBranch,
+        CurrentNode,
+        All        
+    }
+}
