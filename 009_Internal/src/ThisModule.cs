@@ -729,28 +729,29 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same 32-bit handle-slot scheme; the target is set by SetGlossaryTranslator.
+    /// Same handle-slot scheme, but the slot is pointer-sized so that the handle fits on 64-bit
+    /// too; the target is set by SetGlossaryTranslator.
     /// </summary>
     [DebuggerStepThrough]
     internal unsafe static ad* InitGlossaryTranslatorRoot(ad* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        IntPtr num = (IntPtr)GCHandle.Alloc(null);
+        *(IntPtr*)_this = num;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeGlossaryTranslatorRoot(ad* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
+        IntPtr num = *(IntPtr*)_this;
+        GCHandle gCHandle = (GCHandle)num;
         gCHandle.Free();
-        *(int*)_this = 0;
+        *(IntPtr*)_this = IntPtr.Zero;
     }
 
     internal unsafe static IPAINetGlossaryTranslator GetGlossaryTranslator(ad* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
+        GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
         return (IPAINetGlossaryTranslator)gCHandle.Target;
     }
 
@@ -2253,7 +2254,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static ad* SetGlossaryTranslator(ad* _this, IPAINetGlossaryTranslator value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
+        GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
         gCHandle.Target = value;
         return _this;
     }

@@ -1,0 +1,55 @@
+// The host stand-in's start: one command per host action.
+//   PassHost [--bridge <folder>] list
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace PassHost
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            List<string> rest = new List<string>(args);
+            string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            if (rest.Count >= 2 && rest[0] == "--bridge")
+            {
+                folder = Path.GetFullPath(rest[1]);
+                rest.RemoveRange(0, 2);
+            }
+            if (rest.Count == 0)
+            {
+                Console.Error.WriteLine("usage: PassHost [--bridge <folder>] list");
+                return 2;
+            }
+
+            Host host = new Host(folder, new HostApplicationTools());
+            host.Start();
+            switch (rest[0])
+            {
+                case "list":
+                    return List(host);
+                default:
+                    Console.Error.WriteLine("unknown command: " + rest[0]);
+                    return 2;
+            }
+        }
+
+        private static int List(Host host)
+        {
+            Console.WriteLine("{0} add-in(s) below {1}", host.AddIns.Count, host.Folder);
+            foreach (AddInEntry entry in host.AddIns)
+            {
+                Console.WriteLine("add-in {0}: {1}", entry.Index, entry.Path);
+                Console.WriteLine("  version: {0}", string.Join(" ", Array.ConvertAll(entry.Version, v => v.ToString())));
+                foreach (KeyValuePair<string, object> field in entry.Init)
+                {
+                    Console.WriteLine("  {0}: {1}", field.Key, field.Value);
+                }
+                Console.WriteLine("  implements: {0}", string.Join(", ", entry.Implemented.ToArray()));
+            }
+            return 0;
+        }
+    }
+}
