@@ -33,6 +33,18 @@ namespace Pass.AddIn.Core
             return (_ptr == IntPtr.Zero) ? null : GCHandle.FromIntPtr(_ptr).Target as T;
         }
 
+        /// <summary>A wrapper attached to a pointer the host returned; null for a null pointer.</summary>
+        protected static T Wrap<T>(IntPtr ptr) where T : CPAIWrapperBase, new()
+        {
+            if (ptr == IntPtr.Zero)
+            {
+                return null;
+            }
+            T wrapper = new T();
+            wrapper.Attach(ptr);
+            return wrapper;
+        }
+
         /// <summary>The fields of a host struct.</summary>
         protected IDictionary<string, object> Fields
         {
@@ -51,7 +63,7 @@ namespace Pass.AddIn.Core
         }
     }
 
-    public class CPAIApplicationTools : CPAIWrapperBase
+    public partial class CPAIApplicationTools : CPAIWrapperBase
     {
         public void WriteLog(string text, ATLogType type)
         {
@@ -59,10 +71,10 @@ namespace Pass.AddIn.Core
         }
     }
 
-    public class CPAIAddIn : CPAIWrapperBase { }
+    public partial class CPAIAddIn : CPAIWrapperBase { }
 
     /// <summary>What an add-in tells the host about itself when it is initialized.</summary>
-    public class CPAIInit : CPAIWrapperBase
+    public partial class CPAIInit : CPAIWrapperBase
     {
         public string Ident
         {
@@ -101,7 +113,7 @@ namespace Pass.AddIn.Core
         }
     }
 
-    public class CPAIResource : CPAIWrapperBase
+    public partial class CPAIResource : CPAIWrapperBase
     {
         public void SetProperty(string property, string value)
         {
@@ -119,7 +131,7 @@ namespace Pass.AddIn.Core
         }
     }
 
-    public class CPAIToken : CPAIWrapperBase
+    public partial class CPAIToken : CPAIWrapperBase
     {
         public void SetProperty(string property, string value)
         {
@@ -137,35 +149,33 @@ namespace Pass.AddIn.Core
         }
     }
 
-    public class CPAIExportTargetFile : CPAIWrapperBase
+    public partial class CPAIExportTargetFile : CPAIWrapperBase
     {
         public string Path { get; set; }
 
         public ushort LangID { get; set; }
     }
 
-    public class CPAICCInfo : CPAIWrapperBase { }
-    public class CPAICEInfo : CPAIWrapperBase { }
-    public class CPAICustomFile : CPAIWrapperBase { }
-    public class CPAICustomParserData : CPAIWrapperBase { }
-    public class CPAIExportOptions : CPAIWrapperBase { }
-    public class CPAIExportTargetData : CPAIWrapperBase { }
-    public class CPAIExtProject : CPAIWrapperBase { }
-    public class CPAIFileOptions : CPAIWrapperBase { }
-    public class CPAIGlossary : CPAIWrapperBase { }
-    public class CPAIImport : CPAIWrapperBase { }
-    public class CPAIOptimizeLayout : CPAIWrapperBase { }
-    public class CPAIProject : CPAIWrapperBase { }
-    public class CPAISpellCheckData : CPAIWrapperBase { }
-    public class CPAISpellCheckResult : CPAIWrapperBase { }
-    public class CPAIStringList : CPAIWrapperBase { }
-    public class CPAITagging : CPAIWrapperBase { }
-    public class CPAITokenCheck : CPAIWrapperBase { }
-    public class CPAITokenSegments : CPAIWrapperBase { }
-    public class CPAITokenSelection : CPAIWrapperBase { }
-    public class CPAIToolInfo : CPAIWrapperBase { }
-    public class CPAITransConnection : CPAIWrapperBase { }
-    public class CPAITranslateData : CPAIWrapperBase { }
-    public class CPAITranslations : CPAIWrapperBase { }
-    public class CExpImpData : CPAIWrapperBase { }
+    public partial class CPAICCInfo : CPAIWrapperBase { }
+    public partial class CPAICEInfo : CPAIWrapperBase { }
+    public partial class CPAICustomParserData : CPAIWrapperBase { }
+    public partial class CPAIExportOptions : CPAIWrapperBase { }
+    public partial class CPAIExportTargetData : CPAIWrapperBase { }
+    public partial class CPAIExtProject : CPAIWrapperBase { }
+    public partial class CPAIGlossary : CPAIWrapperBase { }
+    public partial class CPAIImport : CPAIWrapperBase { }
+    public partial class CPAIOptimizeLayout : CPAIWrapperBase { }
+    public partial class CPAIProject : CPAIWrapperBase { }
+    public partial class CPAISpellCheckData : CPAIWrapperBase { }
+    public partial class CPAISpellCheckResult : CPAIWrapperBase { }
+    public partial class CPAIStringList : CPAIWrapperBase { }
+    public partial class CPAITagging : CPAIWrapperBase { }
+    public partial class CPAITokenCheck : CPAIWrapperBase { }
+    public partial class CPAITokenSegments : CPAIWrapperBase { }
+    public partial class CPAITokenSelection : CPAIWrapperBase { }
+    public partial class CPAIToolInfo : CPAIWrapperBase { }
+    public partial class CPAITransConnection : CPAIWrapperBase { }
+    public partial class CPAITranslateData : CPAIWrapperBase { }
+    public partial class CPAITranslations : CPAIWrapperBase { }
+    public partial class CExpImpData : CPAIWrapperBase { }
 }

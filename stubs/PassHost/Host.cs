@@ -19,7 +19,7 @@ namespace PassHost
             Print(string.Format("log {0}: {1}", type, text));
         }
 
-        protected void Print(string line)
+        public void Print(string line)
         {
             lock (Log)
             {

@@ -1,5 +1,7 @@
 // The host stand-in's start: one command per host action.
 //   PassHost [--bridge <folder>] list
+//   PassHost parse check|list|generate <file> [--target <file>] [--translations <file>] [--addin <name>]
+//   PassHost options <file> source|target [key=value ...] [--addin <name>]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +11,7 @@ namespace PassHost
 {
     public static class Program
     {
+        [STAThread]
         public static int Main(string[] args)
         {
             List<string> rest = new List<string>(args);
@@ -20,7 +23,7 @@ namespace PassHost
             }
             if (rest.Count == 0)
             {
-                Console.Error.WriteLine("usage: PassHost [--bridge <folder>] list");
+                Console.Error.WriteLine("usage: PassHost [--bridge <folder>] list | parse check|list|generate <file> | options <file> source|target");
                 return 2;
             }
 
@@ -30,6 +33,10 @@ namespace PassHost
             {
                 case "list":
                     return List(host);
+                case "parse":
+                    return Parsing.Parse(host, rest.GetRange(1, rest.Count - 1));
+                case "options":
+                    return Parsing.Options(host, rest);
                 default:
                     Console.Error.WriteLine("unknown command: " + rest[0]);
                     return 2;
