@@ -15,45 +15,72 @@ using std = global::NativeStd;
 
 internal unsafe partial class Module1
 {
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void delete(void* pointer);
+    public static void delete(void* pointer)
+    {
+        Marshal.FreeHGlobal((IntPtr)pointer);
+    }
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void* AllocateArray(uint size);
+    /// <summary>
+    /// Returns a zero-filled block that delete frees.
+    /// </summary>
+    public static void* AllocateArray(uint size)
+    {
+        byte* block = (byte*)Marshal.AllocHGlobal((IntPtr)(long)size);
+        for (uint i = 0; i < size; i++)
+        {
+            block[i] = 0;
+        }
+
+        return block;
+    }
 
     [DllImport("msvcrt.dll", EntryPoint = "memmove", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void* memmove(void* destination, void* source, uint count);
 
-    [DllImport("msvcrt.dll", EntryPoint = "wcslen", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern uint wcslen(char* text);
+    // wcslen and _wcsdup count 2-byte chars; a C library on Linux has a 4-byte wchar_t.
+    public static uint wcslen(char* text)
+    {
+        uint length = 0;
+        while (text[length] != '\0')
+        {
+            length++;
+        }
 
-    [DllImport("msvcrt.dll", EntryPoint = "_wcsdup", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern char* _wcsdup(char* text);
+        return length;
+    }
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern std.co* ConstructFileStream(std.co* stream, int mode);
+    public static char* _wcsdup(char* text)
+    {
+        uint size = (wcslen(text) + 1) * 2;
+        char* copy = (char*)AllocateArray(size);
+        memmove(copy, text, size);
+        return copy;
+    }
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    [return: MarshalAs(UnmanagedType.U1)]
-    public static extern bool IsFileStreamOpen(std.co* stream);
+    /// <summary>
+    /// The stream holds a GCHandle of its FileStream at offset 0, or zero while no file is open.
+    /// mode is the most-derived flag of the native constructor.
+    /// </summary>
+    public static std.co* ConstructFileStream(std.co* stream, int mode)
+    {
+        *(IntPtr*)stream = IntPtr.Zero;
+        return stream;
+    }
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void CloseFileStream(std.co* stream);
+    public static bool IsFileStreamOpen(std.co* stream)
+    {
+        return *(IntPtr*)stream != IntPtr.Zero;
+    }
+
+    public static void CloseFileStream(std.co* stream)
+    {
+        GCHandle handle = GCHandle.FromIntPtr(*(IntPtr*)stream);
+        ((System.IO.Stream)handle.Target).Close();
+        handle.Free();
+        *(IntPtr*)stream = IntPtr.Zero;
+    }
 
     [DllImport("msvcrt.dll", EntryPoint = "sqrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -274,8 +301,8 @@ internal unsafe partial class Module1
 
     internal static CompressedIndex* InitCompressedIndex(CompressedIndex* _This)
     {
-        *(int*)_This = 0;
-        *(int*)((byte*)_This + 4) = 0;
+        *(void**)_This = null;
+        *(void**)((byte*)_This + 80) = null;
         *(int*)((byte*)_This + 16) = 0;
         *(int*)((byte*)_This + 20) = 0;
         *(int*)((byte*)_This + 24) = 0;
@@ -290,9 +317,9 @@ internal unsafe partial class Module1
             delete(*(void**)_This);
         }
 
-        if (*(void**)((byte*)_This + 4) != null)
+        if (*(void**)((byte*)_This + 80) != null)
         {
-            delete(*(void**)((byte*)_This + 4));
+            delete(*(void**)((byte*)_This + 80));
         }
     }
 
@@ -628,11 +655,11 @@ internal unsafe partial class Module1
     /// </summary>
     internal static DocumentIndex* InitDocumentIndex(DocumentIndex* _This)
     {
-        *(int*)((byte*)_This + 4) = 0;
-        *(int*)((byte*)_This + 8) = 0;
-        *(int*)((byte*)_This + 12) = 0;
+        *(void**)((byte*)_This + 8) = null;
+        *(void**)((byte*)_This + 16) = null;
+        *(void**)((byte*)_This + 24) = null;
         *(int*)_This = 1;
-        *(int*)((byte*)_This + 16) = 0;
+        *(void**)((byte*)_This + 32) = null;
         return _This;
     }
 
@@ -641,28 +668,28 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void DisposeDocumentIndex(DocumentIndex* _This)
     {
-        if (*(void**)((byte*)_This + 4) != null)
-        {
-            delete(*(void**)((byte*)_This + 4));
-            *(void**)((byte*)_This + 4) = null;
-        }
-
         if (*(void**)((byte*)_This + 8) != null)
         {
             delete(*(void**)((byte*)_This + 8));
             *(void**)((byte*)_This + 8) = null;
         }
 
-        if (*(void**)((byte*)_This + 12) != null)
-        {
-            delete(*(void**)((byte*)_This + 12));
-            *(void**)((byte*)_This + 12) = null;
-        }
-
         if (*(void**)((byte*)_This + 16) != null)
         {
             delete(*(void**)((byte*)_This + 16));
             *(void**)((byte*)_This + 16) = null;
+        }
+
+        if (*(void**)((byte*)_This + 24) != null)
+        {
+            delete(*(void**)((byte*)_This + 24));
+            *(void**)((byte*)_This + 24) = null;
+        }
+
+        if (*(void**)((byte*)_This + 32) != null)
+        {
+            delete(*(void**)((byte*)_This + 32));
+            *(void**)((byte*)_This + 32) = null;
         }
     }
 
@@ -672,14 +699,14 @@ internal unsafe partial class Module1
         string indexpath = default;
         {
             indexpath = filePath + "\\DocLength.bin";
-            if (!readDocumentIndexInt32FromFile(_This, indexpath, (uint**)((byte*)_This + 8)))
+            if (!readDocumentIndexInt32FromFile(_This, indexpath, (uint**)((byte*)_This + 16)))
             {
                 value = false;
                 return value;
             }
 
             indexpath = filePath + "\\NumTGram.bin";
-            if (!readDocumentIndexInt32FromFile(_This, indexpath, (uint**)((byte*)_This + 12)))
+            if (!readDocumentIndexInt32FromFile(_This, indexpath, (uint**)((byte*)_This + 24)))
             {
                 value = false;
                 return value;
@@ -703,14 +730,14 @@ internal unsafe partial class Module1
         string indexpath = default;
         {
             indexpath = filePath + "\\DocLength.bin";
-            if (!writeDocumentIndexInt32ToFile(_This, indexpath, *(uint**)((byte*)_This + 8), *(int*)_This))
+            if (!writeDocumentIndexInt32ToFile(_This, indexpath, *(uint**)((byte*)_This + 16), *(int*)_This))
             {
                 value = false;
                 return value;
             }
 
             indexpath = filePath + "\\NumTGram.bin";
-            if (!writeDocumentIndexInt32ToFile(_This, indexpath, *(uint**)((byte*)_This + 12), *(int*)_This))
+            if (!writeDocumentIndexInt32ToFile(_This, indexpath, *(uint**)((byte*)_This + 24), *(int*)_This))
             {
                 value = false;
                 return value;
@@ -732,7 +759,7 @@ internal unsafe partial class Module1
     {
         bool value = default;
         {
-            *(char**)((byte*)_This + 12) = _wcsdup(filename);
+            *(char**)((byte*)_This + 16) = _wcsdup(filename);
             {
                 value = readDocumentSet(_This);
                 return value;
@@ -815,7 +842,7 @@ internal unsafe partial class Module1
         {
             for (i = 1; i < n; i = (i + 1))
             {
-                if (TGramCompare2((TGramStruct*)((byte*)tgrams + (i - 1) * 8), (TGramStruct*)((byte*)tgrams + i * 8)) != 0)
+                if (TGramCompare2((TGramStruct*)((byte*)tgrams + (i - 1) * 16), (TGramStruct*)((byte*)tgrams + i * 16)) != 0)
                 {
                     sum = (float)(sum + (1.0 + NaturalLogSingle(i - cursor)) * (1.0 + NaturalLogSingle(i - cursor)));
                     cursor = i;
@@ -852,14 +879,14 @@ internal unsafe partial class Module1
 
             for (i = 1; i < n; i = (i + 1))
             {
-                if (TGramCompare2((TGramStruct*)((byte*)tgrams + (i - 1) * 8), (TGramStruct*)((byte*)tgrams + i * 8)) != 0)
+                if (TGramCompare2((TGramStruct*)((byte*)tgrams + (i - 1) * 16), (TGramStruct*)((byte*)tgrams + i * 16)) != 0)
                 {
-                    if ((uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 8)) + 8)) > 0u)
+                    if ((uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 16)) + 8)) > 0u)
                     {
                         // The division is unsigned integer division before the log. For example,
                         // 100 documents and a count of 30 give ln(3 + 1) = 1.386, so a run of 2
                         // weighs 2.773.
-                        weight = (float)((double)(float)(i - cursor) * (double)NaturalLogSingle((float)((uint)tmdoccount / (uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 8)) + 8)) + 1u)));
+                        weight = (float)((double)(float)(i - cursor) * (double)NaturalLogSingle((float)((uint)tmdoccount / (uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 16)) + 8)) + 1u)));
                     }
 
                     sum = (float)(sum + (double)weight * (double)weight);
@@ -867,9 +894,9 @@ internal unsafe partial class Module1
                 }
             }
 
-            if ((uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 8)) + 8)) > 0u)
+            if ((uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 16)) + 8)) > 0u)
             {
-                weight = (float)((double)(float)(i - cursor) * (double)NaturalLogSingle((float)((uint)tmdoccount / (uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 8)) + 8)) + 1u)));
+                weight = (float)((double)(float)(i - cursor) * (double)NaturalLogSingle((float)((uint)tmdoccount / (uint)(*(int*)((byte*)lowerCompressedIndexTGramArray(ci, (TGramStruct*)((byte*)tgrams + (i - 1) * 16)) + 8)) + 1u)));
             }
 
             sum = (float)(sum + (double)weight * (double)weight);
@@ -891,13 +918,13 @@ internal unsafe partial class Module1
 
     internal static TGramContainer* InitTGramContainer(TGramContainer* _This)
     {
-        *(void**)((byte*)_This + 4) = null;
+        *(void**)((byte*)_This + 8) = null;
         return _This;
     }
 
     internal static void DisposeTGramContainer(TGramContainer* _This)
     {
-        delete(*(void**)((byte*)_This + 4));
+        delete(*(void**)((byte*)_This + 8));
     }
 
     /// <summary>
@@ -1102,28 +1129,28 @@ internal unsafe partial class Module1
         int loop = default;
         int s = default;
         {
-            count = GetCompressedIndexCount((CompressedIndex*)((byte*)_This + 20));
-            if (count > GetCompressedIndexCount((CompressedIndex*)((byte*)other + 20)))
+            count = GetCompressedIndexCount((CompressedIndex*)((byte*)_This + 40));
+            if (count > GetCompressedIndexCount((CompressedIndex*)((byte*)other + 40)))
             {
-                count = GetCompressedIndexCount((CompressedIndex*)((byte*)other + 20));
+                count = GetCompressedIndexCount((CompressedIndex*)((byte*)other + 40));
             }
 
             for (loop = 0; loop < count; loop = (loop + 1))
             {
-                if (CompareCompressedTGrams(GetIndexArrayItem((CompressedIndex*)((byte*)_This + 20), loop), GetIndexArrayItem((CompressedIndex*)((byte*)other + 20), loop)) != 0)
+                if (CompareCompressedTGrams(GetIndexArrayItem((CompressedIndex*)((byte*)_This + 40), loop), GetIndexArrayItem((CompressedIndex*)((byte*)other + 40), loop)) != 0)
                 {
                     break;
                 }
 
-                end = *(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)_This + 20), loop) + 8);
-                if (*(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)other + 20), loop) + 8) < end)
+                end = *(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)_This + 40), loop) + 8);
+                if (*(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)other + 40), loop) + 8) < end)
                 {
-                    end = *(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)other + 20), loop) + 8);
+                    end = *(int*)((byte*)GetIndexArrayItem((CompressedIndex*)((byte*)other + 40), loop) + 8);
                 }
 
                 for (s = 0; s < end; s = (s + 1))
                 {
-                    if (DecodeNextIndex((CompressedIndex*)((byte*)_This + 20)) != DecodeNextIndex((CompressedIndex*)((byte*)other + 20)))
+                    if (DecodeNextIndex((CompressedIndex*)((byte*)_This + 40)) != DecodeNextIndex((CompressedIndex*)((byte*)other + 40)))
                     {
                         break;
                     }
@@ -1133,12 +1160,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The layout puts DocumentIndex at offset 0 of TranslationMemory and CompressedIndex at +20.
+    /// The layout puts DocumentIndex at offset 0 of TranslationMemory and CompressedIndex at +40.
     /// </summary>
     internal static bool LoadTranslationMemory(TranslationMemory* _This, string filePath)
     {
         LoadDocumentIndex((DocumentIndex*)_This, filePath);
-        LoadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 20), filePath);
+        LoadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 40), filePath);
         bool value = default;
         value = true;
         return value;
@@ -1147,7 +1174,7 @@ internal unsafe partial class Module1
     internal static bool SaveTranslationMemory(TranslationMemory* _This, string filePath)
     {
         SaveDocumentIndex((DocumentIndex*)_This, filePath);
-        ReadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 20), filePath);
+        ReadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 40), filePath);
         bool value = default;
         value = true;
         return value;

@@ -46,6 +46,64 @@ namespace TMBusinessLogic
         }
 
         //***************************************************************
+        //* Method:      Build
+        //* FullName:    TMIndexWrapper.Build()
+        //* Description: Builds the Index from the given segments
+        //* Parameter:   Segments: The source texts; the results are positions in this list
+        //* Returns:     None
+        //***************************************************************
+        public unsafe void Build(IList<System.String> Segments)
+        {
+            try
+            {
+                Monitor.Enter(this);
+                ReleaseResources();
+                tm = Module1.InitTranslationMemory((TranslationMemory*)Module1.AllocateArray(128u));
+                DocumentSet documentSet;
+                Module1.SetDocumentSetSegments(&documentSet, Segments);
+                Module1.BuildTranslationMemory(tm, &documentSet);
+                Module1.DisposeDocumentSet(&documentSet);
+            }
+            finally { Monitor.Exit(this); }
+        }
+
+        //***************************************************************
+        //* Method:      Load
+        //* FullName:    TMIndexWrapper.Load()
+        //* Description: Loads the Index files from a folder
+        //* Parameter:   FolderPath: The folder of the Index files
+        //* Returns:     True or False
+        //***************************************************************
+        public unsafe bool Load(System.String FolderPath)
+        {
+            try
+            {
+                Monitor.Enter(this);
+                ReleaseResources();
+                tm = Module1.InitTranslationMemory((TranslationMemory*)Module1.AllocateArray(128u));
+                return Module1.LoadTranslationMemory(tm, FolderPath);
+            }
+            finally { Monitor.Exit(this); }
+        }
+
+        //***************************************************************
+        //* Method:      Save
+        //* FullName:    TMIndexWrapper.Save()
+        //* Description: Saves the Index files in an existing folder
+        //* Parameter:   FolderPath: The folder of the Index files
+        //* Returns:     True or False
+        //***************************************************************
+        public unsafe bool Save(System.String FolderPath)
+        {
+            try
+            {
+                Monitor.Enter(this);
+                return Module1.SaveTranslationMemory(tm, FolderPath);
+            }
+            finally { Monitor.Exit(this); }
+        }
+
+        //***************************************************************
         //* Method:      GetMatchingResult
         //* FullName:    TMIndexWrapper.GetMatchingResult()
         //* Description: Returns the Index Result for a given text to be matched
