@@ -17,6 +17,15 @@ namespace Garletor.Enterprise.Api
         Metadata,
         Object,
         PickList,
-        String
+        String,
+        Bit = Boolean,
+        Int32 = Integer,
+        Decimal = Money,
+        Cost = Money,
+        DateTime = Date,
+        CeafObject = Object,
+        RelatedObject = Object,
+        Relationship = Object,
+        PickListItem = PickList
     }
 }

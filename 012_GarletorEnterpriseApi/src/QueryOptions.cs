@@ -18,6 +18,8 @@ namespace Garletor.Enterprise.Api
         IncludeTimestamps = 0x20,
         IncludeParentData = 0x40,
         IncludeTags = 0x80,
-        IncludeAuditing = 0x100
+        IncludeAuditing = 0x100,
+        IncludeObjects = 0x200,
+        IncludeObjectDefinitions = IncludeDefinitions
     }
 }

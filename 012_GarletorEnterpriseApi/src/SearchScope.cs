@@ -9,6 +9,12 @@ namespace Garletor.Enterprise.Api
         AvailableOrganizations,        
         CurrentBranch,
         CurrentNode,
-        All        
+        All,
+        System,
+        AvailableOrg,
+        Parent,
+        Organization,
+        Ids,
+        IncludeSubGroups
     }
 }

@@ -135,12 +135,12 @@ namespace Garletor.Enterprise.Client
 
 			// Both the organization id and the parent id must equal organizationId. If the first
 			// check fails and throws, the parent id is never checked.
-			if (!AssertAreEqual(businessObject.OrganizationId, organizationId, throwException, ClientStrings.ErrorOrgIdNotEqual))
+			if (!AssertAreEqual(businessObject.OrganizationId, organizationId, throwException, String.Format(CultureInfo.CurrentCulture, ClientStrings.ErrorOrgIdNotEqual, businessObject.Id, "{0}", "{1}")))
 			{
 				result = false;
 			}
 
-			if (!AssertAreEqual(businessObject.ParentId, organizationId, throwException, ClientStrings.ErrorOrgParentIdNotEqual))
+			if (!AssertAreEqual(businessObject.ParentId, organizationId, throwException, String.Format(CultureInfo.CurrentCulture, ClientStrings.ErrorOrgParentIdNotEqual, businessObject.Id, "{0}", "{1}")))
 			{
 				if (result)
 				{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security;
 using System.Text;
 using System.Xml.Serialization;
@@ -9,10 +10,8 @@ using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Client;
 using Garletor.Enterprise.Api.Connection;
 using Garletor.Enterprise.Api.Factories;
-using Garletor.Enterprise.Api.Globalization;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
-using Garletor.Enterprise.Api.Security;
 using System.Xml;
 
 namespace Garletor.Enterprise.Client
@@ -21,7 +20,7 @@ namespace Garletor.Enterprise.Client
 	/// Provides various methods and properties mandatory for utilising the business object layer.
 	/// </summary>
 	/// <typeparam name="T">A <see cref="ICeafObjectProxy"/> type.</typeparam>
-	public abstract class BusinessObjectProxy<T> : IBusinessObjectProxy<T> where T : ICeafObjectProxy
+	public abstract partial class BusinessObjectProxy<T> : IBusinessObjectProxy<T> where T : ICeafObjectProxy
 	{
 		/// <summary>
 		/// Default constructor.
@@ -416,7 +415,7 @@ namespace Garletor.Enterprise.Client
 			ws.Indent = false;
 			using (XmlWriter xw = XmlWriter.Create(sb, ws))
 			{
-				xw.WriteStartElement("Data", "http://schemas.garletor.example/2008/CeafData");
+				xw.WriteStartElement("Data", "http://schemas.garletor.com/2008/CeafData");
 				foreach (var businessObject in businessObjects)
 				{
 					// Every modified object in each business object's container is written, not
@@ -496,12 +495,17 @@ namespace Garletor.Enterprise.Client
 			where TInterface : IBusinessObjectProxy<TProxy>
 			where TProxy : ICeafObjectProxy
 		{
-			foreach (ICeafObject result in connection.CurrentIdentity.Search(query))
+			ICeafObjectCollection results;
+			using (IObjectProvider objectProvider = connection.CreateInstanceProvider<IObjectProvider>())
+			{
+				results = objectProvider.GetObjectCollection(organzation.Id, parentGuid, query);
+			}
+			foreach (TProxy result in query.ObjectTypes.Keys.SelectMany(objectType => results.GetObjects<TProxy>(objectType)))
 			{
 				yield return new TBusiness
 				{
 					OrganizationScope = organzation,
-					Entity = (TProxy)result,
+					Entity = result,
 					ParentId = parentGuid
 				};
 			}
@@ -549,7 +553,7 @@ namespace Garletor.Enterprise.Client
 				// and chunkSize ids and the outer loop always ends.
 				while (offset < ids.Length)
 				{
-					// 4 = Ids only.
+					// Ids only.
 					query = CeafManagers.QueryManager.CreateQuery(SearchScope.Ids, QueryOptions.None, objectType);
 
 					i = 0;
@@ -568,7 +572,7 @@ namespace Garletor.Enterprise.Client
 			}
 			else
 			{
-				// 3 = Organization.
+				// The whole organization.
 				query = CeafManagers.QueryManager.CreateQuery(SearchScope.Organization, QueryOptions.None, objectType);
 
 				// When all the ids fit in one chunk, a single query over the whole organization is

@@ -2,9 +2,7 @@ using System;
 using System.Globalization;
 using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Client;
-using Garletor.Enterprise.Api.Client.Mapping;
 using Garletor.Enterprise.Api.Entities;
-using Garletor.Enterprise.Client.Mapping;
 
 namespace Garletor.Enterprise.Client
 {

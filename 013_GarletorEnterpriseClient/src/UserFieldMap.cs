@@ -1,6 +1,5 @@
 using Garletor.Enterprise.Api.Client;
 using Garletor.Enterprise.Api.Entities;
-using Garletor.Enterprise.Client.Mapping;
 
 namespace Garletor.Enterprise.Client
 {

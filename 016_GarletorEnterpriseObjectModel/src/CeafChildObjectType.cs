@@ -85,7 +85,7 @@ namespace Garletor.Enterprise.ObjectModel
                         }
                         else if (reader.IsStartElement("limit", "http://schemas.garletor.com/2008/CeafQuery"))
                         {
-                            base.Limit = CeafQueryLimit.Create(reader);
+                            base.Limit = CeafQueryLimit.Create(reader.ReadSubtree());
                         }
                     }
                 }

@@ -798,7 +798,7 @@ namespace Garletor.Enterprise.ObjectModel
                     case XmlNodeType.Element:
                         // Elements count only in this namespace. The same names in any other
                         // namespace are passed over.
-                        if (reader.IsStartElement("Object", "http://schemas.vendor.example/2008/CeafData"))
+                        if (reader.IsStartElement("Object", "http://schemas.garletor.com/2008/CeafData"))
                         {
                             ICeafObject obj = null;
                             string objectType = reader.GetAttribute("objType");
@@ -823,14 +823,14 @@ namespace Garletor.Enterprise.ObjectModel
                             // objects that callers create or add count as new.
                             _add(obj, true);
                         }
-                        else if (reader.IsStartElement("Data", "http://schemas.vendor.example/2008/CeafData"))
+                        else if (reader.IsStartElement("Data", "http://schemas.garletor.com/2008/CeafData"))
                         {
                             // Data is not consumed, so the loop carries on into its children. A
                             // missing locale attribute sets Locale to null, which matches WriteXml
                             // leaving the attribute out when Locale is null.
                             Locale = reader.GetAttribute("locale");
                         }
-                        else if (reader.IsStartElement("Info", "http://schemas.vendor.example/2008/CeafData"))
+                        else if (reader.IsStartElement("Info", "http://schemas.garletor.com/2008/CeafData"))
                         {
                             if (_info == null)
                             {
@@ -892,7 +892,7 @@ namespace Garletor.Enterprise.ObjectModel
             }
 
             // Data Node.
-            writer.WriteStartElement("Data", "http://schemas.vendor.example/2008/CeafData");
+            writer.WriteStartElement("Data", "http://schemas.garletor.com/2008/CeafData");
 
             // Populate document Info node.
             if (_locale != null)

@@ -11,7 +11,7 @@ namespace Garletor.Enterprise.ObjectModel
     /// <summary>
     /// Describes what type of objects related to the source object should be returned.
     /// </summary>
-    class CeafRelatedObjectType : CeafObjectTypeBase, IXmlSerializable, ICeafRelatedObjectType
+    partial class CeafRelatedObjectType : CeafObjectTypeBase, IXmlSerializable, ICeafRelatedObjectType
     {
         /// <summary>
         /// NotSet is the default and is left out when writing, so an unset value reads back as
@@ -21,34 +21,7 @@ namespace Garletor.Enterprise.ObjectModel
         private int? _defaultLinkTypeId;
         private bool _includeLinkData;
 
-        /// <summary>
-        /// Default Constructor
-        /// </summary>
-        public CeafRelatedObjectType()
-        {
-        }
-
-        /// <summary>
-        /// Internal Constructor
-        /// </summary>
-        private CeafRelatedObjectType(XmlReader reader)
-        {
-            if (reader == null)
-            {
-                throw new ArgumentNullException("reader");
-            }
-            this.ReadXml(reader);
-        }
-
         #region IXmlSerializable Members
-
-        /// <summary>
-        /// Returns null.
-        /// </summary>
-        public XmlSchema GetSchema()
-        {
-            return null;
-        }
 
         /// <summary>
         /// Populates this instance with XML
@@ -110,7 +83,7 @@ namespace Garletor.Enterprise.ObjectModel
                         }
                         else if (reader.IsStartElement("limit", XmlNamespaces.CEAF_QUERY_NAMESPACE))
                         {
-                            base.Limit = CeafQueryLimit.Create(reader);
+                            base.Limit = CeafQueryLimit.Create(reader.ReadSubtree());
                         }
                     }
                 }
@@ -206,15 +179,6 @@ namespace Garletor.Enterprise.ObjectModel
             }
         }
 
-        #endregion
-        #region Static Methods
-        /// <summary>
-        /// Creates a new instance of a <see cref="CeafRelatedObjectType"/> from the specified reader
-        /// </summary>
-        public static CeafRelatedObjectType Create(XmlReader reader)
-        {
-            return new CeafRelatedObjectType(reader);
-        }
         #endregion
     }
 }

@@ -1,6 +1,5 @@
 using BelroTec.Api.Security;
 using Garletor.Enterprise.Api.Entities;
-using Garletor.Enterprise.Api.Sql;
 
 namespace Garletor.Enterprise.Api.Entities
 {

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// A specialized interface for a Ceaf language object type.

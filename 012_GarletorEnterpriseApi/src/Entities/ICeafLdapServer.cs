@@ -5,7 +5,6 @@ using Garletor.Enterprise.Api.ObjectModel;
 
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// A specialized interface for a Ceaf LDAP server object.
@@ -72,7 +71,7 @@ namespace Garletor.Enterprise.Api.Entities
         /// <summary>
         /// Gets or sets the search scope.
         /// </summary>
-        SearchScope SearchScope { get; set; }
+        System.DirectoryServices.Protocols.SearchScope SearchScope { get; set; }
 
         /// <summary>
         /// Gets or sets the ldap server user field map.

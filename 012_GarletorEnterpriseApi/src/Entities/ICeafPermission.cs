@@ -1,6 +1,5 @@
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// A specialized interface for a Ceaf permission.

@@ -5,7 +5,6 @@ using Garletor.Enterprise.Api.ObjectModel;
 
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// A specialized interface for a Ceaf user field map type.

@@ -4,7 +4,6 @@ using Garletor.Enterprise.Api.ObjectModel;
 
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// A specialized interface for a work area folder that holds an indicator if it is a system dynamic folder or not.

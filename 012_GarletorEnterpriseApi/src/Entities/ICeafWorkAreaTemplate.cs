@@ -4,7 +4,6 @@ using Garletor.Enterprise.Api.ObjectModel;
 
 namespace Garletor.Enterprise.Api.Entities
 {
-    using Garletor.Enterprise.Api.Diagnostics;
 
     /// <summary>
     /// Represents a work area template.

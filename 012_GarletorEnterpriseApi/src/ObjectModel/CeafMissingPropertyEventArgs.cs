@@ -1,7 +1,7 @@
 using System;
 
 using Garletor.Enterprise.Api.ObjectModel;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 
 namespace Garletor.Enterprise.Api.ObjectModel
 {

@@ -18,6 +18,22 @@ namespace Garletor.Enterprise.Api.ObjectModel
         /// Default is 1|2|16 = 19, which covers definitions, objects and the type map but not the
         /// modified-only or flags-only modes.
         /// </summary>
-        Default = MetadataDefinitionObjects | Objects | ObjectTypeMap
+        Default = MetadataDefinitionObjects | Objects | ObjectTypeMap,
+        Metadata = MetadataDefinitionObjects,
+        Modified = ModifiedDataOnly,
+        ModifiedOnly = ModifiedDataOnly,
+        ChangedItemsOnly = ModifiedDataOnly,
+        SkipPropertyData = ObjectFlagsOnly,
+        SkipRootData = ExcludeObjectHierarchy,
+        Property = 64,
+        Custom = 128,
+        Contextual = 256,
+        Relationships = 512,
+        Children = 1024,
+        WriteOriginalTimestamp = 2048,
+        WriteItemOrdering = 4096,
+        WriteReadOnlyMetadata = 8192,
+        WriteNewAuditOnly = 16384,
+        All = Default | Property | Custom | Contextual | Relationships | Children | WriteOriginalTimestamp | WriteItemOrdering | WriteReadOnlyMetadata
     }
 }

@@ -10,6 +10,8 @@ namespace Garletor.Enterprise.Api.ObjectModel
         Contains,
         NotEqual, 
         NotLike,
-        NotContains
+        NotContains,
+        Equals = Equal,
+        NotEquals = NotEqual
     }
 }

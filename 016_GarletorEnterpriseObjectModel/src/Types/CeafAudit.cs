@@ -248,7 +248,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
 
 			// If the reader is not on an Audit element in the CEAF namespace, every field keeps
 			// its previous value.
-			if (reader.IsStartElement("Audit", "http://schemas.vendor.example/2008/CeafData"))
+			if (reader.IsStartElement("Audit", "http://schemas.garletor.com/2008/CeafData"))
 			{
 				// Read audit date
 				_created = DateTime.Parse(reader.GetAttribute("date"), CultureInfo.InvariantCulture);
@@ -285,7 +285,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
 
 			// This override does not call the base WriteXml, so no defName, timestamp or order
 			// attribute is written for audits.
-			writer.WriteStartElement("Audit", "http://schemas.vendor.example/2008/CeafData");
+			writer.WriteStartElement("Audit", "http://schemas.garletor.com/2008/CeafData");
 			writer.WriteAttributeString("action", Action);
 
 			// The message attribute is omitted when null, so ReadXml reads it back as null rather

@@ -216,7 +216,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
 			if (writer == null)
 				throw new ArgumentNullException("writer");
 
-			writer.WriteStartElement(ElementName, "http://schemas.vendor.example/2008/CeafData");
+			writer.WriteStartElement(ElementName, "http://schemas.garletor.com/2008/CeafData");
 			writer.WriteAttributeString("defName", Name);
 
 			// Zero means no timestamp, so it is never written and a reader sees the attribute as

@@ -120,7 +120,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
 
             while (reader.Read())
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.NamespaceURI == "http://schemas.vendor.example/2008/CeafData")
+                if (reader.NodeType == XmlNodeType.Element && reader.NamespaceURI == "http://schemas.garletor.com/2008/CeafData")
                 {
 
                     switch (reader.LocalName)

@@ -8,7 +8,7 @@ using System.Globalization;
 
 using BelroTec.Utilities;
 using Garletor.Enterprise.Api.Platform;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 
 namespace Garletor.Enterprise.Api.DataContract.Platform
 {

@@ -11,7 +11,7 @@ using BelroTec.Utilities;
 using BelroTec.Security;
 using Garletor.Enterprise.Api.Platform;
 using Garletor.Enterprise.Api.ObjectModel;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 
 namespace Garletor.Enterprise.Api.DataContract.Platform
 {

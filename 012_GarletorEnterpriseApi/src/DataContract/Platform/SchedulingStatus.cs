@@ -25,6 +25,12 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 		BadMessage = 0x901,
 		DispatchFailed = 0x902,
 		CallbackFailed = 0x903,
-		LoadBalancingFailed = 0x904
+		LoadBalancingFailed = 0x904,
+		BeginUnprocessed = Unprocessed,
+		BeginScheduling = Scheduled,
+		BeginExecuting = Executing,
+		BeginCompleted = Executed,
+		BeginClosed = Closed,
+		BeginError = Error
 	}
 }

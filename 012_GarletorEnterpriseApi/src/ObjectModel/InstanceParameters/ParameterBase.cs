@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 
 namespace Garletor.Enterprise.Api.ObjectModel.InstanceParameters
 {

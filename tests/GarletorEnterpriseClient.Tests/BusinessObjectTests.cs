@@ -1,0 +1,49 @@
+using System;
+using System.Xml;
+using Garletor.Enterprise.Api.Entities;
+using Garletor.Enterprise.Api.Factories;
+using Garletor.Enterprise.Client;
+using Xunit;
+
+namespace GarletorEnterpriseClient.Tests
+{
+    public class BusinessObjectTests
+    {
+        [Fact]
+        public void UserIsSavedToXmlWithItsContextAndReadBack()
+        {
+            var context = new BusinessDataContext();
+            var user = new User(context) { Username = "alice", EmailAddress = "alice@example.org", AccountEnabled = true, Name = "Alice" };
+            user.ParentId = Guid.NewGuid();
+            user.OrganizationId = user.ParentId;
+            user.SetPassword("s3cret");
+
+            string xml = context.Container.ToXml();
+            var read = new BusinessDataContext(CeafManagers.ObjectModelManager.CreateCeafObjectCollection(xml));
+            var copy = new User(read) { Entity = read.Container.GetObject<ICeafUser>(user.Id) };
+
+            Assert.Equal("alice", copy.Username);
+            Assert.Equal("alice@example.org", copy.EmailAddress);
+            Assert.True(copy.AccountEnabled);
+            Assert.Equal("Alice", copy.Name);
+            Assert.Equal(user.ParentId, copy.ParentId);
+            XmlElement password = copy.Entity.GetCustomProperty("usrPassword").DocumentElement;
+            Assert.Equal(user.Entity.GetCustomProperty("usrPassword").OuterXml, password.OuterXml);
+            Assert.NotEmpty(password.GetAttribute("passwordHash"));
+            Assert.Equal(xml, read.Container.ToXml());
+        }
+
+        [Fact]
+        public void ObjectsOfAnotherOrganizationAreRefused()
+        {
+            Guid organization = Guid.NewGuid();
+            var user = new User(new BusinessDataContext()) { OrganizationId = organization, ParentId = organization };
+            var stranger = new User(new BusinessDataContext()) { OrganizationId = Guid.NewGuid(), ParentId = organization };
+
+            Assert.True(BusinessDataContext.AssertOrganizationAffinity(new[] { user }, organization, true));
+            Assert.False(BusinessDataContext.AssertOrganizationAffinity(new[] { user, stranger }, organization, false));
+            var error = Assert.Throws<InvalidOperationException>(() => BusinessDataContext.AssertOrganizationAffinity(stranger, organization, true));
+            Assert.Contains(organization.ToString(), error.Message);
+        }
+    }
+}

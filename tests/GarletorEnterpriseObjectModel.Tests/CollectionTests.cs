@@ -1,0 +1,52 @@
+using System;
+using Garletor.Enterprise.Api.Factories;
+using Garletor.Enterprise.Api.ObjectModel;
+using System.Xml.Schema;
+using Garletor.Enterprise.ObjectModel;
+using Xunit;
+
+namespace GarletorEnterpriseObjectModel.Tests
+{
+    public class CollectionTests
+    {
+        [Fact]
+        public void CollectionIsWrittenToXmlAndReadBack()
+        {
+            ICeafObjectModelManager manager = CeafManagers.ObjectModelManager;
+            ICeafObjectCollection collection = manager.CreateCeafObjectCollection();
+            ICeafObject doc = collection.CreateObject("doc", true, true);
+            doc.ParentGuid = Guid.NewGuid();
+            doc.OrganizationGuid = Guid.NewGuid();
+            doc.SetProperty("docTitle", "Report");
+            doc.SetProperty("docPages", 12);
+            doc.SetProperty("docFinal", true);
+            doc.SetProperty("docDate", new DateTime(2009, 3, 5, 14, 7, 9));
+            doc.SetProperty("docCost", 3.25m);
+
+            string xml = collection.ToXml();
+            ICeafObjectCollection read = manager.CreateCeafObjectCollection(xml);
+
+            ICeafObject copy = read.GetObject(doc.UniqueId);
+            Assert.Equal("Report", copy.GetString("docTitle"));
+            Assert.Equal(12, copy.GetInt32("docPages"));
+            Assert.True(copy.GetBit("docFinal"));
+            Assert.Equal(new DateTime(2009, 3, 5, 14, 7, 9), copy.GetDateTime("docDate"));
+            Assert.Equal(3.25m, copy.GetDecimal("docCost"));
+            Assert.Equal(doc.ParentGuid, copy.ParentGuid);
+            Assert.Equal(xml, read.ToXml());
+        }
+
+        [Fact]
+        public void CollectionXmlIsCheckedAgainstTheDataSchema()
+        {
+            ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
+            ICeafObject doc = collection.CreateObject("doc", true, true);
+            doc.ParentGuid = doc.OrganizationGuid = Guid.NewGuid();
+            doc.SetProperty("docTitle", "Report");
+
+            Assert.NotNull(CeafGenericXmlUtil.ValidateGenericObjectData(collection.ToXml()));
+            Assert.Throws<XmlSchemaValidationException>(() => CeafGenericXmlUtil.ValidateGenericObjectData(
+                "<Data xmlns=\"http://schemas.garletor.com/2008/CeafData\"><Object objType=\"doc\" /></Data>"));
+        }
+    }
+}
