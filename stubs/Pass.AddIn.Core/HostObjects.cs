@@ -14,7 +14,7 @@ namespace Pass.AddIn.Core
     using System;
 
     /// <summary>The host's side of a custom file being parsed.</summary>
-    public interface ICustomFileHost
+    public partial interface ICustomFileHost
     {
         object GetProperty(enmCFProperties property, PropSelectionType selection);
         IntPtr HandleResource(string type, string id, int flags, int lang);

@@ -37,7 +37,7 @@ namespace Pass.AddIn.Core
     /// The file being parsed. The host creates one per parse of a source file (listing its
     /// resources) or of a target file (generating it with the translations).
     /// </summary>
-    public class CPAICustomFile : CPAIWrapperBase
+    public partial class CPAICustomFile : CPAIWrapperBase
     {
         private ICustomFileHost Host
         {
@@ -74,7 +74,7 @@ namespace Pass.AddIn.Core
     /// <summary>
     /// The options the host keeps for one file, by name.
     /// </summary>
-    public class CPAIFileOptions : CPAIWrapperBase
+    public partial class CPAIFileOptions : CPAIWrapperBase
     {
         public object GetProperty(string property)
         {

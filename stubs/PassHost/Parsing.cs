@@ -32,7 +32,7 @@ namespace PassHost
                 else if (line.Contains("="))
                 {
                     string key = line.Substring(0, line.IndexOf('='));
-                    section[key] = Value(line.Substring(key.Length + 1));
+                    section[key] = Value(line.Substring(key.Length + 1).Replace("\\n", "\n"));
                 }
             }
         }
@@ -50,12 +50,12 @@ namespace PassHost
             lines.Add("[source]");
             foreach (KeyValuePair<string, object> field in Source)
             {
-                lines.Add(field.Key + "=" + field.Value);
+                lines.Add(field.Key + "=" + Convert.ToString(field.Value).Replace("\n", "\\n"));
             }
             lines.Add("[target]");
             foreach (KeyValuePair<string, object> field in Target)
             {
-                lines.Add(field.Key + "=" + field.Value);
+                lines.Add(field.Key + "=" + Convert.ToString(field.Value).Replace("\n", "\\n"));
             }
             File.WriteAllLines(Path, lines.ToArray());
         }
@@ -116,6 +116,32 @@ namespace PassHost
         public void Log(ATLogType type, string text)
         {
             _host.Tools.WriteLog(text, type);
+        }
+
+        /// <summary>The code pages of the source (CodePage1) and the target (CodePage2).</summary>
+        public IntPtr GetListInfo(ref bool autoListInfo)
+        {
+            Dictionary<string, object> listInfo = new Dictionary<string, object>();
+            listInfo["CodePage1"] = GetProperty(enmCFProperties.EnCodePage, PropSelectionType.EnStandard);
+            listInfo["CodePage2"] = GetProperty(enmCFProperties.EnTargetCodePage, PropSelectionType.EnListInfo);
+            autoListInfo = false;
+            return _host.Bridge.Handle(listInfo);
+        }
+
+        public IntPtr CreateResData(byte[] data, int size, bool copy)
+        {
+            Dictionary<string, object> resData = new Dictionary<string, object>();
+            resData["Data"] = copy ? (byte[])data.Clone() : data;
+            return _host.Bridge.Handle(resData);
+        }
+
+        public IntPtr HandleInternalResource(object type, string id, IntPtr resData)
+        {
+            HostResource resource = new HostResource(this, Convert.ToString(type), id);
+            Resources.Add(resource);
+            byte[] data = (byte[])((Dictionary<string, object>)GCHandle.FromIntPtr(resData).Target)["Data"];
+            _host.Tools.Print(string.Format("resource {0} {1} ({2} bytes)", type, id, data.Length));
+            return _host.Bridge.Handle(resource);
         }
 
         internal IntPtr Handle(object hostObject)
