@@ -20,6 +20,12 @@ namespace Garletor.Enterprise.Api
         IncludeTags = 0x80,
         IncludeAuditing = 0x100,
         IncludeObjects = 0x200,
-        IncludeObjectDefinitions = IncludeDefinitions
+        IncludeObjectDefinitions = IncludeDefinitions,
+        ExcludeAncestors = 0x400,
+        IncludeDeleted = 0x800,
+        IncludeAuditInfo = IncludeAuditing,
+        IgnoreParent = 0x1000,
+        WithSystemFields = 0x2000,
+        WithValues = 0x4000
     }
 }

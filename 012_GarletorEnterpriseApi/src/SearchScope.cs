@@ -15,6 +15,9 @@ namespace Garletor.Enterprise.Api
         Parent,
         Organization,
         Ids,
-        IncludeSubGroups
+        IncludeSubGroups,
+        Folder,
+        SpecificParent,
+        Instance
     }
 }

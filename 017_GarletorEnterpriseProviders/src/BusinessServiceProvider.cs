@@ -1,7 +1,6 @@
 using System.Linq;
 using BelroTec.Utilities;
 using Garletor.Enterprise.Api.DataContract.Instance;
-using Garletor.Enterprise.Api.Enums;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Platform;
 using Garletor.Enterprise.Api.Providers;

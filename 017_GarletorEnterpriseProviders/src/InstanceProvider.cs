@@ -15,7 +15,6 @@ using BelroTec.Networking;
 using BelroTec.Security;
 using BelroTec.Utilities.Logging;
 using Garletor.Enterprise.Api;
-using Garletor.Enterprise.Api.Factories.ClientWrappers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.DataContract.Instance;
 using Garletor.Enterprise.Api.Providers;

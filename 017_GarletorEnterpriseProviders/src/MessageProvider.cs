@@ -11,7 +11,6 @@ using BelroTec.Security;
 using BelroTec.Utilities;
 using BelroTec.Utilities.Logging;
 using Garletor.Enterprise.Api;
-using Garletor.Enterprise.Api.Factories.ClientWrappers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.DataContract.Instance;
 using Garletor.Enterprise.Api.Providers;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.Enterprise.Api.Entities.Platform;
-using Garletor.Enterprise.Api.Common.Proxy;
 using System.ServiceModel;
 using log4net;
 using Garletor.Enterprise.Api.Connection;

@@ -180,7 +180,7 @@ namespace Garletor.Enterprise.Providers
                     // collection, so callers never receive null.
                     return new ServerConnectionProfileCollection(_serverConnectionProfiles);
                 }
-                return new ServerConnectionProfileCollection(null);
+                return new ServerConnectionProfileCollection(new List<IServerConnectionProfile>());
             }
         }
        
@@ -215,7 +215,7 @@ namespace Garletor.Enterprise.Providers
             ServerConnectionProfile newProfile = null;
             switch (type)
             {
-                case ServerConnectionType.HTTP:
+                case ServerConnectionType.Http:
                     // HTTP profiles ignore the caller's port and always store 0; every other
                     // connection type requires a port.
                     newProfile = new ServerConnectionProfile(name, server, 0,useSecureConnection, type);
@@ -460,7 +460,7 @@ namespace Garletor.Enterprise.Providers
         /// </summary>
         /// <typeparam name="T">The interface type of the provider.</typeparam>
         /// <returns>An instance of the given provider type.</returns>
-        public T CreateStreamProvider<T>() where T : IStreamProvider
+        public T CreateStreamProvider<T>() where T : Garletor.Enterprise.Api.Providers.IStreamProvider
         {
             T provider= default(T);
 

@@ -230,7 +230,7 @@ namespace Garletor.Enterprise.Providers
 						CeafQueryManager.CreateAuditFilter(auditAction, DateTime.Today.AddDays(-auditDays), DateTime.Today.AddDays(1))
 						);
 					objType.Limit = CeafQueryManager.CreateCeafQueryLimit(auditAction, maxObjects);
-					objType.Limit.Direction = Direction.Asc;
+					objType.Limit.Direction = Direction.asc;
 					query.AddObjectType(objType);
 				}
 			}
@@ -248,7 +248,7 @@ namespace Garletor.Enterprise.Providers
 		public IXPathNavigable GetOrganizationSummaryStats(Guid organizationId)
 		{
 			return GetObjectXml(organizationId, organizationId,
-				CeafQueryManager.CreateQuery(SearchScope.Folder, QueryOptions.ExcludeAncestors, "org", new[] { CeafPropertyDefinitionNames.ObjectTypeSummary }, organizationId));
+				CeafQueryManager.CreateQuery(SearchScope.Folder, QueryOptions.ExcludeAncestors, "org", new[] { CeafPropertyDefinitionNames.ObjectTypeSummary }, new[] { organizationId }));
 		}
 
 		public IXPathNavigable GetPageSetCommands(string pageSetName)

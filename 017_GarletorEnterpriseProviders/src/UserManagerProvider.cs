@@ -11,7 +11,6 @@ using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.Enterprise.Api.Services;
 using Garletor.Enterprise.Messaging;
-using BelroTec.Api.Addressing;
 using BelroTec.Api.DataContract.Ldap;
 
 namespace Garletor.Enterprise.Providers

@@ -19,6 +19,14 @@ namespace Garletor.Enterprise.Api.Connection
 		/// <summary>
 		/// Drarovex credentials authentication.
 		/// </summary>
-		Drarovex = 0x02
+		Drarovex = 0x02,
+		/// <summary>
+		/// The logged-on Windows user, with no user name or password of its own.
+		/// </summary>
+		Integrated = 0x08,
+		/// <summary>
+		/// A user that registers itself in a self-registration group of the server.
+		/// </summary>
+		SelfRegistration = 0x10
 	}
 }

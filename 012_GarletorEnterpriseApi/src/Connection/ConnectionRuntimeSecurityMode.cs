@@ -16,6 +16,14 @@ namespace Garletor.Enterprise.Api.Connection
         /// <summary>
 		/// Run under the current configured principal.
 		/// </summary>
-        Configured = 2
+        Configured = 2,
+        /// <summary>
+		/// Run under the principal bound to the service address of the connection.
+		/// </summary>
+        Substitution = 3,
+        /// <summary>
+		/// The configured identity mode decides (same as <see cref="Configured"/>).
+		/// </summary>
+        Auto = Configured
     }
 }

@@ -71,7 +71,22 @@ namespace Garletor.Enterprise.Api.Connection
         /// <summary>
         /// Compare by connection details, server authentication id and port.
         /// </summary>
-        ConnectionDetails
+        ConnectionDetails,
+
+        /// <summary>
+        /// The default comparison: by id.
+        /// </summary>
+        Default = Id,
+
+        /// <summary>
+        /// Compare by endpoint (same as <see cref="ConnectionDetails"/>).
+        /// </summary>
+        Endpoint = ConnectionDetails,
+
+        /// <summary>
+        /// Compare by the server a profile points at (same as <see cref="ConnectionDetails"/>).
+        /// </summary>
+        Server = ConnectionDetails
     }
 
 }

@@ -6,9 +6,9 @@ namespace Garletor.Enterprise.Api.Connection
     /// <summary>
     /// Read-only view over the list of server connections it is given.
     /// </summary>
-    public class ServerConnectionCollection : ReadOnlyCollection<IServerConnection>
+    public class ServerConnectionCollection : ReadOnlyCollection<IAbstractServerConnection>
     {
-        public ServerConnectionCollection(IList<IServerConnection> items) :
+        public ServerConnectionCollection(IList<IAbstractServerConnection> items) :
             base(items)
         {
         }

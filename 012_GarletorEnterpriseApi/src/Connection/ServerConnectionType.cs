@@ -10,6 +10,10 @@ namespace Garletor.Enterprise.Api.Connection
         /// </summary>
         Ipc = 0,
         /// <summary>
+        /// Named pipes on the local machine (same as <see cref="Ipc"/>).
+        /// </summary>
+        Pipe = Ipc,
+        /// <summary>
         /// Microsoft WCF with network tcp binding.
         /// </summary>
         Tcp = 1,

@@ -34,6 +34,9 @@ namespace Garletor.Enterprise.Api.ObjectModel
         WriteItemOrdering = 4096,
         WriteReadOnlyMetadata = 8192,
         WriteNewAuditOnly = 16384,
+        Definitions = MetadataDefinitionObjects,
+        Mappings = ObjectTypeMap,
+        TypesInUse = 32768,
         All = Default | Property | Custom | Contextual | Relationships | Children | WriteOriginalTimestamp | WriteItemOrdering | WriteReadOnlyMetadata
     }
 }

@@ -10,6 +10,7 @@ namespace Garletor.Enterprise.Api.Providers
         Business,
         Management,
         Scheduling,
+        Integration,
         Execution = 5,
         Streaming,
         Web

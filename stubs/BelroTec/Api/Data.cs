@@ -45,5 +45,18 @@ namespace BelroTec.Api.DataContract.Ldap
     [DataContract(Namespace = "http://schemas.belrotec.example/2008/ldap")]
     public class LdapResultsEntity
     {
+        public LdapResultsEntity()
+        {
+        }
+
+        /// <summary>Reads the results from a directory reply.</summary>
+        public LdapResultsEntity(XmlReader reader)
+        {
+            Results = new XmlDocument();
+            Results.Load(reader);
+        }
+
+        /// <summary>The reply's results document.</summary>
+        public XmlDocument Results { get; private set; }
     }
 }

@@ -21,13 +21,38 @@ namespace BelroTec.Configuration
         }
     }
 
-    /// <summary>The runtime section: &lt;belroTec.runtime&gt;&lt;authentication .../&gt;&lt;/belroTec.runtime&gt;.</summary>
+    /// <summary>The runtime section: &lt;belroTec.runtime&gt;&lt;authentication .../&gt;&lt;security .../&gt;&lt;/belroTec.runtime&gt;.</summary>
     public class RuntimeSection : ConfigurationSection
     {
         [ConfigurationProperty("authentication")]
         public AuthenticationElement AuthenticationElement
         {
             get { return (AuthenticationElement)this["authentication"]; }
+        }
+
+        [ConfigurationProperty("security")]
+        public SecurityElement SecurityElement
+        {
+            get { return (SecurityElement)this["security"]; }
+        }
+    }
+
+    /// <summary>
+    /// &lt;security identityMode="..."/&gt;: whether a client keeps the user's principal on its thread
+    /// (ClientIdentityManageHandle) or bound to each service address (the default).
+    /// </summary>
+    public class SecurityElement : ConfigurationElement
+    {
+        public enum GarletorSecurityMode
+        {
+            ServiceIdentityManageHandle,
+            ClientIdentityManageHandle
+        }
+
+        [ConfigurationProperty("identityMode", DefaultValue = GarletorSecurityMode.ServiceIdentityManageHandle)]
+        public GarletorSecurityMode IdentityMode
+        {
+            get { return (GarletorSecurityMode)this["identityMode"]; }
         }
     }
 

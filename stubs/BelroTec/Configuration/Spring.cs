@@ -4,7 +4,8 @@
 //   <objects>
 //     <object id="CeafQueryManager" type="Full.Type.Name, AssemblyName" singleton="true" />
 //   </objects>
-// (singleton defaults to true; a type name without an assembly is looked up in the declaring one).
+// (singleton defaults to true; a type name without an assembly is looked up in the declaring one;
+// where several objects are of a type asked for, the one whose id is that type's full name is taken).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -100,13 +101,20 @@ namespace BelroTec.Configuration.Spring
             return result;
         }
 
-        /// <summary>The one declared object of type T, or null when there is none.</summary>
+        /// <summary>
+        /// The one declared object of type T, or null when there is none. Where several are of that
+        /// type, the one whose id is the type's full name is taken.
+        /// </summary>
         public object FindObject(Type type)
         {
             List<Definition> matches;
             lock (_sync)
             {
                 matches = _definitions.Values.Where(d => _resolve(d) != null && type.IsAssignableFrom(d.Type)).ToList();
+                if (matches.Count > 1 && matches.Any(d => d.Id == type.FullName))
+                {
+                    matches = matches.Where(d => d.Id == type.FullName).ToList();
+                }
             }
             if (matches.Count > 1)
             {

@@ -20,6 +20,31 @@ namespace BelroTec.Networking
         /// <summary>When true, each service address carries its own principal instead of the thread's.</summary>
         public static bool ServiceIdentityMode { get; set; }
 
+        /// <summary>Starts the cache anew: with clear set, every cached factory is closed and dropped.</summary>
+        public static void Refresh(bool clear)
+        {
+            if (!clear)
+            {
+                return;
+            }
+            lock (_factories)
+            {
+                foreach (ChannelFactory factory in _factories.Values)
+                {
+                    factory.Abort();
+                }
+                _factories.Clear();
+            }
+            lock (_configuredFactories)
+            {
+                foreach (ChannelFactory factory in _configuredFactories.Values)
+                {
+                    factory.Abort();
+                }
+                _configuredFactories.Clear();
+            }
+        }
+
         public static bool Contains(EndpointAddress address)
         {
             lock (_factories)

@@ -10,6 +10,20 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
     [DataContract(Namespace = "http://schemas.garletor.com/2008/platform")]
     public class ServiceEndpointInfo
     {
+        public ServiceEndpointInfo(string name, Uri serviceUri, TransferMode transferMode, string serviceContract)
+        {
+            Name = name;
+            ServiceUri = serviceUri;
+            TransferMode = transferMode;
+            ServiceContract = serviceContract;
+        }
+
+        /// <summary>
+        /// The endpoint's configuration name.
+        /// </summary>
+        [DataMember]
+        public string Name { get; set; }
+
         [DataMember]
         public Uri ServiceUri { get; set; }
 

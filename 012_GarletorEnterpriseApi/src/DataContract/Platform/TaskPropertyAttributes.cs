@@ -1,6 +1,6 @@
 using System;
 
-namespace Garletor.Enterprise.Api.Platform
+namespace Garletor.Enterprise.Api.DataContract.Platform
 {
     /// <summary>
     /// Marks a read-write task property whose value is returned as a result of the execution.
