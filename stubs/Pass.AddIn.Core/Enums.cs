@@ -57,7 +57,9 @@ namespace Pass.AddIn.Core
         None = 0,
         PreTranslate = 1,
         FuzzyMatch = 2,
-        Concordance = 4
+        Concordance = 4,
+        Terminology = 8,
+        TermCheck = 16
     }
 
     [Flags]

@@ -10,7 +10,7 @@ using Pass.AddIn.Core;
 namespace PassHost
 {
     /// <summary>The host's application tools: everything an add-in sends back is printed.</summary>
-    public class HostApplicationTools : IApplicationToolsHost
+    public partial class HostApplicationTools : IApplicationToolsHost
     {
         public readonly List<string> Log = new List<string>();
 
@@ -66,7 +66,9 @@ namespace PassHost
         /// <summary>Starts every add-in below the bridge, as the host does at its start.</summary>
         public void Start()
         {
-            // The application tools go in first, so that enumeration can log.
+            // The application tools go in first, with no add-in selected, so that enumeration
+            // can log.
+            Bridge.Call("PAIFN_SwitchAddIn", uint.MaxValue);
             Bridge.Call("PAIFN_Initialize", IntPtr.Zero, ToolsPtr, IntPtr.Zero);
             IntPtr info = Marshal.AllocHGlobal(4 + 300 * 2);
             try
@@ -148,7 +150,7 @@ namespace PassHost
     }
 
     /// <summary>The host's object for one add-in.</summary>
-    public class HostAddIn
+    public partial class HostAddIn
     {
         public readonly string DataFolder;
 

@@ -2,6 +2,8 @@
 //   PassHost [--bridge <folder>] list
 //   PassHost parse check|list|generate <file> [--target <file>] [--translations <file>] [--addin <name>]
 //   PassHost options <file> source|target [key=value ...] [--addin <name>]
+//   PassHost glossary <project> state|translate|concordance|terminology|pretranslate <text> | check|store <source> <translation>
+//            [--minmatch n] [--target lcid] [--glossary <name>] [--addin <name>]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +39,8 @@ namespace PassHost
                     return Parsing.Parse(host, rest.GetRange(1, rest.Count - 1));
                 case "options":
                     return Parsing.Options(host, rest);
+                case "glossary":
+                    return Glossaries.Run(host, rest.GetRange(1, rest.Count - 1));
                 default:
                     Console.Error.WriteLine("unknown command: " + rest[0]);
                     return 2;

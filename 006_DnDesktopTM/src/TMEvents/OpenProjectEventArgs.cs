@@ -1,5 +1,7 @@
 using System;
 
+using DnDesktopTM.Interfaces;
+
 namespace DnDesktopTM.TMEvents
 {
     /// <summary>

@@ -5,8 +5,6 @@ using System.Linq;
 
 using TMFramework;
 
-using System.Data.SQLite;
-
 using DnDesktopTM.Data;
 using DnDesktopTM.Tools;
 using DnDesktopTM.Interfaces;

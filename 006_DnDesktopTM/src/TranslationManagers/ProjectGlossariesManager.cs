@@ -431,13 +431,14 @@ namespace DnDesktopTM.TranslationManagers
                 ITMConnection tmConnClone = tmConn.Clone() as ITMConnection;
                 GlossaryTMCreateJob createJob = new GlossaryTMCreateJob(tmConnClone);
                 TMBackgroundWorker bkgWorker = new TMBackgroundWorker(createJob);
-                bkgWorker.Execute();
 
 				// The build job runs on a clone, so the worker does not share this connection
-				// object. The live connection is marked Indexing only after the worker is started,
-				// and GetIndexValidity reads this state to report Indexing instead of loading
+				// object. The live connection is marked Indexing before the worker is started, so
+				// that the state the finished worker reports is not overwritten, and
+				// GetIndexValidity reads this state to report Indexing instead of loading
 				// properties from a half-built index.
 				tmConn.State = TMState.Indexing;
+                bkgWorker.Execute();
             }
         }
 
