@@ -26,6 +26,15 @@ namespace Garletor.Enterprise.Api
         IncludeAuditInfo = IncludeAuditing,
         IgnoreParent = 0x1000,
         WithSystemFields = 0x2000,
-        WithValues = 0x4000
+        WithValues = 0x4000,
+        ReturnDynamicFields = 0x8000,
+        RetrieveForeignIds = 0x10000,
+        IncludeProperties = 0x20000,
+        IncludeStatuses = 0x40000,
+        PropertiesCeaf = 0x80000,
+        ShowMetadata = 0x100000,
+        ReturnDefinitions = IncludeDefinitions,
+        WithDefinitions = IncludeDefinitions,
+        ReturnValues = WithValues
     }
 }

@@ -18,6 +18,14 @@ namespace Garletor.Enterprise.Api
         IncludeSubGroups,
         Folder,
         SpecificParent,
-        Instance
+        Instance,
+        Self,
+        Children,
+        Local,
+        SearchObject,
+        TypeGlobal,
+        TypePersistent,
+        SearchWithinOrganization = Organization,
+        Server = System
     }
 }

@@ -4,6 +4,9 @@ using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Client;
 using Garletor.Enterprise.Api.Connection;
 using Garletor.Enterprise.Api.Entities;
+using Garletor.Enterprise.Api.Factories;
+using Garletor.Enterprise.Api.ObjectModel;
+using Garletor.Enterprise.Api.Providers;
 
 namespace Garletor.Enterprise.Client
 {
@@ -43,6 +46,25 @@ namespace Garletor.Enterprise.Client
 			Connection = connection;
 			Entity = entity;
 			OrganizationScope = this;
+		}
+
+		/// <summary>
+		/// Reads the organization from the server and returns its client.
+		/// </summary>
+		public static IOrganization Connect(IServerConnection connection, Guid organizationId)
+		{
+			if (connection == null)
+			{
+				throw new ArgumentNullException("connection");
+			}
+			ICeafQuery query = CeafManagers.QueryManager.CreateQuery(SearchScope.Ids, QueryOptions.None, "org");
+			query.ObjectTypes["org"].AddObject(organizationId);
+			ICeafObjectCollection results;
+			using (IObjectProvider objectProvider = connection.CreateInstanceProvider<IObjectProvider>())
+			{
+				results = objectProvider.GetObjectCollection(organizationId, organizationId, query);
+			}
+			return new Organization(connection, results.GetObject<ICeafOrganization>(organizationId));
 		}
 
 		public IUserManager UserManager

@@ -416,6 +416,14 @@ namespace Garletor.Enterprise.ObjectModel
         }
 
         /// <summary>
+        /// This proxy is already the object model's own.
+        /// </summary>
+        public ICeafObjectProxy ToManagedEntity()
+        {
+            return this;
+        }
+
+        /// <summary>
         /// Returns the XML value of this object.
         /// </summary>
         /// <returns></returns>

@@ -54,6 +54,7 @@ namespace Garletor.TMServer.Api
     /// <item><term>Working</term><description>The import or export operation is currently executing.</description></item>
     /// <item><term>Succeeded</term><description>The previous import or export operation was successful.</description></item>
     /// <item><term>Failed</term><description>The previous import or export operation failed.</description></item>    
+    /// <item><term>Pending</term><description>The import or export operation is queued.</description></item>
     /// </list>
     /// </summary>
     public enum ImportExportStatus
@@ -73,6 +74,10 @@ namespace Garletor.TMServer.Api
         /// <summary>
         /// The Tm import or export failed.
         /// </summary>
-        Failed
+        Failed,
+        /// <summary>
+        /// The Tm import or export is queued and has not started.
+        /// </summary>
+        Pending
     }
 }

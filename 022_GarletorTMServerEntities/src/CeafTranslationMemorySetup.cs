@@ -8,7 +8,7 @@ using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.TMServer.Api.ObjectModel;
 using Garletor.TMServer.Entities.ObjectModel;
 using BelroTec.Api.Data;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 
 namespace Garletor.TMServer.Entities
 {

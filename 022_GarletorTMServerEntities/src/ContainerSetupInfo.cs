@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Linq;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.TMServer.Api.ObjectModel;
 

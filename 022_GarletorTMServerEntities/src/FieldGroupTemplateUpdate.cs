@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using Garletor.LanguagePlatform.Core;
 using Garletor.LanguagePlatform.TranslationMemory;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.TMServer.Api.ObjectModel;
 using Garletor.TMServer.Entities.ObjectModel;

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 using Garletor.LanguagePlatform.Core;
 using Garletor.LanguagePlatform.TranslationMemory;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.TMServer.Api.ObjectModel;
 using Garletor.TMServer.Entities.ObjectModel;

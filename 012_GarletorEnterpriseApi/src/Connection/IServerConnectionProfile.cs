@@ -86,7 +86,12 @@ namespace Garletor.Enterprise.Api.Connection
         /// <summary>
         /// Compare by the server a profile points at (same as <see cref="ConnectionDetails"/>).
         /// </summary>
-        Server = ConnectionDetails
+        Server = ConnectionDetails,
+
+        /// <summary>
+        /// Compare by the endpoints two profiles reach (same as <see cref="ConnectionDetails"/>).
+        /// </summary>
+        CompatibleServerEndpoints = ConnectionDetails
     }
 
 }

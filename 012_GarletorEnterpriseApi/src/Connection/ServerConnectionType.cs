@@ -20,6 +20,15 @@ namespace Garletor.Enterprise.Api.Connection
         /// <summary>
         /// Microsoft WCF with network http binding.
         /// </summary>
-        Http = 2        
+        Http = 2,
+        /// <summary>
+        /// A connection on a port given by the caller (same as <see cref="Tcp"/>).
+        /// </summary>
+        Standard = Tcp,
+        /// <summary>
+        /// A connection on the server's default port (same as <see cref="Http"/>, whose profiles
+        /// carry port 0).
+        /// </summary>
+        Default = Http
     }
 }

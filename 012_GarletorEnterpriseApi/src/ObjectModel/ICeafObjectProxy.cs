@@ -51,6 +51,11 @@ namespace Garletor.Enterprise.Api.ObjectModel
         string ToXml();
         string ToXml(CeafSerializationOptions options);
 
+        /// <summary>
+        /// The object model's own proxy for this object.
+        /// </summary>
+        ICeafObjectProxy ToManagedEntity();
+
         // Getter methods - pass through to underlying object to get direct value
         XmlDocument GetCustomProperty(string propertyName);
         T GetCustomDataContract<T>(string propertyName) where T : class;

@@ -12,7 +12,8 @@ namespace Garletor.TMServer.Api.ObjectModel
         {
             Idle,
             Working,
-            Failed
+            Failed,
+            InProgress = Working
         }
 
         private DateTime _lastAttempt;

@@ -36,7 +36,7 @@ namespace Garletor.TMServer.Client.FileBased
                 if (_lazyResourceDataAccessor == null)
                 {
                     CompositeResourceDataAccessor composite = new CompositeResourceDataAccessor(true);
-                    composite.Insert(new TMResourceDataAccessor(_tm));
+                    composite.Insert(new LanguageResourceGroupDataAccessor(this));
                     _lazyResourceDataAccessor = composite;
                 }
                 return _lazyResourceDataAccessor;

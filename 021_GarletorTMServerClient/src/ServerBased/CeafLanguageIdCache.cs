@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using BelroTec.Globalization;
+using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Connection;
 using Garletor.Enterprise.Api.Entities;
 using Garletor.Enterprise.Api.Factories;

@@ -1,5 +1,6 @@
 using System;
 using Garletor.Enterprise.Api.Factories;
+using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.Enterprise.ObjectModel;
 using Garletor.LanguagePlatform.TranslationMemoryApi;

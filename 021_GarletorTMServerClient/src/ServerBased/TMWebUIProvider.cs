@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 using Garletor.Enterprise.Api;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Providers;
 using Garletor.TMServer.Api;

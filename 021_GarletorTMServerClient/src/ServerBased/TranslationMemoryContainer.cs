@@ -6,7 +6,6 @@ using BelroTec.Api.Security;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.LanguagePlatform.Core.Tokenization.Proxies;
-using Garletor.LanguagePlatform.ETSConnector.Proxies.Contracts.V1;
 using Garletor.LanguagePlatform.TranslationMemory;
 using Garletor.LanguagePlatform.TranslationMemoryApi;
 using Garletor.TMServer.Api.ObjectModel;

@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using BelroTec.Globalization;
 using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Connection;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.LanguagePlatform.Core;
@@ -14,7 +14,6 @@ using Garletor.LanguagePlatform.TranslationMemory;
 using Garletor.LanguagePlatform.TranslationMemoryApi;
 using Garletor.TMServer.Api.ObjectModel;
 using Garletor.TMServer.Entities;
-using Garletor.TMServer.Factories.CeafManagers;
 
 namespace Garletor.TMServer.Client.ServerBased
 {

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Xml.Serialization;
 using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.ObjectModel;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.LanguagePlatform.TranslationMemory;
 using Garletor.LanguagePlatform.TranslationMemoryApi;

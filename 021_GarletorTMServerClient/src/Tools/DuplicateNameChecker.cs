@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Connection;
-using Garletor.Enterprise.Api.Factories.CeafManagers;
+using static Garletor.Enterprise.Api.Factories.CeafManagers;
 using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Api.Providers;
 using Garletor.LanguagePlatform.Core;
@@ -22,7 +22,7 @@ namespace Garletor.TMServer.Client.Tools
         {
             ICeafQuery query = QueryManager.CreateQuery(SearchScope.SearchWithinOrganization, QueryOptions.None, objectType);
 
-            ICeafQueryStringFilter stringFilter = QueryManager.CreateStringFilter<String>("objName", StringFilterOperator.Equal, objectName);
+            ICeafQueryStringFilter stringFilter = QueryManager.CreateStringFilter("objName", StringFilterOperator.Equal, objectName);
             query.ObjectTypes[objectType].AddFilter(stringFilter);
 
             query.ObjectTypes[objectType].AddDefinition("objName");

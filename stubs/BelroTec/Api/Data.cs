@@ -60,3 +60,15 @@ namespace BelroTec.Api.DataContract.Ldap
         public XmlDocument Results { get; private set; }
     }
 }
+
+namespace BelroTec.Api.Data
+{
+    /// <summary>A database connection string read and built as key=value pairs.</summary>
+    public class DatabaseConnectionStringBuilder : System.Data.Common.DbConnectionStringBuilder
+    {
+        public DatabaseConnectionStringBuilder(string connectionString)
+        {
+            ConnectionString = connectionString;
+        }
+    }
+}

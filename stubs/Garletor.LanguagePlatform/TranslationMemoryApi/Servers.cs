@@ -33,8 +33,12 @@ namespace Garletor.LanguagePlatform.TranslationMemoryApi
     {
     }
 
-    public interface IMachineTranslationServerConnection
+    /// <summary>The connection to a machine-translation server: its profiles and credentials.</summary>
+    public interface IMachineTranslationServerConnection : Garletor.Enterprise.Api.Connection.IAbstractServerConnection
     {
+        string Username { get; set; }
+
+        string Password { get; set; }
     }
 
     /// <summary>A translation provider that machine-translates through a server.</summary>
