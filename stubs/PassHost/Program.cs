@@ -4,6 +4,8 @@
 //   PassHost options <file> source|target [key=value ...] [--addin <name>]
 //   PassHost glossary <project> state|translate|concordance|terminology|pretranslate <text> | check|store <source> <translation>
 //            [--minmatch n] [--target lcid] [--glossary <name>] [--addin <name>]
+//   PassHost translate|pretranslate|concordance <text> | store <source> <translation> | connections
+//            [--languages 1033,1031] [--minmatch n] [--maxcount n] [--activate Type:on|off:<id>]...
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +43,12 @@ namespace PassHost
                     return Parsing.Options(host, rest);
                 case "glossary":
                     return Glossaries.Run(host, rest.GetRange(1, rest.Count - 1));
+                case "translate":
+                case "pretranslate":
+                case "concordance":
+                case "store":
+                case "connections":
+                    return Translations.Run(host, rest[0], rest.GetRange(1, rest.Count - 1));
                 default:
                     Console.Error.WriteLine("unknown command: " + rest[0]);
                     return 2;

@@ -116,7 +116,7 @@ namespace Internal.Tests
             Assert.Empty(tools.Log);
             Assert.Null(AddInManager.RequestAddInComponent<Parser>(5));
             Assert.Contains(tools.Log, line => line.Contains("Error while requesting Add-In Component."));
-            Assert.Null(AddInManager.RequestAddInComponent<Translations>(0));
+            Assert.Null(AddInManager.RequestAddInComponent<Pass.AddIn.Framework.Translations>(0));
             Assert.IsType<TestParser>(AddInManager.RequestAddInComponent<Parser>(0));
             Assert.Null(AddInManager.GetAddInToken(1));
         }

@@ -20,7 +20,7 @@ namespace DrameLio.Data
 
         public void WriteLog(string message, PEMsgLogType type)
         {
-            _applicationTools.WriteLog(message, type);
+            _applicationTools.WriteLog(message, (type == PEMsgLogType.LogError) ? ATLogType.Error : ATLogType.Information);
         }
 
         /// <summary>

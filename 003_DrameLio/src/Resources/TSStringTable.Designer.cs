@@ -382,7 +382,7 @@ namespace DrameLio.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Last Modified By.
+        ///   Looks up a localized string similar to greater.
         /// </summary>
         internal static string STR_FILTER_GREATER {
             get {
@@ -391,7 +391,7 @@ namespace DrameLio.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Last modfied on.
+        ///   Looks up a localized string similar to greater equal.
         /// </summary>
         internal static string STR_FILTER_GREATER_EQUAL {
             get {

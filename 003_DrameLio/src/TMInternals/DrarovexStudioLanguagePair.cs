@@ -159,7 +159,7 @@ namespace DrameLio.TMInternals
                 return;
             }
 
-            Int32 nSearchType = _SetupLanguagePair.Search.SearchFuzzyMatches;
+            bool nSearchType = _SetupLanguagePair.Search.SearchFuzzyMatches;
             this._SearchSettings.ApplySearchOptions(PESearchType.FuzzyMatch, reqData);
 
             ISearchTagHandler searchTagHandler = null;

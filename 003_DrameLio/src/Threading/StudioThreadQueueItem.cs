@@ -117,7 +117,7 @@ namespace DrameLio.Threading
                                             break;
                                         }
                                     // Pretranslate jobs are dequeued and dropped without any work.
-                                    case PESearchType.Pretranslate:
+                                    case PESearchType.PreTranslate:
                                         {
 
                                             break;
