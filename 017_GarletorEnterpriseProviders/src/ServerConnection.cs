@@ -619,7 +619,7 @@ namespace Garletor.Enterprise.Providers
             {
                 // The timer is stopped before disposal; a callback that is already running can
                 // still finish after this.
-                KeepAliveTimer.Change(0, -1);
+                KeepAliveTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 KeepAliveTimer.Dispose();
                 KeepAliveTimer = null;
             }

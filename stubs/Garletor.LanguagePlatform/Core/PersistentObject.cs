@@ -27,6 +27,7 @@ namespace Garletor.LanguagePlatform.Core
     }
 
     /// <summary>An object a store holds under a token.</summary>
+    [Serializable]
     public abstract class PersistentObject
     {
         public PersistentObjectToken ResourceId { get; set; }

@@ -3,14 +3,17 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Runtime.Serialization;
 using System.Text;
 
 namespace Garletor.LanguagePlatform.Core
 {
+    [Serializable]
     public abstract class SegmentElement
     {
     }
 
+    [Serializable]
     public class Text : SegmentElement
     {
         public Text(string value)
@@ -39,6 +42,7 @@ namespace Garletor.LanguagePlatform.Core
     /// <summary>
     /// A tag; a start and its end share an anchor.
     /// </summary>
+    [Serializable]
     public class Tag : SegmentElement
     {
         public Tag(TagType type, string tagId, int anchor)
@@ -60,6 +64,9 @@ namespace Garletor.LanguagePlatform.Core
         public int Anchor { get; set; }
     }
 
+    [DataContract]
+    [KnownType(typeof(Text))]
+    [KnownType(typeof(Tag))]
     public class Segment
     {
         public enum DeleteTagsAction
@@ -68,7 +75,8 @@ namespace Garletor.LanguagePlatform.Core
             RetainOriginal
         }
 
-        private readonly List<SegmentElement> _elements = new List<SegmentElement>();
+        [DataMember(Name = "Elements")]
+        private List<SegmentElement> _elements = new List<SegmentElement>();
 
         public Segment(CultureInfo culture)
         {
@@ -76,6 +84,14 @@ namespace Garletor.LanguagePlatform.Core
         }
 
         public CultureInfo Culture { get; set; }
+
+        /// <summary>The culture, by its name, as a segment travels in a message.</summary>
+        [DataMember(Name = "Culture")]
+        private string CultureName
+        {
+            get { return Culture == null ? null : Culture.Name; }
+            set { Culture = value == null ? null : CultureInfo.GetCultureInfo(value); }
+        }
 
         public List<SegmentElement> Elements
         {

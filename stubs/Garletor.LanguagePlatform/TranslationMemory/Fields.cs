@@ -2,6 +2,7 @@
 // fields a memory declares, picklists, and the field values a translation unit carries.
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Globalization;
 using System.Text;
 using Garletor.LanguagePlatform.Core;
@@ -19,6 +20,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         Integer
     }
 
+    [Serializable]
     public class PicklistItem
     {
         public PicklistItem()
@@ -35,6 +37,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public string Name { get; set; }
     }
 
+    [Serializable]
     public class PicklistItems : List<PicklistItem>
     {
         public PicklistItem Add(string name)
@@ -56,6 +59,8 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>A field a memory declares: a name and the type of its values.</summary>
+    [Serializable]
+    [KnownType(typeof(PicklistField))]
     public class Field
     {
         public Field()
@@ -111,6 +116,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         }
     }
 
+    [Serializable]
     public class PicklistField : Field
     {
         private PicklistItems _picklist = new PicklistItems();
@@ -147,6 +153,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>The fields of a memory, looked up by name (case-insensitively).</summary>
+    [Serializable]
     public class FieldDefinitions : IEnumerable<Field>
     {
         private readonly List<Field> _fields = new List<Field>();
@@ -211,6 +218,13 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     /// A named value on a translation unit. Values are read and written as text (GetValues/Add), which
     /// is how TMX properties and the memory file hold them.
     /// </summary>
+    [Serializable]
+    [KnownType(typeof(SingleStringFieldValue))]
+    [KnownType(typeof(MultipleStringFieldValue))]
+    [KnownType(typeof(DateTimeFieldValue))]
+    [KnownType(typeof(IntFieldValue))]
+    [KnownType(typeof(SinglePicklistFieldValue))]
+    [KnownType(typeof(MultiplePicklistFieldValue))]
     public abstract class FieldValue
     {
         protected FieldValue(string name)
@@ -246,6 +260,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         }
     }
 
+    [Serializable]
     public class SingleStringFieldValue : FieldValue
     {
         public SingleStringFieldValue(string name) : base(name) { }
@@ -261,6 +276,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public override string[] GetValues() { return Value == null ? new string[0] : new[] { Value }; }
     }
 
+    [Serializable]
     public class MultipleStringFieldValue : FieldValue
     {
         private readonly List<string> _values = new List<string>();
@@ -282,6 +298,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public override string[] GetValues() { return _values.ToArray(); }
     }
 
+    [Serializable]
     public class DateTimeFieldValue : FieldValue
     {
         public DateTimeFieldValue(string name) : base(name) { }
@@ -300,6 +317,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public override string[] GetValues() { return new[] { Value.ToString("o", CultureInfo.InvariantCulture) }; }
     }
 
+    [Serializable]
     public class IntFieldValue : FieldValue
     {
         public IntFieldValue(string name) : base(name) { }
@@ -315,6 +333,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public override string[] GetValues() { return new[] { Value.ToString(CultureInfo.InvariantCulture) }; }
     }
 
+    [Serializable]
     public class SinglePicklistFieldValue : FieldValue
     {
         public SinglePicklistFieldValue(string name) : base(name) { }
@@ -330,6 +349,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public override string[] GetValues() { return Value == null ? new string[0] : new[] { Value.Name }; }
     }
 
+    [Serializable]
     public class MultiplePicklistFieldValue : FieldValue
     {
         private readonly PicklistItems _values = new PicklistItems();
@@ -352,6 +372,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>The field values of a unit, looked up by name (case-insensitively).</summary>
+    [Serializable]
     public class FieldValues : List<FieldValue>
     {
         public FieldValue Lookup(string name)

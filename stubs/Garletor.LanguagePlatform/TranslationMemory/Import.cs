@@ -1,5 +1,6 @@
 // Stand-in for the language platform's import model (Garletor.LanguagePlatform.TranslationMemory): how
 // units are added, what became of each, and running totals of an import.
+using System;
 using System.Collections.Generic;
 using Garletor.LanguagePlatform.Core;
 using Garletor.LanguagePlatform.TranslationMemory.EditScripts;
@@ -18,6 +19,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         Error
     }
 
+    [Serializable]
     public class ImportSettings
     {
         public enum NewFieldsOption
@@ -72,6 +74,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public Dictionary<string, string> FieldIdentifierMappings { get; set; }
     }
 
+    [Serializable]
     public class ImportResult
     {
         public ImportResult()

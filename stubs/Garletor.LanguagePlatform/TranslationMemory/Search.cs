@@ -2,6 +2,7 @@
 // settings with penalties and filters, filter expressions over a unit's fields, and scored results.
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Garletor.LanguagePlatform.Core;
@@ -26,6 +27,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         FilterPenalty
     }
 
+    [Serializable]
     public class Penalty
     {
         public Penalty(PenaltyType penaltyType, int malus)
@@ -40,6 +42,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>A filter whose units lose its penalty from their score.</summary>
+    [Serializable]
     public class Filter
     {
         public Filter(FilterExpression expression, string name, int penalty)
@@ -56,6 +59,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public int Penalty { get; set; }
     }
 
+    [Serializable]
     public class SearchSettings
     {
         private List<Penalty> _penalties = new List<Penalty>();
@@ -92,6 +96,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         public FilterExpression HardFilter { get; set; }
     }
 
+    [Serializable]
     public class ScoringResult
     {
         private List<Penalty> _appliedPenalties = new List<Penalty>();
@@ -119,6 +124,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         }
     }
 
+    [Serializable]
     public class SearchResult
     {
         public SearchResult(TranslationUnit memoryTranslationUnit)
@@ -137,12 +143,16 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>The results of one search, best first.</summary>
+    [Serializable]
     public class SearchResults : List<SearchResult>
     {
         public Segment SourceSegment { get; set; }
     }
 
     /// <summary>A condition on a translation unit.</summary>
+    [Serializable]
+    [KnownType(typeof(AtomicExpression))]
+    [KnownType(typeof(ComposedExpression))]
     public abstract class FilterExpression
     {
         public abstract bool Evaluate(TranslationUnit tu);
@@ -153,6 +163,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     /// system field (SystemFields.Names), or Source, Target, SourcePlainLength, TargetPlainLength,
     /// SourceTagCount, TargetTagCount. A field with several values matches when one of them does.
     /// </summary>
+    [Serializable]
     public class AtomicExpression : FilterExpression
     {
         public enum Operator
@@ -267,6 +278,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>Two expressions joined by And or Or.</summary>
+    [Serializable]
     public class ComposedExpression : FilterExpression
     {
         public enum Operator

@@ -14,6 +14,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         TargetCharacterBased = 4
     }
 
+    [Serializable]
     public class TranslationMemorySetup : PersistentObject
     {
         private FieldDefinitions _fieldDeclarations = new FieldDefinitions();
@@ -63,6 +64,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     /// Pages through a memory's units in the order they were stored: each call returns up to
     /// MaxCount units after PositionFrom (that match Filter) and moves PositionFrom on.
     /// </summary>
+    [Serializable]
     public class RegularIterator
     {
         public RegularIterator()

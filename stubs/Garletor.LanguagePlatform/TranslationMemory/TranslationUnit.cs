@@ -18,6 +18,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
     }
 
     /// <summary>Who made a unit and when, and how often it was used.</summary>
+    [Serializable]
     public class SystemFields
     {
         /// <summary>The names under which filters read the system fields of a unit.</summary>
@@ -46,6 +47,7 @@ namespace Garletor.LanguagePlatform.TranslationMemory
         }
     }
 
+    [Serializable]
     public class TranslationUnit : PersistentObject
     {
         private SystemFields _systemFields = new SystemFields();

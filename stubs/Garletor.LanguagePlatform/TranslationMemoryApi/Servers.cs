@@ -11,6 +11,8 @@ namespace Garletor.LanguagePlatform.TranslationMemoryApi
         IServerBasedTranslationMemory GetTranslationMemory(Guid translationMemoryId);
 
         IServerBasedTranslationMemory GetTranslationMemory(Guid translationMemoryId, string name, Guid organizationId);
+
+        System.Collections.ObjectModel.ReadOnlyCollection<IServerBasedTranslationMemory> GetTranslationMemories(Guid organization);
     }
 
     public interface ITranslationMemoryContainer
