@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 
 using Pass.AddIn.Core;
 using Pass.AddIn.Framework;
@@ -24,7 +25,7 @@ namespace DrameLio
 
         /// <summary>
         /// The name of the user the host application runs for; stored translations carry it when
-        /// the update user is the Passolo user.
+        /// the update user is the host application's user (PEUserType.PassoloUser).
         /// </summary>
         public static string AppUserName
         {
@@ -46,6 +47,24 @@ namespace DrameLio
 
             AddinLogger.Singleton().InitFileLogger(addin.GetDataFolder());
             GlobalAddinSetup.Initialize(addin.GetDataFolder());
+            return 0;
+        }
+
+        /// <summary>
+        /// Shows the setup dialog on the settings file; the dialog saves the settings on OK.
+        /// </summary>
+        public override int Setup(RegistryKey datakey)
+        {
+            // The dialog works on a copy of the global settings, so they are read from the file
+            // first.
+            GlobalAddinSetup.Singleton.Load(GlobalAddinSetup.FilePath);
+            using (TMSetupForm form = new TMSetupForm(GlobalAddinSetup.FilePath))
+            {
+                form.ShowDialog();
+            }
+            // The translator still holds the TMs of the settings before the dialog; the next
+            // request starts a new one on the settings now in force.
+            DrarovexStudioTranslator.Shutdown();
             return 0;
         }
 

@@ -81,7 +81,10 @@ namespace DrameLio
         private void InitializeTreeView()
         {
             treeViewLangPair.LineColor  = SystemColors.GrayText;
-            treeViewLangPair.DrawMode   = TreeViewDrawMode.OwnerDrawAll;
+            // Owner drawing hides the check boxes of child nodes through the native tree view; outside
+            // Windows there is none, and the tree view draws only the text of owner-drawn nodes.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                treeViewLangPair.DrawMode   = TreeViewDrawMode.OwnerDrawAll;
             treeViewLangPair.DrawNode  += treeViewTMList_DrawNode;
             treeViewLangPair.AfterCollapse += treeViewTMList_AfterCollapse;
         }
@@ -299,17 +302,31 @@ namespace DrameLio
             if (sourceLanguage == null || targetLanguage == null)
                 return;
 
+            if (AddTranslationMemory(translationMemory, sourceLanguage, targetLanguage) == false)
+                return;
+
+            // Runs after the memory was added to a pair, so the user defined fields fill the
+            // instance now held by that pair.
+            garletorDrarovex.GetUserDefinedFields(translationMemory.Fields);
+        }
+
+        /// <summary>
+        /// Adds a file or server TM to the pair of its languages; false when the pair lists it
+        /// already.
+        /// </summary>
+        private bool AddTranslationMemory(ISetupTranslationMemory translationMemory, CultureInfo sourceLanguage, CultureInfo targetLanguage)
+        {
             string languageDirection        = PTools.GetLanguageDirection(sourceLanguage, targetLanguage);
             ISetupLanguagePair languagePair = null;
-            // An existing pair receives the memory unless the same file path is already listed; a
+            // An existing pair receives the memory unless the same Uri is already listed; a
             // new pair gets its own tree node before being selected.
             if (_LocalAddinSetup.IsLanguagePairExist(languageDirection) == true) 
             {
                 languagePair = _LocalAddinSetup.GetLanguagePair(languageDirection);
-                if (languagePair.IsTranslationMemoryExist(dlgOpen.FileName))
+                if (languagePair.IsTranslationMemoryExist(translationMemory.Uri))
                 {
                     MessageBox.Show(TSStringTable.MSG_TM_DUPLICATE, TSStringTable.STR_TRANSLATION_MEMEORIES, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    return;
+                    return false;
                 }
 
                 languagePair.AddTranslationMemory(translationMemory);
@@ -325,7 +342,6 @@ namespace DrameLio
             {
                 languagePair        = new SetupLanguagePair(sourceLanguage, targetLanguage);
 
-                translationMemory.Uri   = dlgOpen.FileName;
                 languagePair.AddTranslationMemory(translationMemory);
 
                 _LocalAddinSetup.AddLangaugePair(languagePair);
@@ -333,10 +349,7 @@ namespace DrameLio
                 AddNewLanguagePairNode(languagePair);
                 SelectTranslationMemoryNode(languageDirection);
             }
-
-            // Runs after the memory was added to a pair, so the user defined fields fill the
-            // instance now held by that pair.
-            garletorDrarovex.GetUserDefinedFields(translationMemory.Fields);
+            return true;
         }
 
         private void ToolStripMenuItemServerTM_Click(object sender, EventArgs e)
@@ -344,7 +357,9 @@ namespace DrameLio
             string path = Directory.GetParent(_FilePath).ToString();
 
             AddServerTMForm dlg = new AddServerTMForm(path);
-            dlg.ShowDialog();
+            // The chosen server TM joins the pair of its languages as a file TM does.
+            if (dlg.ShowDialog() == DialogResult.OK)
+                AddTranslationMemory(dlg.TranslationMemory, dlg.SourceLanguage, dlg.TargetLanguage);
         }
 
         private void treeViewTMList_AfterSelect(object sender, TreeViewEventArgs e)

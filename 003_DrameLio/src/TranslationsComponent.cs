@@ -32,9 +32,9 @@ namespace DrameLio
         /// </summary>
         public TranslationsComponent() : base()
         {
-            // The delegate is bound in the event handler, not in the constructor. As a result,
-            // DrarovexStudioTranslator.Singleton is first touched only once the component is
-            // created.
+            // The delegate is bound in the event handler, not in the constructor. It looks the
+            // translator up on each job, so after the setup dialog has stopped it the next job
+            // starts a new one on the saved settings.
             base.ComponentCreated += new EventHandler<EventArgs>(EventsComponent_ComponentCreated);
         }
 
@@ -45,7 +45,7 @@ namespace DrameLio
         /// <param name="e"></param>
         private void EventsComponent_ComponentCreated(object sender, System.EventArgs e)
         {
-            SetTMJob = new SetTMJobHandler(DrarovexStudioTranslator.Singleton.SetTMJob);
+            SetTMJob = delegate(ITMSearchJob job) { DrarovexStudioTranslator.Singleton.SetTMJob(job); };
         }
 
         /// <summary>

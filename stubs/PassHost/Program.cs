@@ -49,6 +49,7 @@ namespace PassHost
                 case "store":
                 case "connections":
                     return Translations.Run(host, rest[0], rest.GetRange(1, rest.Count - 1));
+                case "setup": return Setup.Run(host, rest);
                 default:
                     Console.Error.WriteLine("unknown command: " + rest[0]);
                     return 2;

@@ -100,14 +100,16 @@ namespace PassHost
 
         /// <summary>
         /// Results that come later have no end mark: the host waits until nothing has come for
-        /// half a second.
+        /// half a second after the first answer, or for three seconds when none has come yet (a
+        /// server TM logs on first).
         /// </summary>
         private void WaitForResults()
         {
-            int count = -1;
+            int first = _host.Tools.Log.Count;
+            int count = first;
             DateTime quiet = DateTime.Now;
             DateTime end = DateTime.Now.AddSeconds(30);
-            while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromMilliseconds(500))
+            while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromMilliseconds(count == first ? 3000 : 500))
             {
                 if (_host.Tools.Log.Count != count)
                 {

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
+using Garletor.Enterprise.Api.Connection;
+using Garletor.Enterprise.Providers;
 using Garletor.LanguagePlatform.Core;
 using Garletor.LanguagePlatform.TranslationMemory;
 using Garletor.LanguagePlatform.TranslationMemoryApi;
@@ -21,6 +24,7 @@ namespace DrameLio.TMInternals
     {
         private ISetupTranslationMemory _setupTranslationMemory;
         private ITranslationMemory _translationMemory;
+        private ServerConnection _serverConnection;
 
         public GARLETORDrarovexTMAccess(ISetupTranslationMemory setupTranslationMemory)
         {
@@ -28,13 +32,43 @@ namespace DrameLio.TMInternals
         }
 
         /// <summary>
-        /// Opens the file-based TM whose path is the connection string; false when the TM is not
-        /// available.
+        /// Opens the file-based TM whose path is the connection string, or the server-based TM
+        /// whose Uri it is, logged on to its server with the server info kept beside the settings
+        /// file; false when the TM is not available.
         /// </summary>
         public bool OpenTM(string connectionString)
         {
-            _translationMemory = new TranslationProviderManager().OpenFileBasedTranslationMemory(connectionString);
+            if (_setupTranslationMemory.Type == PETMType.ServerBased)
+            {
+                SDLServerInfo serverInfo = SDLServerInfo.Load(Path.GetDirectoryName(GlobalAddinSetup.FilePath), connectionString);
+                if (serverInfo == null)
+                    throw new InvalidOperationException("No server is known for the translation memory " + connectionString + ".");
+                _serverConnection = LogOn(serverInfo);
+                _translationMemory = new TranslationProviderManager().OpenServerBasedTranslationMemory(_serverConnection, new Guid(connectionString));
+            }
+            else
+            {
+                _translationMemory = new TranslationProviderManager().OpenFileBasedTranslationMemory(connectionString);
+            }
             return _translationMemory.StatusInfo.Available;
+        }
+
+        /// <summary>
+        /// A connection to the server, logged on as its user or, with Windows authentication, as
+        /// the Windows user. The server's instance is known by the server's address.
+        /// </summary>
+        public static ServerConnection LogOn(ISDLServerInfo serverInfo)
+        {
+            ServerConnection connection = new ServerConnection();
+            connection.Instance = serverInfo.Address;
+            connection.ConnectionRuntimeSecurityMode = ConnectionRuntimeSecurityMode.Substitution;
+            connection.DefaultServerConnectionProfile = connection.AddServerConnectionProfile(serverInfo.Address, serverInfo.Address,
+                serverInfo.Port, serverInfo.RequiredSSL, ServerConnectionType.Tcp);
+            if (serverInfo.Authentication == PEServerAuthentication.Windows)
+                connection.LogOn();
+            else
+                connection.LogOn(serverInfo.User, serverInfo.Password);
+            return connection;
         }
 
         public List<ITMCandidate> GetAutoTranslationCandidates(TMSearchSettings searchSettings, ISearchTagHandler searchTagHandler)
@@ -107,6 +141,9 @@ namespace DrameLio.TMInternals
         public void CloseTM()
         {
             _translationMemory = null;
+            if (_serverConnection != null && _serverConnection.IsLoggedOn)
+                _serverConnection.LogOff();
+            _serverConnection = null;
         }
     }
 }
