@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Xml;
-using System.Xml.Serialization;
 using Garletor.Enterprise.Api.Platform;
 
 namespace Garletor.Enterprise.Messaging
@@ -37,16 +36,6 @@ namespace Garletor.Enterprise.Messaging
             return Create(QueueAction, handlerName, to, replyTo, faultTo, null);
         }
 
-        public static Message CreateQueueMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, IXmlSerializable body)
-        {
-            return Create(QueueAction, handlerName, to, replyTo, faultTo, body);
-        }
-
-        public static Message CreateQueueMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, XmlDocument body)
-        {
-            return Create(QueueAction, handlerName, to, replyTo, faultTo, body);
-        }
-
         public static Message CreateQueueMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, object body)
         {
             return Create(QueueAction, handlerName, to, replyTo, faultTo, body);
@@ -55,21 +44,6 @@ namespace Garletor.Enterprise.Messaging
         public static Message CreateExecuteMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo)
         {
             return Create(ExecuteAction, handlerName, to, replyTo, faultTo, null);
-        }
-
-        public static Message CreateExecuteMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, BodyWriter body)
-        {
-            return Create(ExecuteAction, handlerName, to, replyTo, faultTo, body);
-        }
-
-        public static Message CreateExecuteMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, IXmlSerializable body)
-        {
-            return Create(ExecuteAction, handlerName, to, replyTo, faultTo, body);
-        }
-
-        public static Message CreateExecuteMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, XmlDocument body)
-        {
-            return Create(ExecuteAction, handlerName, to, replyTo, faultTo, body);
         }
 
         public static Message CreateExecuteMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, object body)
@@ -82,16 +56,6 @@ namespace Garletor.Enterprise.Messaging
             return Create(CallbackAction, handlerName, to, replyTo, faultTo, null);
         }
 
-        public static Message CreateCallbackMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, IXmlSerializable body)
-        {
-            return Create(CallbackAction, handlerName, to, replyTo, faultTo, body);
-        }
-
-        public static Message CreateCallbackMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, XmlDocument body)
-        {
-            return Create(CallbackAction, handlerName, to, replyTo, faultTo, body);
-        }
-
         public static Message CreateCallbackMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, object body)
         {
             return Create(CallbackAction, handlerName, to, replyTo, faultTo, body);
@@ -100,16 +64,6 @@ namespace Garletor.Enterprise.Messaging
         public static Message CreateQueryMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo)
         {
             return Create(QueryAction, handlerName, to, replyTo, faultTo, null);
-        }
-
-        public static Message CreateQueryMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, IXmlSerializable body)
-        {
-            return Create(QueryAction, handlerName, to, replyTo, faultTo, body);
-        }
-
-        public static Message CreateQueryMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, XmlDocument body)
-        {
-            return Create(QueryAction, handlerName, to, replyTo, faultTo, body);
         }
 
         public static Message CreateQueryMessage(string handlerName, Uri to, Uri replyTo, Uri faultTo, object body)
