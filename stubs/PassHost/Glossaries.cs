@@ -226,7 +226,7 @@ namespace PassHost
             Marshal.FreeHGlobal(str);
             if (type == TranslationType.FuzzyMatch || type == TranslationType.Concordance)
             {
-                WaitForResults();
+                _host.Tools.WaitForResults(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
             }
             return result;
         }
@@ -250,7 +250,7 @@ namespace PassHost
             Marshal.FreeHGlobal(src);
             Marshal.FreeHGlobal(trn);
             // The translation is stored in the background.
-            WaitForResults();
+            _host.Tools.WaitForResults(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
             return result;
         }
 
@@ -264,25 +264,6 @@ namespace PassHost
             return _host.Bridge.Handle(new HostTranslations(_host.Tools, type, Project.SourceLanguage, target == 0 ? Project.TargetLanguage : target, ++_cookie, translation));
         }
 
-        /// <summary>
-        /// Results that come later have no end mark: the host waits until nothing has come for two
-        /// seconds.
-        /// </summary>
-        private void WaitForResults()
-        {
-            int count = -1;
-            DateTime quiet = DateTime.Now;
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromSeconds(2))
-            {
-                if (_host.Tools.Log.Count != count)
-                {
-                    count = _host.Tools.Log.Count;
-                    quiet = DateTime.Now;
-                }
-                Thread.Sleep(100);
-            }
-        }
     }
 
     public static class Glossaries

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Pass.AddIn.Core;
 
 namespace PassHost
@@ -17,6 +18,28 @@ namespace PassHost
         public void WriteLog(string text, ATLogType type)
         {
             Print(string.Format("log {0}: {1}", type, text));
+        }
+
+        /// <summary>
+        /// Answers that come later have no end mark: waits until nothing has come for
+        /// afterAnswer since the last line, or for beforeAnswer while none has come yet (30
+        /// seconds at most).
+        /// </summary>
+        public void WaitForResults(TimeSpan beforeAnswer, TimeSpan afterAnswer)
+        {
+            int first = Log.Count;
+            int count = first;
+            DateTime quiet = DateTime.Now;
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (DateTime.Now < end && DateTime.Now - quiet < (count == first ? beforeAnswer : afterAnswer))
+            {
+                if (Log.Count != count)
+                {
+                    count = Log.Count;
+                    quiet = DateTime.Now;
+                }
+                Thread.Sleep(50);
+            }
         }
 
         public void Print(string line)
@@ -85,13 +108,14 @@ namespace PassHost
             {
                 Marshal.FreeHGlobal(info);
             }
+            List<string> entryPoints = Bridge.EntryPoints();
             foreach (AddInEntry entry in AddIns)
             {
-                Load(entry);
+                Load(entry, entryPoints);
             }
         }
 
-        private void Load(AddInEntry entry)
+        private void Load(AddInEntry entry, List<string> entryPoints)
         {
             Switch(entry);
             IntPtr version = Marshal.AllocHGlobal(13 * 4);
@@ -102,7 +126,7 @@ namespace PassHost
             string dataFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(entry.Path), "data");
             Bridge.Call("PAIFN_Initialize", Bridge.Handle(entry.Init), ToolsPtr, Bridge.Handle(new HostAddIn(dataFolder)));
 
-            foreach (string function in Bridge.EntryPoints())
+            foreach (string function in entryPoints)
             {
                 if (Array.IndexOf(FrameworkEntries, function) >= 0)
                 {

@@ -75,7 +75,8 @@ namespace PassHost
             Marshal.FreeHGlobal(str);
             if (type != TranslationType.PreTranslate)
             {
-                WaitForResults();
+                // A server TM logs on before its first answer.
+                _host.Tools.WaitForResults(TimeSpan.FromSeconds(3), TimeSpan.FromMilliseconds(500));
             }
             return result;
         }
@@ -88,7 +89,7 @@ namespace PassHost
             int result = _host.Bridge.Call("PAIFN_StoreTranslation", src, trn, (ushort)_source, (ushort)_target, 0);
             Marshal.FreeHGlobal(src);
             Marshal.FreeHGlobal(trn);
-            WaitForResults();
+            _host.Tools.WaitForResults(TimeSpan.FromSeconds(3), TimeSpan.FromMilliseconds(500));
             return result;
         }
 
@@ -98,27 +99,6 @@ namespace PassHost
             _host.Bridge.Call("PAIFN_Exit");
         }
 
-        /// <summary>
-        /// Results that come later have no end mark: the host waits until nothing has come for
-        /// half a second after the first answer, or for three seconds when none has come yet (a
-        /// server TM logs on first).
-        /// </summary>
-        private void WaitForResults()
-        {
-            int first = _host.Tools.Log.Count;
-            int count = first;
-            DateTime quiet = DateTime.Now;
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromMilliseconds(count == first ? 3000 : 500))
-            {
-                if (_host.Tools.Log.Count != count)
-                {
-                    count = _host.Tools.Log.Count;
-                    quiet = DateTime.Now;
-                }
-                Thread.Sleep(50);
-            }
-        }
     }
 
     public static class Translations
