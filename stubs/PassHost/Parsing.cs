@@ -182,7 +182,7 @@ namespace PassHost
             Tokens.Add(_token);
             string id = Convert.ToString(Field(_token, "EnToken"));
             string translation;
-            if (_file.Transforming && _file.Translations.TryGetValue(id, out translation))
+            if (_file.Transforming && (_file.Translations.TryGetValue(Id + "|" + id, out translation) || _file.Translations.TryGetValue(id, out translation)))
             {
                 _token["EnReplacementText"] = translation;
             }
