@@ -17,7 +17,11 @@ namespace ETSServer
             {
                 server.Start();
                 Console.WriteLine("listening on http://127.0.0.1:{0}/ (Enter stops)", args[0]);
-                Console.ReadLine();
+                if (Console.ReadLine() == null)
+                {
+                    // no console input (started in the background): serve until the process is ended
+                    System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+                }
             }
             return 0;
         }
