@@ -57,13 +57,13 @@ namespace AutoLayoutLib
 		}
 
 		/// <summary>
-		/// fileId is not used, so every resource in the document is returned for every file.
+		/// Returns only the resources that lie inside the file whose id equals fileId.
 		/// </summary>
 		public LPXResourceNode[] GetResources(int fileId)
 		{
 			ArrayList list = new ArrayList();
 
-			XmlNodeList nodes = _doc.GetElementsByTagName("resource");
+			XmlNodeList nodes = _doc.SelectNodes("//file[@id=" + fileId.ToString() + "]//resource");
 
 			foreach (XmlNode nd in nodes)
 			{
