@@ -14,7 +14,7 @@ namespace DnHtmlParser.Help
         /// <summary>
         /// Needs name before value, both double-quoted; group 1 is the name, group 2 the value.
         /// </summary>
-        protected Regex MatchParamPattern=new Regex("<param name=\"(.+)\" value=\"(.+)\">", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        protected Regex MatchParamPattern=new Regex("<param name=\"(.+?)\" value=\"(.+?)\">", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         abstract public long Parse(HHPPathHelper pathhelper, string relfilepath, enmParsingTypes action, CPAICustomFile customFile); 
         protected class Set
         {
