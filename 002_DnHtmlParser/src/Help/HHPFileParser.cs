@@ -231,9 +231,11 @@ namespace DnHtmlParser.Help
                         // SourceDir. For example, with SourceDir C:\p, the path C:\p\img\a.png
                         // becomes img\a.png. An empty remainder means the folder itself and is
                         // ignored.
-                        if (refpath.StartsWith(SourceDir))
+                        string srcPrefix = SourceDir.EndsWith(Path.DirectorySeparatorChar.ToString())
+                            ? SourceDir : SourceDir + Path.DirectorySeparatorChar;
+                        if (refpath.StartsWith(srcPrefix))
                         {
-                            string reldir = refpath.Substring(SourceDir.Length + 1);
+                            string reldir = refpath.Substring(srcPrefix.Length);
                             if (reldir == "")
                             {
                                 continue;
