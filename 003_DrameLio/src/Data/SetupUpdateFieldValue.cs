@@ -45,8 +45,8 @@ namespace DrameLio.Data
 
         public SetupUpdateFieldValue(ISetupUpdateFieldValue copy)
         {
-            // copy.Field is dereferenced directly, so a copy without a Field throws.
-            Field = copy.Field.Duplicate();
+            // A copy without a Field gets a null Field.
+            Field = copy.Field != null ? copy.Field.Duplicate() : null;
             ID = copy.ID;
             Type = copy.Type;
             Value = copy.Value;
