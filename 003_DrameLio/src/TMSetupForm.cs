@@ -55,6 +55,8 @@ namespace DrameLio
         private PenaltiesSubForm        _PenaltiesSubForm           = null;
         private FiltersSubForm          _FiltersSubForm             = null;
         private UpdateSubForm           _UpdateSubForm              = null;
+        private object                  _FiltersLangPairData        = null;
+        private object                  _UpdateLangPairData         = null;
         private Cursor                  _OldCursor;
 
         #endregion
@@ -426,11 +428,14 @@ namespace DrameLio
             }
             else if (selName == TSStringTable.STR_NODE_FILTERS)
             {
-                // Filters and Update forms get the parent pair's data once at creation; later
-                // selections under another pair reuse the same instance.
-                if (_FiltersSubForm == null)
+                // Filters and Update forms get the parent pair's data at creation; a selection
+                // under another pair creates a new instance for that pair.
+                if (_FiltersSubForm == null || _FiltersLangPairData != treeViewLangPair.SelectedNode.Parent.Tag)
                 {                    
                     object langPairData = treeViewLangPair.SelectedNode.Parent.Tag;
+                    if (_FiltersSubForm != null)
+                        _FiltersSubForm.Dispose();
+                    _FiltersLangPairData = langPairData;
                     _FiltersSubForm = new FiltersSubForm(langPairData);
                     _FiltersSubForm.Dock = DockStyle.Fill;
                 }
@@ -438,9 +443,12 @@ namespace DrameLio
             }
             else if (selName == TSStringTable.STR_NODE_UPDATE)
             {
-                if (_UpdateSubForm == null)
+                if (_UpdateSubForm == null || _UpdateLangPairData != treeViewLangPair.SelectedNode.Parent.Tag)
                 {
                     object langPairData = treeViewLangPair.SelectedNode.Parent.Tag;
+                    if (_UpdateSubForm != null)
+                        _UpdateSubForm.Dispose();
+                    _UpdateLangPairData = langPairData;
                     _UpdateSubForm  = new UpdateSubForm(langPairData);
                     _UpdateSubForm.Dock = DockStyle.Fill;
                 }
