@@ -218,6 +218,12 @@ internal class TMBitArray {
 
         writer = null;
 
+        if (m_pBitArray == null)
+        {
+            Trace.WriteLine("SaveInFile: BitArray was not initialized\n");
+            return false;
+        }
+
         stream = new FileStream(sPersistFile, FileMode.Create, FileAccess.Write);
         writer = new BinaryWriter(stream);
         try
