@@ -44,9 +44,8 @@ namespace DnDesktopTM.Threading
         }
 
         /// <summary>
-        /// Sets the stop flag, drops queued jobs and wakes the worker, then waits one second
-        /// without joining it. The job running at that moment may still be executing when the list
-        /// is freed.
+        /// Sets the stop flag, drops queued jobs and wakes the worker, then joins it so that the
+        /// job running at that moment has finished before the list is freed.
         /// </summary>
         public void Stop()
         {
@@ -55,7 +54,7 @@ namespace DnDesktopTM.Threading
                 m_Stop = true;
                 m_TMJobs.Clear();
                 m_WaitHandler.Set();
-                Thread.Sleep(1000);
+                m_Thread.Join();
                 if (m_Thread != null)
                 {
                     m_Thread = null;
@@ -64,7 +63,10 @@ namespace DnDesktopTM.Threading
             
             if (m_TMList != null)
             {
-                m_TMList.FreeTMList();
+                lock(this.m_TMList)
+                {
+                    m_TMList.FreeTMList();
+                }
             }
         }
 
