@@ -35,9 +35,10 @@ namespace DnDesktopTM.Threading
 
                         lock(BaseTMThread.m_Lock)
                         {
-                            // Dequeue and Clear in Stop both take m_Lock, so Stop cannot empty the
-                            // queue between the count check and this call.
-                            tmJob = (ITMSearchJob)m_TMJobs.Dequeue();
+                            // Dequeue and Clear in Stop both take m_Lock, so the count is checked
+                            // again here before this call.
+                            if (m_TMJobs.Count != 0)
+                                tmJob = (ITMSearchJob)m_TMJobs.Dequeue();
                         }
 
                         if (tmJob != null)
