@@ -20,7 +20,10 @@ namespace PGlossaryTM
             GlossaryFuzzyTrans* impl = m_Impl;
             // A null pointer means no engine is held, so the release is skipped.
             if (impl != null)
+            {
+                m_Impl = null;
                 Module1.eb(impl, 1u);
+            }
         }
 
         unsafe private void FinalizeImpl()
