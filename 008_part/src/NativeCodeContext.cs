@@ -41,8 +41,8 @@ internal partial class NativeCodeContext : IDisposable
     public unsafe TableHandle* tableHandle;
 
     /// <summary>
-    /// Each non-null buffer is passed to c and then to l; the pointer fields are not reset, so a
-    /// second call passes the same pointers again.
+    /// Each non-null buffer is passed to c and then to l; the pointer fields are then reset to
+    /// null, so a second call frees nothing.
     /// </summary>
     private unsafe void FreeBuffers()
     {
@@ -52,6 +52,7 @@ internal partial class NativeCodeContext : IDisposable
             NativeBuffer* ptr2 = ptr;
             Module1.c(ptr2);
             Module1.l((void*)ptr2);
+            this.primaryBuffer = null;
         }
         NativeBuffer* ptr3 = this.secondaryBuffer;
         if (ptr3 != null)
@@ -59,6 +60,7 @@ internal partial class NativeCodeContext : IDisposable
             NativeBuffer* ptr4 = ptr3;
             Module1.c(ptr4);
             Module1.l((void*)ptr4);
+            this.secondaryBuffer = null;
         }
     }
 
