@@ -21,7 +21,7 @@ internal partial class NetParser
 		int num = line.IndexOf(';');
 		int num2 = line.IndexOf('=');
 		int num3 = line.IndexOf('#');
-		if ((num3 < num || num < 0))
+		if ((num3 >= 0) && (num3 < num || num < 0))
 		{
 			num = num3;
 		}
