@@ -458,9 +458,9 @@ internal partial class ResourceLoader : IDisposable
 		{
 			fullName = name.Substring(0, commaIndex);
 		}
-		// -2 means no short match is allowed: it never becomes -1, so short-name matching stays
-		// disabled and only an exact full-name match is found.
-		int shortMatch = -2;
+		// -1 means no short match yet; a second short match sets -2 so an ambiguous short name
+		// is not used.
+		int shortMatch = -1;
 		string shortName = fullName;
 		int dotIndex = fullName.LastIndexOf('.');
 		if (dotIndex >= 0)
