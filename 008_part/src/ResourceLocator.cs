@@ -28,7 +28,7 @@ internal class ResourceLocator
 
 	/// <summary>
 	/// Each stream found is cached under its resource name, so later calls return that same stream
-	/// object.
+	/// object, rewound, while it can still be read.
 	/// </summary>
 	public Stream FindResourceStream(String e, ResourceLoader h)
 	{
@@ -38,7 +38,13 @@ internal class ResourceLocator
 		stream = (Stream)this.streamCache[text];
 		if (stream != null)
 		{
-			return stream;
+			if (stream.CanRead && stream.CanSeek)
+			{
+				stream.Position = 0;
+				return stream;
+			}
+			this.streamCache.Remove(text);
+			stream = null;
 		}
 		for (int j = 0; j < this.assemblies.Count; j++)
 		{
