@@ -71,11 +71,11 @@ namespace Pass.AddIn.Framework
                 return false;
             }
 
-            // GetMethod throws AmbiguousMatchException for an overloaded public name. Only a
-            // method declared on the class itself counts as overridden, so a method overridden by
-            // an intermediate class is not counted.
+            // GetMethod throws AmbiguousMatchException for an overloaded public name. A method
+            // declared on the class itself or on any class between it and the base counts as
+            // overridden.
             MethodInfo info = _customComponentType.GetMethod(methodName);
-            return (info.DeclaringType == _customComponentType);
+            return (info.DeclaringType != _targetComponentBase && _targetComponentBase.IsAssignableFrom(info.DeclaringType));
         }
 
         public AddInComponent GetInstance(AppDomain addinDomain, out bool instanceCreated)
