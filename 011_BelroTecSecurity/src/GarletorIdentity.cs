@@ -129,7 +129,7 @@ namespace BelroTec.Security
             }
 
             var tempTicket = _decryptAuthenticationTicket(encryptedTicket);
-            if (!tempTicket.Expired && !_passwordExpired)
+            if (!tempTicket.Expired && !_passwordExpired && tempTicket.UserData.Split('|').Length == 8)
             {
                 _authenticated = true;
                 _ticket = _createAuthenticationTicket(
@@ -144,7 +144,7 @@ namespace BelroTec.Security
                     tempTicket.ExpirationDate, 
                     _ticket.ExpirationDate);
             }
-            else if (!tempTicket.Expired && _passwordExpired)
+            else if (!tempTicket.Expired)
             {
                 _ticket = tempTicket;
             }
@@ -174,7 +174,7 @@ namespace BelroTec.Security
             }
 
             var tempTicket = _decryptAuthenticationTicket(encryptedTicket);
-            if (!tempTicket.Expired)
+            if (!tempTicket.Expired && !_passwordExpired && tempTicket.UserData.Split('|').Length == 8)
             {
                 _authenticated = true;
                 _ticket = _createAuthenticationTicket(
@@ -188,6 +188,10 @@ namespace BelroTec.Security
                 _log.DebugFormat("Created a new authentication ticket. Old ticket expired at [{0}]. New one expires at [{1}].",
                     tempTicket.ExpirationDate,
                     _ticket.ExpirationDate);
+            }
+            else if (!tempTicket.Expired)
+            {
+                _ticket = tempTicket;
             }
             else if (tempTicket.Expired)
             {
@@ -524,6 +528,12 @@ namespace BelroTec.Security
 
                     while (reader.Read())
                     {
+                        if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "GarletorIdentity")
+                        {
+                            reader.Read();
+                            return;
+                        }
+
                         if (reader.IsStartElement("Ticket"))
                         {
                             _encryptedTicket = reader.ReadString();
