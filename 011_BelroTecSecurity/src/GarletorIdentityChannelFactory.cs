@@ -170,7 +170,7 @@ namespace BelroTec.Security
                     break;
 
                 case TransferMode.StreamedRequest:
-                    break;
+                    goto case TransferMode.Streamed;
 
                 default:
 
@@ -210,7 +210,7 @@ namespace BelroTec.Security
                     break;
 
                 case TransferMode.StreamedRequest:
-                    break;
+                    goto case TransferMode.Streamed;
 
                 default:
 
