@@ -202,8 +202,10 @@ namespace BelroTec.Security
             // content. Reading into a token that already holds data keeps Id and UniqueId when
             // their attributes are absent, but always overwrites FieldName and FieldValue,
             // possibly with null.
-            while (reader.Read())
+            var advanced = false;
+            while (advanced || reader.Read())
             {
+                advanced = false;
                 if (reader.IsStartElement("Tok"))
                 {
                     var xmlVal = reader.GetAttribute("Guid");
@@ -224,6 +226,7 @@ namespace BelroTec.Security
                 else if (reader.IsStartElement("Res"))
                 {
                     Resource = reader.ReadElementContentAsString();
+                    advanced = true;
                 }
                 else if (reader.IsStartElement("Meta"))
                 {
@@ -231,6 +234,7 @@ namespace BelroTec.Security
                     // writes Key as the only attribute. Add throws when the same key appears twice
                     // or is already present.
                     Metadata.Add(reader.GetAttribute(0), reader.ReadElementContentAsString());
+                    advanced = true;
                 }
             }
         }
@@ -393,7 +397,7 @@ namespace BelroTec.Security
         /// <returns>A 32-bit signed integer hash code.</returns>
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode() ^ UniqueId.GetHashCode();
         }
 
         /// <summary>
