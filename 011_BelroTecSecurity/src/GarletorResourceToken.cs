@@ -456,7 +456,12 @@ namespace BelroTec.Security
         /// <remarks>Overrides <see cref="object"/>.</remarks>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = 17;
+            hash = (hash * 31) + (this.HasObject ? 1 : 0);
+            hash = (hash * 31) + (this.HasParent ? 1 : 0);
+            hash = (hash * 31) + (this.HasOrganization ? 1 : 0);
+            hash = (hash * 31) + (this._objectType != null ? this._objectType.GetHashCode() : 0);
+            return hash;
         }
         #endregion
     }
