@@ -286,6 +286,9 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 			}
 			// The loop handles the root element and each child in turn, using a subtree reader for
 			// every child. Element names are matched without a namespace, except Query and Data.
+			XmlReader outer = reader;
+			outer.MoveToContent();
+			reader = outer.ReadSubtree();
 			do {
 				if (reader.IsStartElement("Activity")) {
 					// uniqueId, submitAfter and priority are required. A missing or badly formed
@@ -342,6 +345,8 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					((IXmlSerializable) _objectCollection).ReadXml(reader.ReadSubtree());
 				}
 			} while (reader.Read());
+			reader.Close();
+			outer.Read();
 		}
 
 		public virtual void WriteXml(XmlWriter writer) {
