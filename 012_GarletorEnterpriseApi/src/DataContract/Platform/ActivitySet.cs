@@ -191,6 +191,12 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					int count = int.Parse(value, CultureInfo.InvariantCulture);
 					_activities = new Dictionary<string, List<IActivity>>(count);
 					_name = reader.GetAttribute("name");
+
+					if (reader.IsEmptyElement)
+					{
+						reader.Read();
+						break;
+					}
 				}
 				else if (reader.IsStartElement("ActivityType"))
 				{
@@ -229,8 +235,16 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 						throw new InvalidOperationException("Activated object does not support IActivity.");
 					}
 
-					activity.ReadXml(reader.ReadSubtree());
+					using (XmlReader subtree = reader.ReadSubtree())
+					{
+						activity.ReadXml(subtree);
+					}
 					this.Add(activity);
+				}
+				else if ((reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == "ActivitySet"))
+				{
+					reader.Read();
+					break;
 				}
 			} while (reader.Read());
 		}
