@@ -64,13 +64,31 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 				throw new ArgumentNullException("reader");
 			}
 
-			while (reader.Read())
+			reader.MoveToContent();
+			bool isEmpty = reader.IsEmptyElement;
+			reader.ReadStartElement();
+			if (isEmpty)
+			{
+				return;
+			}
+
+			if (!reader.IsStartElement())
+			{
+				_ticket = reader.ReadContentAsString();
+			}
+
+			while (reader.IsStartElement())
 			{
 				if (reader.IsStartElement("BusinessTicket"))
 				{
 					_ticket = reader.ReadElementContentAsString();
 				}
+				else
+				{
+					reader.Skip();
+				}
 			}
+			reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
