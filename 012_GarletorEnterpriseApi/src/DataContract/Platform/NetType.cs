@@ -112,11 +112,11 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
                     }
 
                     StringBuilder str = new StringBuilder();
-                    // A Name that already starts with the assembly name is treated as
-                    // namespace-qualified. Otherwise the assembly name is added as a prefix:
+                    // A Name that already starts with the assembly name, or contains a dot, is treated
+                    // as namespace-qualified. Otherwise the assembly name is added as a prefix:
                     // "Worker" in "Acme.Tasks" becomes "Acme.Tasks.Worker, Acme.Tasks". The
                     // assembly Name must not be null here.
-                    if (Name.StartsWith(_netAssembly.Name, StringComparison.OrdinalIgnoreCase))
+                    if (Name.StartsWith(_netAssembly.Name, StringComparison.OrdinalIgnoreCase) || Name.IndexOf('.') >= 0)
                     {
                         str.AppendFormat("{0}, {1}", Name, _netAssembly.Name);
                     }
