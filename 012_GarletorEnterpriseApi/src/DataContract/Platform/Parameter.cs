@@ -150,6 +150,15 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					{
 						_items = new List<T>(5);
 					}
+
+					if (reader.IsEmptyElement)
+					{
+						break;
+					}
+				}
+				else if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "Parameter")
+				{
+					break;
 				}
 				else if (reader.IsStartElement("Value"))
 				{
