@@ -859,8 +859,20 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
         public void ReadXml( XmlReader reader )
         {
             if( reader == null ) throw new ArgumentNullException( "reader" );
+            var startsOnElement = reader.NodeType == XmlNodeType.Element;
+            var startDepth = reader.Depth;
+            if( startsOnElement && reader.IsEmptyElement )
+            {
+                reader.Read();
+                return;
+            }
             while( reader.Read() )
             {
+                if( startsOnElement && reader.Depth <= startDepth )
+                {
+                    if( reader.NodeType == XmlNodeType.EndElement ) reader.Read();
+                    break;
+                }
                 if( reader.IsStartElement( "Parameter" ) )
                 {
                     XmlReader innerReader = reader.ReadSubtree();
