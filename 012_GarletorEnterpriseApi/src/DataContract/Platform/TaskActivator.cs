@@ -370,7 +370,14 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
         public void ReadXml( XmlReader reader )
         {
             if( reader == null ) throw new ArgumentNullException( "reader" );
-            while( reader.Read() )
+            bool wrapped = reader.NodeType == XmlNodeType.Element && reader.LocalName != "Activator";
+            if( wrapped && reader.IsEmptyElement )
+            {
+                reader.Read();
+                return;
+            }
+            reader.MoveToContent();
+            do
             {
                 if( reader.IsStartElement( "Activator" ) )
                 {
@@ -393,6 +400,12 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
                     _assemblyQualifiedName = reader.GetAttribute( "type" );
                     if( _assemblyQualifiedName == null && !_success.HasValue )
                         throw new InvalidOperationException( "Activator AssemblyQualifiedName cannot be null." );
+
+                    if( reader.IsEmptyElement )
+                    {
+                        reader.Read();
+                        break;
+                    }
                 }
                 else if( reader.IsStartElement( "BusinessTicket" ) )
                 {
@@ -402,6 +415,18 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
                 {
                     this.Parameters.ReadXml( reader.ReadSubtree() );
                 }
+                else if( reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "Activator" )
+                {
+                    reader.Read();
+                    break;
+                }
+            }
+            while( reader.Read() );
+            if( wrapped )
+            {
+                reader.MoveToContent();
+                if( reader.NodeType == XmlNodeType.EndElement )
+                    reader.ReadEndElement();
             }
         }
 
