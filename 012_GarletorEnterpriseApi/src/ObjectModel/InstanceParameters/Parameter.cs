@@ -96,7 +96,7 @@ namespace Garletor.Enterprise.Api.ObjectModel.InstanceParameters
                 if (reader.IsStartElement("Param", Constants.NS_CUSTOMDATA))
                 {
                     Name = reader.GetAttribute("name");
-                    Type = System.Type.GetType(reader.GetAttribute("type"));
+                    Type = System.Type.GetType(reader.GetAttribute("type")) ?? typeof(T);
                     if (!String.IsNullOrEmpty(reader.GetAttribute("array")))
                     {
                         _items = new List<T>();
