@@ -60,7 +60,13 @@ namespace Garletor.Enterprise.Api.ObjectModel.InstanceParameters
                 if (reader.IsStartElement("ParamDef", Constants.NS_CUSTOMDATA))
                 {
                     Name = reader.GetAttribute("name");
-                    Type = System.Type.GetType(reader.GetAttribute("type"));
+                    string typeName = reader.GetAttribute("type");
+                    Type = System.Type.GetType(typeName);
+                    if (Type == null && typeName == typeof(T).ToString() &&
+                        String.Compare(Constants.TYPE_QUERY, typeName, StringComparison.OrdinalIgnoreCase) != 0)
+                    {
+                        Type = typeof(T);
+                    }
                     if (!String.IsNullOrEmpty(reader.GetAttribute("array")))
                     {
                         IsArray = true;
