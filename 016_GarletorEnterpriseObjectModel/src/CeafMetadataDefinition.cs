@@ -402,6 +402,17 @@ namespace Garletor.Enterprise.ObjectModel
                     {
                         IsReadOnly = true;
                     }
+
+                    string orderValue = reader.GetAttribute(CeafXmlElements.Attribute_order);
+                    if (orderValue != null)
+                    {
+                        Order = int.Parse(orderValue, CultureInfo.InvariantCulture);
+                    }
+
+                    if (reader.GetAttribute(CeafXmlElements.Attribute_localizable) != null)
+                    {
+                        IsLocalizable = true;
+                    }
                 }
                 else if (reader.IsStartElement(CeafXmlElements.ObjectType, CeafXmlElements.Namespace))
                 {
@@ -449,6 +460,11 @@ namespace Garletor.Enterprise.ObjectModel
             if (IsKey)
             {
                 writer.WriteAttributeString(CeafXmlElements.Attribute_key, "1");
+            }
+
+            if (IsReadOnly)
+            {
+                writer.WriteAttributeString(CeafXmlElements.Attribute_readonly, "1");
             }
 
             if (Order != null)
