@@ -892,8 +892,8 @@ namespace Garletor.Enterprise.ObjectModel
             // Setting the id while the object sits in a container takes it out under its old id
             // and adds it back under the new one, so the container's lookup stays keyed on the
             // current id. That happens only when an id was already present; if the object is in a
-            // container but has no id yet, the new value is dropped silently. Outside a container
-            // the id is simply stored.
+            // container but has no id yet, the new value is stored without re-keying. Outside a
+            // container the id is simply stored.
             set 
             {
                 if (this.Container == null)
@@ -912,6 +912,10 @@ namespace Garletor.Enterprise.ObjectModel
                         this.GarletorResourceToken.Object.UniqueId = value;
 
                         this.Container.Add(this);
+                    }
+                    else
+                    {
+                        this.GarletorResourceToken.Object.UniqueId = value;
                     }
                 }
             }
