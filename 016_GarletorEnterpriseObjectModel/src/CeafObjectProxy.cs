@@ -302,9 +302,12 @@ namespace Garletor.Enterprise.ObjectModel
         /// <returns></returns>
         public ICeafObjectProxy[] GetRelatedObjects(string propertyName)
         {
-            // A null array from the wrapped object would throw here, unlike GetRelatedObjectIds,
-            // which returns an empty array.
+            // A null array from the wrapped object means no related objects, as in GetRelatedObjectIds.
             ICeafObject[] objs = CurrentObject.GetRelatedObjects(propertyName);
+            if (objs == null)
+            {
+                return new ICeafObjectProxy[0];
+            }
             List<ICeafObjectProxy> list = new List<ICeafObjectProxy>(objs.Length);
 
             foreach (ICeafObject obj in objs)
