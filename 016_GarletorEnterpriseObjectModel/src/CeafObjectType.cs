@@ -155,10 +155,9 @@ namespace Garletor.Enterprise.ObjectModel
                     XmlReader subtree = reader.ReadSubtree();
                     if (subtree.Read())
                     {
-                        // The subtree is used only to step onto the child element, while the child
-                        // type is read from the outer reader, so parsing carries on from wherever
-                        // that call leaves the reader.
-                        ReadChildObjectType(reader);
+                        // The subtree keeps the child type's nested filters and limits from being
+                        // read into this object type.
+                        ReadChildObjectType(subtree);
                     }
                 }
                 else if (reader.IsStartElement("stringFilter", CeafQueryNamespace))
