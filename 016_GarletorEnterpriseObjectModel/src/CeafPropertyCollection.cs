@@ -7,7 +7,7 @@ namespace Garletor.Enterprise.ObjectModel
 {
     /// <summary>
     /// Groups properties by name; each name maps to a list so a repeated name forms an array of
-    /// values. Count reports distinct names, while _propertyCount tracks total values.
+    /// values. Count reports total values, tracked in _propertyCount.
     /// </summary>
     internal class CeafPropertyCollection : ICollection<ICeafProperty>
     {
@@ -105,15 +105,13 @@ namespace Garletor.Enterprise.ObjectModel
         }
 
         /// <summary>
-        /// Handler unsubscribes after the first change because one change is enough to set
-        /// IsModified; later changes of that value raise nothing here.
+        /// Handler stays subscribed so every change of a value sets IsModified, including
+        /// changes made after IsModified was reset.
         /// </summary>
         void _item_Modified(object sender, EventArgs e)
         {
             if (!_isModified)
                 _isModified = true;
-
-            ((ICeafProperty)sender).Modified -= new EventHandler<EventArgs>(_item_Modified);
         }
 
         /// <summary>
@@ -262,9 +260,9 @@ namespace Garletor.Enterprise.ObjectModel
                 int count;
                 lock (_lock)
                 {
-                    // Number of distinct names, not values: two values under one name give a Count
-                    // of 1.
-                    count = _properties.Count;
+                    // Number of values, not distinct names: two values under one name give a Count
+                    // of 2.
+                    count = _propertyCount;
                 }
                 return count;
             }
