@@ -230,7 +230,10 @@ namespace Garletor.Enterprise.ObjectModel
 
             // A do-while loop is used so the element the reader is already on is examined before
             // the first Read. This lets a reader positioned on Query pick up its attributes, and
-            // reading continues to the end of the input.
+            // reading stops after the end of the element the reader started on.
+            reader.MoveToContent();
+            int startDepth = reader.Depth;
+            bool isEmpty = reader.IsEmptyElement;
             do
             {
                 if (reader.IsStartElement("Query", "http://schemas.garletor.com/2008/CeafQuery"))
@@ -280,7 +283,16 @@ namespace Garletor.Enterprise.ObjectModel
                     CeafObjectType objType = CeafObjectType.Create(reader.ReadSubtree());
                     ObjectTypes.Add(objType.ObjectType, objType);
                 }
-            } while (reader.Read());
+                else if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == startDepth)
+                {
+                    // IsStartElement has moved past any whitespace, so the end tag is seen here.
+                    break;
+                }
+            } while (!isEmpty && reader.Read());
+            if (isEmpty || reader.NodeType == XmlNodeType.EndElement)
+            {
+                reader.Read();
+            }
         }
 
         public void WriteXml(XmlWriter writer)
