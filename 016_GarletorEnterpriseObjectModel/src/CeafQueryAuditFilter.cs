@@ -147,6 +147,7 @@ namespace Garletor.Enterprise.ObjectModel
                     // ArgumentNullException.
                     _startDate = DateTime.Parse(reader.GetAttribute("minValue"), CultureInfo.InvariantCulture);
                     _endDate = DateTime.Parse(reader.GetAttribute("maxValue"), CultureInfo.InvariantCulture);
+                    break;
                 }
             }
         }
