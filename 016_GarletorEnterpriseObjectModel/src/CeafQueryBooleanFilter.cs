@@ -112,6 +112,8 @@ namespace Garletor.Enterprise.ObjectModel
                     // Only the exact string "1" means true. "true", "True" or a missing attribute
                     // all read as false.
                     _value = reader.GetAttribute("value") == "1" ? true : false;
+                    reader.Skip();
+                    break;
                 }
             }
         }
