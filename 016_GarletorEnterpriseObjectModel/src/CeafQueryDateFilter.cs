@@ -121,9 +121,9 @@ namespace Garletor.Enterprise.ObjectModel
                 throw new ArgumentNullException("reader");
             }
 
-            // Because Read is called first, a reader already positioned on dateFilter moves past
-            // it, and that element's attributes are never read.
-            while (reader.Read())
+            // The current node is checked first, so a reader already positioned on dateFilter
+            // reads that element's attributes and stops after it.
+            while (!reader.EOF)
             {
                 if (reader.IsStartElement("dateFilter", "http://schemas.garletor.com/2008/CeafQuery"))
                 {
@@ -132,7 +132,10 @@ namespace Garletor.Enterprise.ObjectModel
                     // DateTime.Parse throw.
                     _startDate = DateTime.Parse(reader.GetAttribute("minValue"), CultureInfo.InvariantCulture);
                     _endDate = DateTime.Parse(reader.GetAttribute("maxValue"), CultureInfo.InvariantCulture);
+                    reader.Skip();
+                    break;
                 }
+                reader.Read();
             }
         }
 
