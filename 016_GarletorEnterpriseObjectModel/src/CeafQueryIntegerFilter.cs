@@ -24,10 +24,11 @@ namespace Garletor.Enterprise.ObjectModel
         private const string _EQUAL = "EQUAL";
         private const string _GREATER_THAN = "GREATER THAN";
         /// <summary>
-        /// This value includes the leading space, and the same string is used for both reading and
-        /// writing.
+        /// This value includes the leading space; it is the form written to the wire and stored.
+        /// ReadXml also accepts the form without the space that other producers send.
         /// </summary>
         private const string _LESS_THAN = " LESS THAN";
+        private const string _LESS_THAN_UNSPACED = "LESS THAN";
         private const string _NOT_EQUAL = "NOT EQUAL";
         private const string _BETWEEN = "BETWEEN";
         private const string _NOT_BETWEEN = "NOT BETWEEN";
@@ -168,6 +169,7 @@ namespace Garletor.Enterprise.ObjectModel
                             _operator = IntegerFilterOperator.GreaterThan;
                             break;
                         case _LESS_THAN:
+                        case _LESS_THAN_UNSPACED:
                             _operator = IntegerFilterOperator.LessThan;
                             break;
                         case _NOT_EQUAL:
