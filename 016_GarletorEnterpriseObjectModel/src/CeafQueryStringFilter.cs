@@ -75,7 +75,7 @@ namespace Garletor.Enterprise.ObjectModel
         throw new ArgumentNullException("reader");
       }
 
-      while (reader.Read())
+      while (!reader.EOF)
       {
         if (reader.IsStartElement("stringFilter", "http://schemas.garletor.com/2008/CeafQuery"))
         {
@@ -123,7 +123,11 @@ namespace Garletor.Enterprise.ObjectModel
           }
 
           _filterValue = reader.GetAttribute("value");
+          reader.Skip();
+          return;
         }
+
+        reader.Read();
       }
     }
 
