@@ -50,8 +50,11 @@ namespace Garletor.Enterprise.ObjectModel
         {
             get
             {
-                // A new Regex is compiled on every read; a null pattern throws
-                // ArgumentNullException.
+                // A new Regex is compiled on every read; a null pattern gives null.
+                if (_regexPattern == null)
+                {
+                    return null;
+                }
                 return new Regex(_regexPattern);
             }
             set
@@ -113,12 +116,21 @@ namespace Garletor.Enterprise.ObjectModel
                 throw new ArgumentNullException("reader");
             }
 
-            // Reads to the end of the reader. Param elements are added to any parameters already
-            // present, so reading into a populated instance duplicates them.
+            // Reads up to and including the end of the first Validation element. Param elements are
+            // added to any parameters already present, so reading into a populated instance
+            // duplicates them.
+            int validationDepth = -1;
             while (reader.Read())
             {
-                if (reader.IsStartElement("Validation", ConstStrings.subSchemaNs))
+                reader.MoveToContent();
+                if (validationDepth >= 0 && reader.NodeType == XmlNodeType.EndElement && reader.Depth == validationDepth)
                 {
+                    reader.Read();
+                    break;
+                }
+                if (validationDepth < 0 && reader.IsStartElement("Validation", ConstStrings.subSchemaNs))
+                {
+                    validationDepth = reader.Depth;
                     // vid is required; a missing attribute makes Int32.Parse throw.
                     _validationId = Int32.Parse(reader.GetAttribute("vid"), CultureInfo.InvariantCulture);
                     // A missing or empty ltid leaves the previous local text id unchanged.
@@ -128,6 +140,11 @@ namespace Garletor.Enterprise.ObjectModel
                     }
                     _regexPattern = reader.GetAttribute("regex");
                     _jsFunction = reader.GetAttribute("fn");
+                    if (reader.IsEmptyElement)
+                    {
+                        reader.Read();
+                        break;
+                    }
                 }
                 else if (reader.IsStartElement("Param", ConstStrings.subSchemaNs))
                 {
