@@ -67,8 +67,10 @@ namespace Garletor.Enterprise.ObjectModel
                         case "timestamp":
                             element.SetAttribute("timestamp", reader.GetInt64(i).ToString(CultureInfo.InvariantCulture));
                             break;
-                        // Unknown columns abort the read; an order column would also land here in
-                        // the XML pass.
+                        case "order":
+                            element.SetAttribute("order", reader.GetInt32(i).ToString(CultureInfo.InvariantCulture));
+                            break;
+                        // Unknown columns abort the read.
                         default:
                             throw new NotImplementedException(String.Format(CultureInfo.CurrentUICulture,
                                 "Processing of attribute [{0}] is not implemented on element [{1}].", 
