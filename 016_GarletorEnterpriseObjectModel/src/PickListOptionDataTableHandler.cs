@@ -61,10 +61,9 @@ namespace Garletor.Enterprise.ObjectModel
                         case "value":
                             element.SetAttribute("value", reader.GetString(i));
                             break;
-                        // The default flag is marked present whenever not null, even when false,
-                        // while the object pass uses its actual value.
+                        // The default flag is marked present only when true, as in the object pass.
                         case "default":
-                            element.SetAttribute("default", "1");
+                            if (reader.GetBoolean(i)) element.SetAttribute("default", "1");
                             break;
                         case "order":
                             element.SetAttribute("order", reader.GetInt16(i).ToString(CultureInfo.InvariantCulture));
