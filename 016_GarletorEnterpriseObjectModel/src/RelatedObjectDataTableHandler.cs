@@ -118,7 +118,7 @@ namespace Garletor.Enterprise.ObjectModel
                 // Store relation to other object.
                 obj.AppendRelatedObjectId(
                     reader.GetString(defNameColumn),
-                    (Guid?)reader.GetGuid(rGuidColumn));
+                    reader.IsDBNull(rGuidColumn) ? (Guid?)null : (Guid?)reader.GetGuid(rGuidColumn));
             }
         }
     }
