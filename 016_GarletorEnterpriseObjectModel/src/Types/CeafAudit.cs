@@ -251,7 +251,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
 			if (reader.IsStartElement("Audit", "http://schemas.garletor.com/2008/CeafData"))
 			{
 				// Read audit date
-				_created = DateTime.Parse(reader.GetAttribute("date"), CultureInfo.InvariantCulture);
+				_created = DateTime.Parse(reader.GetAttribute("date"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
 
 				// Read audit action
 				_action = reader.GetAttribute("action");
