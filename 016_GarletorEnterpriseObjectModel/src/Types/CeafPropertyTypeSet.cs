@@ -88,7 +88,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
                     throw new ArgumentNullException("item");
 
                 item.Modified += new EventHandler<EventArgs>(listItem_Modified);
-                IsNew = isNew;
+                IsNew = IsNew || isNew;
 
                 if (Items == null)
                 {
@@ -253,9 +253,8 @@ namespace Garletor.Enterprise.ObjectModel.Types
         /// </summary>
         public int Count
         {
-            // Counts distinct names, not values, while CopyTo copies every value; sizing an array
-            // by Count can be too short.
-            get { return _properties.Count; }
+            // Counts every value under every name, matching what CopyTo and the enumerator yield.
+            get { return _properties.Values.Sum(e => e.IsEmpty ? 0 : e.Items.Count); }
         }
 
         public bool IsReadOnly
