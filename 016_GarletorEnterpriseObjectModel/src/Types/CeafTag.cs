@@ -121,7 +121,7 @@ namespace Garletor.Enterprise.ObjectModel.Types
                 CurrentUser = true;
             }
 
-            Count = int.Parse(reader.GetAttribute("value"), CultureInfo.InvariantCulture);
+            Count = int.Parse(reader.GetAttribute("count"), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
