@@ -135,8 +135,6 @@ namespace Garletor.Enterprise.ObjectModel.Types
                         default:
                             throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "Element {0} is not a valid Value Type.", reader.Name));
                     }
-
-                    base.ReadXml(reader);
                 }
             }
         }
