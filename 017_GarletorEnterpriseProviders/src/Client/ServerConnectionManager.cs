@@ -177,10 +177,13 @@ namespace Garletor.Enterprise.Providers.Client
                     }
                     catch (Exception)
                     {
-                        // ReadOuterXml already moves the reader past the element, so continue goes
-                        // straight to the while check; that check's Read can skip a sibling
-                        // element that follows directly.
-                        _invalidServerConnectionXmlSnippets.Add(reader.ReadOuterXml());
+                        // The subtree reader leaves the outer reader on the end of the item, so
+                        // continue goes to the while check, whose Read then steps over it.
+                        using (XmlReader subtree = reader.ReadSubtree())
+                        {
+                            subtree.MoveToContent();
+                            _invalidServerConnectionXmlSnippets.Add(subtree.ReadOuterXml());
+                        }
                         continue;
                     }
                     // The subtree reader moves the outer reader to the end of the item, and Read
