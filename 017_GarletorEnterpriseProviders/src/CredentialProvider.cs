@@ -255,7 +255,8 @@ namespace Garletor.Enterprise.Providers
             User newUser = new User();
             newUser.Name = credential.Username;
             newUser.Username = credential.Username;
-            newUser.SetPassword( "team" );
+            string selfRegistrationPassword = CreateRandomPassword();
+            newUser.SetPassword( selfRegistrationPassword );
 
             try
             {
@@ -268,7 +269,7 @@ namespace Garletor.Enterprise.Providers
             }
 
             // this credentials will be disregarded by the login mechanism later, but need to be set nevertheless
-            credential.Password = "team";
+            credential.Password = selfRegistrationPassword;
           }
 
           if( credential != null )
@@ -367,6 +368,13 @@ namespace Garletor.Enterprise.Providers
         ResetCredential( serverConnection );
         throw;
       }
+    }
+
+    private static string CreateRandomPassword()
+    {
+      byte[] bytes = new byte[24];
+      new RNGCryptoServiceProvider().GetBytes( bytes );
+      return Convert.ToBase64String( bytes );
     }
 
     private static string CreateKey( IServerConnectionProfile serverConnectionProfile )
