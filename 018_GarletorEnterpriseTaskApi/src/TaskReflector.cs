@@ -189,9 +189,9 @@ namespace Garletor.Enterprise.TaskApi
 				writer.WriteStartElement(TaskXsd.NodeProperty);
 
 				writer.WriteAttributeString(TaskXsd.AttributeName, propertyInfos[i].Name);
-				// An interface property type has a null BaseType, so this line throws for such
-				// properties.
-				writer.WriteAttributeString(TaskXsd.AttributeBaseType, propertyInfos[i].PropertyType.BaseType.Name);
+				// An interface or object property type has a null BaseType, so an empty base type
+				// is written for such properties.
+				writer.WriteAttributeString(TaskXsd.AttributeBaseType, propertyInfos[i].PropertyType.BaseType == null ? string.Empty : propertyInfos[i].PropertyType.BaseType.Name);
 				writer.WriteAttributeString(TaskXsd.AttributeType, propertyInfos[i].PropertyType.ToString());
 				writer.WriteAttributeString(TaskXsd.AttributeMandatory, mandatory.ToString());
 				writer.WriteAttributeString(TaskXsd.AttributeExectionResult, executionResult.ToString());
