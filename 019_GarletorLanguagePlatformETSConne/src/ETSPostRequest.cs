@@ -7,15 +7,18 @@ namespace Garletor.LanguagePlatform.ETSConnector
 {
 	internal abstract class ETSPostRequest : ETSRequest
 	{
+		private readonly string _PostQuery;
+
 		protected ETSPostRequest(ETSConnectionParameters connectionSettings, string query)
 			: base(connectionSettings, query)
 		{
-
+			_PostQuery = query;
 		}
 
 		protected override HttpWebResponse SendRequest()
 		{
 			UriBuilder uriBuilder = new UriBuilder("http", this._ConnectionSettings.Host, this._ConnectionSettings.Port);
+			uriBuilder.Query = _PostQuery;
 			string boundary = string.Format("ETSConnector{0}", new Random().Next());
 
 			HttpWebRequest request = WebRequest.Create(uriBuilder.Uri) as HttpWebRequest;
