@@ -195,12 +195,11 @@ namespace Garletor.LanguagePlatform.ETSConnector
             {
                 if (_Languages == null)
                 {
-                    // The list is assigned before the request is sent. If the request throws,
-                    // later calls return the empty list and never ask the server again.
-                    _Languages = new List<LanguagePair>();
-
+                    // The list is assigned only after the reply arrives. If the request throws,
+                    // the next call asks the server again.
                     ETSRequestGetLanguageDirections request = new ETSRequestGetLanguageDirections(this._ConnectionSettings);
                     string rawResults = request.Send();
+                    _Languages = new List<LanguagePair>();
 
                     // The reply is a '+'-separated list of entries such as "English/French".
                     // Entries that do not have exactly one '/' or that name unmapped languages are
@@ -472,7 +471,7 @@ namespace Garletor.LanguagePlatform.ETSConnector
 
             bool hasTags;
             ETSRequestTranslation request = BuildETSRequestTranslation(segments, languageDirection, sequence, project, out hasTags, out tagMappings);
-            string rawResults = request.Send();
+            string rawResults = request.Send().TrimEnd(new char[] { });
 
             IList<String> rawSegs = ChopTMSEGs(rawResults);
 
