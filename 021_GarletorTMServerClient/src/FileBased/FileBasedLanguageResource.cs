@@ -125,12 +125,25 @@ namespace Garletor.TMServer.Client.FileBased
 
         public void WriteData(Stream stream)
         {
-            // Reads from the stream's current position and assumes one Read call fills the buffer;
+            // Reads from the stream's current position to its end, calling Read until it is done;
             // a stream longer than int.MaxValue overflows the cast, and a stream with no Length
             // throws.
-            int length = (int) stream.Length;
+            int length = (int) (stream.Length - stream.Position);
             _data = new byte[length];
-            stream.Read(_data, 0, length);
+            int offset = 0;
+            while (offset < length)
+            {
+                int read = stream.Read(_data, offset, length - offset);
+                if (read <= 0)
+                {
+                    break;
+                }
+                offset += read;
+            }
+            if (offset < length)
+            {
+                Array.Resize(ref _data, offset);
+            }
         }
 
         #endregion
