@@ -59,6 +59,7 @@ namespace Garletor.TMServer.Client.FileBased
 
 			// File.Create truncates an existing file, so a failure while writing leaves the old
 			// template lost or partly written.
+			EnsureLoaded();
 			using (FileStream s = File.Create(FilePath))
 			{
 				Save(s);
@@ -71,8 +72,9 @@ namespace Garletor.TMServer.Client.FileBased
 		/// <param name="filePath">The file on which to save the template.</param>
 		public void SaveAs(string filePath)
 		{
-			// The new path is kept even if Save throws, and a later EnsureLoaded would read from
-			// it if the template had not yet been loaded.
+			// The new path is kept even if Save throws; the template is loaded from the old path
+			// before the path changes.
+			EnsureLoaded();
 			_filePath = filePath;
 			Save();
 		}
@@ -81,13 +83,14 @@ namespace Garletor.TMServer.Client.FileBased
 		{
 			get
 			{
-				// Reading any property triggers the lazy load, which would overwrite values given
-				// to the setters earlier, since the setters do not mark the template as loaded.
+				// Reading any property triggers the lazy load; the setters load first as well, so
+				// values given to them are not overwritten by it.
 				EnsureLoaded();
 				return _id;
 			}
 			set
 			{
+				EnsureLoaded();
 				_id = value;
 			}
 		}
@@ -102,6 +105,7 @@ namespace Garletor.TMServer.Client.FileBased
 
 			set
 			{
+				EnsureLoaded();
 				_name = value;
 			}
 		}
@@ -116,6 +120,7 @@ namespace Garletor.TMServer.Client.FileBased
 
 			set
 			{
+				EnsureLoaded();
 				_description = value;
 			}
 		}
@@ -237,12 +242,10 @@ namespace Garletor.TMServer.Client.FileBased
 			FileBasedLanguageResource languageResource = new FileBasedLanguageResource(type, culture, data);
 
 			// When a resource of the same type and culture already exists, it is removed first, so
-			// the group holds at most one per type and culture. RemoveResource gets the new
-			// object, though, and List.Remove matches by Equals, so the old entry goes only if the
-			// resource types treat the two as equal.
+			// the group holds at most one per type and culture.
 			if (!IsResourceInherited(languageResource))
 			{
-				RemoveResource(languageResource);
+				RemoveResource(GetLanguageResource(languageResource.Type, languageResource.Culture));
 			}
 
 			_languageResources.Add(languageResource);
@@ -280,11 +283,11 @@ namespace Garletor.TMServer.Client.FileBased
 			// template.
 			if (!String.IsNullOrEmpty(reader.GetAttribute("UniqueId")))
 			{
-				Id = new Guid(reader.GetAttribute("UniqueId"));
+				_id = new Guid(reader.GetAttribute("UniqueId"));
 			}
 		
-			Name = reader.GetAttribute("Name");
-			Description= reader.GetAttribute("Description");
+			_name = reader.GetAttribute("Name");
+			_description = reader.GetAttribute("Description");
 			
 			// Runs until the closing group tag. A LanguageResource element is handed to the
 			// resource's ReadXml, which must advance the reader past that element, or the loop
