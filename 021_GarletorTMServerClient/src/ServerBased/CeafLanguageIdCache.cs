@@ -149,6 +149,8 @@ namespace Garletor.TMServer.Client.ServerBased
                 // Necessary evil in order for the .NET client to be happy.
                 if (_isoMap == null)
                     _initMaps(objectProvider, organizationId, disposeProvider);
+                else if (disposeProvider)
+                    objectProvider.Dispose();
 
                 // The map already compares case-insensitively, so "en-us" and "EN-US" both match
                 // culture names such as "en-US".
@@ -182,6 +184,8 @@ namespace Garletor.TMServer.Client.ServerBased
                 // Necessary evil in order for the .NET client to be happy.
                 if (_lcidMap == null)
                     _initMaps(objectProvider, organizationId, disposeProvider);
+                else if (disposeProvider)
+                    objectProvider.Dispose();
 
                 // LCIDs are matched exactly. A culture missing from the server list returns null.
                 if (_lcidMap.ContainsKey(lcid))
@@ -220,8 +224,8 @@ namespace Garletor.TMServer.Client.ServerBased
                 IEnumerator<ICeafLanguage> e = collection.GetEnumerator<ICeafLanguage>("lang");
                 while (e.MoveNext())
                 {
-                    // The maps are created on the first language, so they stay null when the
-                    // collection has no languages.
+                    // The maps are created on the first language. When the collection has no
+                    // languages they are created empty after the loop.
                     if (_isoMap == null && _lcidMap == null)
                     {
                         _isoMap = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
@@ -261,6 +265,12 @@ namespace Garletor.TMServer.Client.ServerBased
                     _lcidMap.Add(e.Current.LCID, e.Current.UniqueId);
                     _isoMap.Add(iso, e.Current.UniqueId);
                 }
+            }
+
+            if (_isoMap == null || _lcidMap == null)
+            {
+                _isoMap = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
+                _lcidMap = new Dictionary<int, Guid>();
             }
         }
     }
