@@ -356,7 +356,22 @@ namespace Garletor.TMServer.Client.ServerBased
 
         public void Update(String name, String description)
         {
-            this.Update(name, description, string.Empty,string.Empty,string.Empty,string.Empty,string.Empty);
+            if (string.IsNullOrEmpty(name))
+            {
+                throw new ArgumentNullException("name");
+            }
+
+            this.ContainerInfo.Name = name;
+            this.ContainerInfo.Description = description;
+
+            ICeafObjectCollection objectCollection = GenericObjectModelManager.CreateCeafObjectCollection();
+            objectCollection.Add(ContainerInfo);
+
+            using (var connection = Connect<IObjectProvider>())
+            {
+                connection.Execute("garletor.tm.updatecontainer",
+                                   null, null, objectCollection as IXmlSerializable);
+            }
         }
 
         #endregion
