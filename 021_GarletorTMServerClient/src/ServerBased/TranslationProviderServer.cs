@@ -311,14 +311,13 @@ namespace Garletor.TMServer.Client.ServerBased
         {
             // When logged on, the server lookup is tried first, and any exception from it is
             // swallowed so that the in-place instance below is built instead. The server lookup
-            // always uses the default organization, not organizationId.
+            // uses organizationId.
             if (ServerConnection.IsLoggedOn)
             {
                 try
                 {
-                    // This overload ignores name and organizationId. Only the id is passed on, and
-                    // it is looked up in the default organization.
-                    return GetTranslationMemory(translationMemoryId);
+                    // This overload ignores name. The id is looked up in organizationId.
+                    return GetTranslationMemory(translationMemoryId, organizationId);
                 }
                 catch
                 {
