@@ -298,21 +298,30 @@ namespace Garletor.TMServer.Client.Tools
 		{
 			_stopEventTimer();
 
-			using (IObjectProvider provider =
-				_serverConnection.CreateInstanceProvider<IObjectProvider>())
+			try
 			{
-				_currentCollection =
-					provider.
-						GetObjectCollection(
-							_tm.Organization.Id,
-							_tm.Id,
-							QueryManager.
-								CreateQuery(
-									SearchScope.Children,
-									QueryOptions.IncludeStatuses,
-									"garletor.tmserver.tmximp",
-									null,
-									new Guid[] { _import.UniqueId }));
+				using (IObjectProvider provider =
+					_serverConnection.CreateInstanceProvider<IObjectProvider>())
+				{
+					_currentCollection =
+						provider.
+							GetObjectCollection(
+								_tm.Organization.Id,
+								_tm.Id,
+								QueryManager.
+									CreateQuery(
+										SearchScope.Children,
+										QueryOptions.IncludeStatuses,
+										"garletor.tmserver.tmximp",
+										null,
+										new Guid[] { _import.UniqueId }));
+				}
+			}
+			catch (Exception)
+			{
+				// A failed poll is retried at the next period.
+				_startEventTimer();
+				return;
 			}
 
 			// When the query returns nothing, the previous import object is kept and checked for
