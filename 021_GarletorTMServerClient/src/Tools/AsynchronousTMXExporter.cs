@@ -259,11 +259,13 @@ namespace Garletor.TMServer.Client.Tools
       {
           _stopEventTimer();
 
+          try
+          {
           using (var connection = _serverConnection.CreateInstanceProvider<IObjectProvider>())
           {
               ICeafQuery query = QueryManager.CreateQuery(SearchScope.SearchObject,
                                                           QueryOptions.IncludeProperties,
-                                                          "garletor.tmserver.tmximp", // the event must match whatever event is fired by the TMX converter
+                                                          "garletor.tmserver.tmxexp", // the event must match whatever event is fired by the TMX converter
                                                           null, // no property names
                                                           new[] { _export.UniqueId }); // because we have this object already !
 
@@ -272,6 +274,13 @@ namespace Garletor.TMServer.Client.Tools
               _currentCollection = connection.GetObjectCollection(_tm.Organization.Id,
                                                                   _tm.Id, // external to organization id
                                                                   query);
+          }
+          }
+          catch (Exception)
+          {
+              // Try again on the next poll
+              _startEventTimer();
+              return;
           }
 
           // Normally, this particular progress info object will be in the collection because we pass its object ID
