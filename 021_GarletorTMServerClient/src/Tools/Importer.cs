@@ -419,8 +419,9 @@ namespace Garletor.TMServer.Client.Tools
 							|| f.ValueType == FieldValueType.MultiplePicklist)
 						{
 							// An existing field with a picklist value type that is not a
-							// PicklistField cannot take new values, so the whole batch fails.
-							if (fieldAsList == null)
+							// PicklistField, or an incoming value of another type, cannot be
+							// merged, so the whole batch fails.
+							if (fieldAsList == null || fv.ValueType != f.ValueType)
 							{
 								throw new LanguagePlatformException(
 									ErrorCode.FieldValueTypeMismatch,
