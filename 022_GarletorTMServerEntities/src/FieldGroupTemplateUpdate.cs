@@ -86,6 +86,7 @@ namespace Garletor.TMServer.Entities
 
 					_genericObjects.Add(value);
 					_currentEntityId = value.UniqueId;
+					_currentEntity = value;
 				}
 				else
 				{
