@@ -218,9 +218,9 @@ namespace Garletor.TMServer.Entities
             set
             {
                 // Casts to the proxy interface to reach UniqueId; a value that does not implement
-                // it throws InvalidCastException, and unlike the template setter above a null
-                // value has no branch of its own.
-                SetRelatedObjectId("tmFieldGroup", ((ICeafObjectProxy)value).UniqueId);
+                // it throws InvalidCastException, and like the template setter above a null
+                // value clears the relation by storing a null id.
+                SetRelatedObjectId("tmFieldGroup", value == null ? (Guid?)null : ((ICeafObjectProxy)value).UniqueId);
             }
         }
 
