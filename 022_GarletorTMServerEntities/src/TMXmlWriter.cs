@@ -116,19 +116,20 @@ namespace Garletor.TMServer.Entities
             else if (typeof(T) == typeof(DateTime))
             {
                 GenericValueConverter<T, DateTime> defaultVal = new GenericValueConverter<T, DateTime>(value);
-                _writeCeafPropertyElement("Date", defName, defaultVal.Convert().ToString(DefaultCeafDateTimeFormat));
+                DateTime date = defaultVal.Convert();
+                _writeCeafPropertyElement("Date", defName, (date.Kind == DateTimeKind.Utc ? date.ToLocalTime() : date).ToString(DefaultCeafDateTimeFormat, CultureInfo.InvariantCulture));
             }
             else if (typeof(T) == typeof(int))
             {
                 GenericValueConverter<T, int> defaultVal = new GenericValueConverter<T, int>(value);
-                // Numbers use ToString with the current culture, so a decimal may be written with
-                // a comma separator under some cultures.
+                // Integers use ToString with the current culture; decimals use the invariant
+                // culture so the separator is always a period.
                 _writeCeafPropertyElement("Integer", defName, defaultVal.Convert().ToString());
             }
             else if (typeof(T) == typeof(decimal))
             {
                 GenericValueConverter<T, decimal> defaultVal = new GenericValueConverter<T, decimal>(value);
-                _writeCeafPropertyElement("Decimal", defName, defaultVal.Convert().ToString());
+                _writeCeafPropertyElement("Decimal", defName, defaultVal.Convert().ToString(CultureInfo.InvariantCulture));
             }
             else
             {
