@@ -89,9 +89,10 @@ namespace TMFramework.Compression
 		/// </remarks>
 		public override long Seek(long offset, SeekOrigin origin)
 		{
-			// The header length is added for every origin, so only SeekOrigin.Begin yields offsets
-			// relative to the data after the header.
-			return this._baseStream.Seek(offset + this._decompression.HeaderLength, origin);
+			// The header length is added only for SeekOrigin.Begin, so offsets from the start are
+			// relative to the data after the header; the result is header-relative like Position.
+			long headerLength = origin == SeekOrigin.Begin ? this._decompression.HeaderLength : 0;
+			return this._baseStream.Seek(offset + headerLength, origin) - this._decompression.HeaderLength;
 		}
 
 		/// <summary>
