@@ -30,11 +30,11 @@ namespace TMFramework.Compression
 		{
 			List<byte> retr = new List<byte>();
 
-			// Stops _search.Length bytes before the end, which keeps IsMatch in bounds; those last
-			// bytes are never added to a chunk.
-			while (this.i < this._data.Length - this._search.Length)
+			// IsMatch is only called where a whole separator fits, which keeps it in bounds; the
+			// last bytes are still added to the chunk.
+			while (this.i < this._data.Length)
 			{
-				if (this.IsMatch(this.i))
+				if (this.i <= this._data.Length - this._search.Length && this.IsMatch(this.i))
 				{
 					this.i += this._search.Length;
 					// Two adjacent separators return an empty array, not null, so empty sets still
