@@ -65,9 +65,8 @@ namespace TMFramework.Parser
 			string line = _lines[_currentLine];
 			int pos = 0;
 			StringBuilder sb = new StringBuilder();
-			// The first field is the item key and must be followed by a tab, or the index runs
-			// past the end of the line.
-			while (line[pos] != '\t')
+			// The first field is the item key and runs up to the first tab or the end of the line.
+			while (pos < line.Length && line[pos] != '\t')
 			{
 				sb.Append(line[pos++]);
 			}
@@ -124,6 +123,11 @@ namespace TMFramework.Parser
 					}
 					pos++;
 				}
+			}
+			if (sb.Length > 0)
+			{
+				_current.AddString(sb.ToString());
+				count++;
 			}
 			// Short lines are padded with empty strings so each item has one string per language.
 			while (count++ < _languages.Count)
