@@ -79,7 +79,7 @@ namespace TMFramework.Parser
 				int nc = fs.ReadByte();
 				// End of file with nothing buffered ends reading; a final line with no LF is still
 				// returned.
-				if (nc == -1 && bufpos == 0)  //EOF
+				if (nc == -1 && bufpos == 0 && sbline.Length == 0)  //EOF
 				{
 					retline = "";
 					return false;
