@@ -48,13 +48,13 @@ namespace Internal.Tests
     public class ComponentLoaderTests
     {
         [Fact]
-        public void ListsOnlyMethodsTheClassItselfOverrides()
+        public void ListsMethodsTheClassOrAnIntermediateClassOverrides()
         {
             ComponentLoader loader = new ComponentLoader(typeof(TestParser), typeof(Parser), 0);
             Assert.Contains("ParseFile", loader.ImplementationList);
             Assert.DoesNotContain("EditCustomFileOptions", loader.ImplementationList);
 
-            Assert.Empty(new ComponentLoader(typeof(DerivedParser), typeof(Parser), 0).ImplementationList);
+            Assert.Equal(new[] { "ParseFile" }, new ComponentLoader(typeof(DerivedParser), typeof(Parser), 0).ImplementationList);
             ComponentLoader unrelated = new ComponentLoader(typeof(TestAddIn), typeof(Parser), 0);
             Assert.False(unrelated.ImplementsBaseComponent);
             Assert.Empty(unrelated.ImplementationList);
