@@ -52,7 +52,10 @@ namespace DnDesktopTM.Threading
             if (m_Thread != null && m_Thread.IsAlive)
             {
                 m_Stop = true;
-                m_TMJobs.Clear();
+                lock(BaseTMThread.m_Lock)
+                {
+                    m_TMJobs.Clear();
+                }
                 m_WaitHandler.Set();
                 m_Thread.Join();
                 if (m_Thread != null)
