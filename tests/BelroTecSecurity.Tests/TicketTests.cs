@@ -45,6 +45,14 @@ namespace BelroTecSecurity.Tests
         }
 
         [Fact]
+        public void TicketOfAFailedLogOnGivesAnUnauthenticatedIdentity()
+        {
+            string ticket = Authentication.Encrypt(new AuthenticationTicket(1, Guid.Empty, "Unknown", DateTime.Now, DateTime.Now.AddMinutes(30), "inst|Garletor CEAF|False"));
+
+            Assert.False(new GarletorIdentity(ticket, true).IsAuthenticated);
+        }
+
+        [Fact]
         public void TamperedTicketIsRefused()
         {
             byte[] data = Convert.FromBase64String(NewTicket(DateTime.Now.AddMinutes(5)));
