@@ -1,4 +1,5 @@
 using System;
+using Garletor.Enterprise.Api;
 using Garletor.Enterprise.Api.Factories;
 using Garletor.Enterprise.Api.ObjectModel;
 using System.Xml.Schema;
@@ -33,6 +34,21 @@ namespace GarletorEnterpriseObjectModel.Tests
             Assert.Equal(new DateTime(2009, 3, 5, 14, 7, 9), copy.GetDateTime("docDate"));
             Assert.Equal(3.25m, copy.GetDecimal("docCost"));
             Assert.Equal(doc.ParentGuid, copy.ParentGuid);
+            Assert.Equal(xml, read.ToXml());
+        }
+
+        [Fact]
+        public void ReadOnlyDefinitionStaysReadOnlyThroughXml()
+        {
+            ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
+            ICeafMetadataDefinition definition = collection.CreateMetadataDefinition(true, true);
+            definition.ParentGuid = definition.OrganizationGuid = Guid.NewGuid();
+            definition.InitializeMetadataDefinition("docTitle", MetadataDefinitionType.String, 3, null, null, null, true, null, null, null);
+
+            string xml = collection.ToXml();
+            ICeafObjectCollection read = CeafManagers.ObjectModelManager.CreateCeafObjectCollection(xml);
+
+            Assert.True(read.GetMetadataDefinition(definition.UniqueId).IsReadOnly);
             Assert.Equal(xml, read.ToXml());
         }
 
