@@ -29,6 +29,22 @@ namespace GarletorEnterpriseObjectModel.Tests
         }
 
         [Fact]
+        public void QueryInsideALargerDocumentLeavesTheFollowingElementsToTheCaller()
+        {
+            string xml = "<Wrap>\n  <Query searchScope=\"Ids\" xmlns=\"http://schemas.garletor.com/2008/CeafQuery\">\n"
+                + "    <objType type=\"usr\" />\n  </Query>\n  <After />\n</Wrap>";
+            XmlReader reader = XmlReader.Create(new System.IO.StringReader(xml));
+            reader.ReadStartElement("Wrap");
+
+            ICeafQuery read = CeafManagers.QueryManager.CreateQuery(reader);
+
+            Assert.Equal(SearchScope.Ids, read.SearchScope);
+            Assert.True(read.ObjectTypes.ContainsKey("usr"));
+            Assert.Equal(XmlNodeType.Element, reader.MoveToContent());
+            Assert.Equal("After", reader.LocalName);
+        }
+
+        [Fact]
         public void RelatedAndChildObjectTypesKeepTheirLinkDataAndLimitThroughXml()
         {
             ICeafQueryManager manager = CeafManagers.QueryManager;
