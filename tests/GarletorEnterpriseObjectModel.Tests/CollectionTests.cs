@@ -53,6 +53,21 @@ namespace GarletorEnterpriseObjectModel.Tests
         }
 
         [Fact]
+        public void TagIsReadWithItsTextAndCount()
+        {
+            ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
+            ICeafObject doc = collection.CreateObject("doc", true, true);
+            doc.ParentGuid = doc.OrganizationGuid = Guid.NewGuid();
+            doc.SetProperty("docTitle", "Report");
+            string xml = collection.ToXml().Replace("</Object>",
+                "<Tag xmlns=\"http://schemas.garletor.com/2008/CeafData\" value=\"urgent\" count=\"3\" /></Object>");
+
+            ICeafTag tag = CeafManagers.ObjectModelManager.CreateCeafObjectCollection(xml).GetObject(doc.UniqueId).TagItems[0];
+            Assert.Equal("urgent", tag.Value);
+            Assert.Equal(3, tag.Count);
+        }
+
+        [Fact]
         public void CollectionXmlIsCheckedAgainstTheDataSchema()
         {
             ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
