@@ -34,6 +34,21 @@ namespace TMFramework.Tests
         }
 
         [Fact]
+        public void CsvParserKeepsALastFieldEndingInAnEscapeAndReadsAnEmptyLine()
+        {
+            File.WriteAllText(path, "ID\t1033\t1031\nK1\tOpen\tDatei\\n\n\nK3\tSave\n", Encoding.UTF8);
+
+            CSVSourceFileParser parser = new CSVSourceFileParser(path);
+
+            parser.MoveFirst();
+            Assert.Equal(new[] { "Open", "Datei\n" }, parser.Current.Strings);
+            Assert.True(parser.MoveNext());
+            Assert.Equal(new[] { "", "" }, parser.Current.Strings);
+            Assert.True(parser.MoveNext());
+            Assert.Equal("K3", parser.Current.Key);
+        }
+
+        [Fact]
         public void GloParserDecodesEachColumnWithItsCodePageAndKeepsTheCategory()
         {
             Encoding cyrillic = Encoding.GetEncoding(1251);
