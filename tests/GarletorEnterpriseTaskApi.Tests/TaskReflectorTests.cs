@@ -59,6 +59,19 @@ namespace GarletorEnterpriseTaskApi.Tests
         }
 
         [Fact]
+        public void CatalogueListsAPropertyOfInterfaceType()
+        {
+            string assembly = CompileTaskAssembly(
+                "[GarletorEnterpriseTask] public class ListTask : ExecutableTask { public System.Collections.IList Items { get; set; } }");
+            string output = Path.Combine(Path.GetDirectoryName(assembly), "tasks.xml");
+
+            new TaskReflector().Reflect(assembly, output);
+
+            XElement task = XDocument.Load(output).Root.Elements("Task").Single();
+            Assert.Contains(task.Element("Properties").Elements("Property"), p => (string)p.Attribute("Name") == "Items");
+        }
+
+        [Fact]
         public void MarkedPropertiesMustHaveTheAccessorTheirRoleNeeds()
         {
             string mandatory = CompileTaskAssembly(
