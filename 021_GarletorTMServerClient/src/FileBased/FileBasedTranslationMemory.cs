@@ -818,9 +818,13 @@ namespace Garletor.TMServer.Client.FileBased
 			// Length and be positioned at its start.
 			int len = (int)stream.Length;
 			byte[] buf = new byte[len];
-			// A single Read call may return fewer bytes than asked for; the return value is not
-			// checked, so any remaining bytes stay zero.
-			stream.Read(buf, 0, len);
+			// Read is called until the buffer is full, as a single call may return fewer bytes.
+			int offset = 0;
+			int read;
+			while (offset < len && (read = stream.Read(buf, offset, len - offset)) > 0)
+			{
+				offset += read;
+			}
 			this.Data = buf;
 		}
 		
