@@ -94,9 +94,13 @@ namespace Garletor.TMServer.Client.ServerBased
             long position = stream.Position;
             byte[] newData = new byte[stream.Length];
             stream.Position = 0;
-            // A single Read may return fewer bytes than asked; the rest of the array then stays
-            // zero.
-            stream.Read(newData, 0, newData.Length);
+            // Read is called until the array is full, as a single call may return fewer bytes.
+            int offset = 0;
+            int read;
+            while (offset < newData.Length && (read = stream.Read(newData, offset, newData.Length - offset)) > 0)
+            {
+                offset += read;
+            }
             stream.Position = position;
             Data = newData;
         }
