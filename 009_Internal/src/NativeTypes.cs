@@ -56,35 +56,35 @@ internal struct CUnmanagedString
 /// <summary>
 /// The GCHandle slots of the native component objects; each lies 4 bytes into its object.
 /// </summary>
-internal struct k { public int handle; }
-internal struct r { public int handle; }
-internal struct w { public int handle; }
-internal struct z { public int handle; }
-internal struct ad { public IntPtr handle; }
-internal struct ag { public int handle; }
-internal struct aj { public int handle; }
-internal struct am { public int handle; }
+internal struct CustomControlsRoot { public int handle; }
+internal struct CustomEditorRoot { public int handle; }
+internal struct ExportWriterRoot { public int handle; }
+internal struct ExtProjectRoot { public int handle; }
+internal struct GlossaryTranslatorRoot { public IntPtr handle; }
+internal struct SegmenterRoot { public int handle; }
+internal struct SpellCheckRoot { public int handle; }
+internal struct StandardResourceInfoRoot { public int handle; }
 
 /// <summary>
 /// The native component objects the host calls: a table slot at offset 0 and the handle slot of
 /// the managed implementation at offset 4.
 /// </summary>
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalCustomControls { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public k root; }
+internal struct CInternalCustomControls { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public CustomControlsRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalCustomEditor { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public r root; }
+internal struct CInternalCustomEditor { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public CustomEditorRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalExportWriter { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public w root; }
+internal struct CInternalExportWriter { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public ExportWriterRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalExtProject { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public z root; }
+internal struct CInternalExtProject { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public ExtProjectRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalGlossaryTranslator { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public ad root; }
+internal struct CInternalGlossaryTranslator { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public GlossaryTranslatorRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalSegmenter { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public ag root; }
+internal struct CInternalSegmenter { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public SegmenterRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalSpellCheck { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public aj root; }
+internal struct CInternalSpellCheck { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public SpellCheckRoot root; }
 [StructLayout(LayoutKind.Explicit)]
-internal struct CInternalStandardResourceInfo { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public am root; }
+internal struct CInternalStandardResourceInfo { [FieldOffset(0)] public int vfptr; [FieldOffset(4)] public StandardResourceInfoRoot root; }
 
 /// <summary>
 /// What PAIFN_EnumAddIns writes: the add-in's index and the path of its assembly.
@@ -192,47 +192,47 @@ internal partial class Module1
         }
         ptr = (CInternalGlossaryTranslator*)@new((uint)sizeof(CInternalGlossaryTranslator));
         ptr->vfptr = 0;
-        InitGlossaryTranslatorRoot((ad*)((byte*)ptr + 4));
-        SetGlossaryTranslator((ad*)((byte*)ptr + 4), glossaryTranslation);
+        InitGlossaryTranslatorRoot((GlossaryTranslatorRoot*)((byte*)ptr + 4));
+        SetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)ptr + 4), glossaryTranslation);
         *translator = ptr;
         return 0;
     }
 
-    internal unsafe static void iw(CInternalCustomControls* _this)
+    internal unsafe static void CustomControls_Destructor(CInternalCustomControls* _this)
     {
-        FreeCustomControlsRoot((k*)((byte*)_this + 4));
+        FreeCustomControlsRoot((CustomControlsRoot*)((byte*)_this + 4));
     }
 
-    internal unsafe static void jp(CInternalCustomEditor* _this)
+    internal unsafe static void CustomEditor_Destructor(CInternalCustomEditor* _this)
     {
-        FreeCustomEditorRoot((r*)((byte*)_this + 4));
+        FreeCustomEditorRoot((CustomEditorRoot*)((byte*)_this + 4));
     }
 
-    internal unsafe static void kg(CInternalExportWriter* _this)
+    internal unsafe static void ExportWriter_Destructor(CInternalExportWriter* _this)
     {
-        FreeExportWriterRoot((w*)((byte*)_this + 4));
+        FreeExportWriterRoot((ExportWriterRoot*)((byte*)_this + 4));
     }
 
-    internal unsafe static void lv(CInternalSegmenter* _this)
+    internal unsafe static void Segmenter_Destructor(CInternalSegmenter* _this)
     {
-        FreeSegmenterRoot((ag*)((byte*)_this + 4));
+        FreeSegmenterRoot((SegmenterRoot*)((byte*)_this + 4));
     }
 
-    internal unsafe static void me(CInternalSpellCheck* _this)
+    internal unsafe static void SpellCheck_Destructor(CInternalSpellCheck* _this)
     {
-        FreeSpellCheckRoot((aj*)((byte*)_this + 4));
+        FreeSpellCheckRoot((SpellCheckRoot*)((byte*)_this + 4));
     }
 
-    internal unsafe static void mq(CInternalStandardResourceInfo* _this)
+    internal unsafe static void StandardResourceInfo_Destructor(CInternalStandardResourceInfo* _this)
     {
-        FreeStandardResourceInfoRoot((am*)((byte*)_this + 4));
+        FreeStandardResourceInfoRoot((StandardResourceInfoRoot*)((byte*)_this + 4));
     }
 
     /// <summary>
     /// Copies source into a buffer of maxelements characters, cut to fit and always terminated.
     /// A null source gives an empty string.
     /// </summary>
-    internal unsafe static void ni(char* dest, string source, int maxelements)
+    internal unsafe static void CopyTerminatedString(char* dest, string source, int maxelements)
     {
         int num = 0;
         if (dest == null || maxelements <= 0)

@@ -66,7 +66,7 @@ internal partial class Module1
     {
         // The GCHandle slot sits 4 bytes into every native wrapper object; all the Get* calls
         // below use the same offset, so the native layout must keep it there.
-        int result = GetCustomControls((k*)((byte*)_this + 4)).Destroy();
+        int result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             CustomControls_DeletingDestructor(_this, 1u);
@@ -80,7 +80,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void* CustomControls_DeletingDestructor(CInternalCustomControls* _this, uint flags)
     {
-        iw(_this);
+        CustomControls_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -97,7 +97,7 @@ internal partial class Module1
         Rectangle size = new Rectangle(rect->left, rect->top, rect->right - rect->left, rect->bottom - rect->top);
         // Only exactly 1 counts as true; any other non-zero value maps to DLU-from-pixels.
         bool toPixels = bDLUToPixels == 1;
-        int result = GetCustomControls((k*)((byte*)_this + 4)).MapDialogRect(ref size, toPixels);
+        int result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).MapDialogRect(ref size, toPixels);
         // All four edges are written back, even if the add-in returns a failure code.
         rect->bottom = size.Bottom;
         rect->left = size.Left;
@@ -113,7 +113,7 @@ internal partial class Module1
     internal unsafe static int CustomControls_GetCtrlRect(CInternalCustomControls* _this, int inx, tagRECT* rc, int type, uint flags)
     {
         Rectangle currentRect = new Rectangle(rc->left, rc->top, rc->right - rc->left, rc->bottom - rc->top);
-        int num3 = GetCustomControls((k*)((byte*)_this + 4)).GetCtrlRect(inx, ref currentRect, (enmCtrlRectQueryType)type);
+        int num3 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetCtrlRect(inx, ref currentRect, (enmCtrlRectQueryType)type);
         // The frame thickness on each side is the gap between the form's outer desktop bounds and
         // its client area, with the client origin taken from pt_client_pos.
         Rectangle desktopBounds = GlobalGUIInfo.customEditor_Form.DesktopBounds;
@@ -165,21 +165,21 @@ internal partial class Module1
     {
         uint result = 0u;
         enmCtrlEditFlags dataLength = enmCtrlEditFlags.ected_Default;
-        result = (uint)GetCustomControls((k*)((byte*)_this + 4)).GetEditFlags(inx, ref dataLength);
+        result = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetEditFlags(inx, ref dataLength);
         *(int*)caps = (int)dataLength;
         return (int)result;
     }
 
     internal unsafe static int CustomControls_UpdateCtrl(CInternalCustomControls* _this, int inx, uint flags)
     {
-        return GetCustomControls((k*)((byte*)_this + 4)).UpdateCtrl(inx, (int)flags);
+        return GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).UpdateCtrl(inx, (int)flags);
     }
 
     internal unsafe static int CustomControls_GetInfoData(CInternalCustomControls* _this, PAISTRUCT_CCINFO* info)
     {
         CPAICCInfo cPAICCInfo = new CPAICCInfo();
         cPAICCInfo.Attach(new IntPtr(info));
-        return GetCustomControls((k*)((byte*)_this + 4)).GetInfoData(ref cPAICCInfo);
+        return GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetInfoData(ref cPAICCInfo);
     }
 
     /// <summary>
@@ -193,14 +193,14 @@ internal partial class Module1
         bool redraw = (byte)num != 0;
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        rslt = (uint)GetCustomControls((k*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
+        rslt = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
         *bRedraw = (redraw ? 1 : 0);
         return (int)rslt;
     }
 
     internal unsafe static int CustomControls_UpdateVisibility(CInternalCustomControls* _this)
     {
-        return GetCustomControls((k*)((byte*)_this + 4)).UpdateVisibility();
+        return GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).UpdateVisibility();
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ internal partial class Module1
         lPar = new IntPtr(lp);
         // The add-in takes lParam before wParam, so the order here is the reverse of the native
         // argument order.
-        uint rslt = (uint)GetCustomControls((k*)((byte*)_this + 4)).OnWindowMessage((int)ui, lPar, wPar, ref cancel);
+        uint rslt = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnWindowMessage((int)ui, lPar, wPar, ref cancel);
         num = (cancel ? 1 : 0);
         *bCancel = num;
         num2 = 0;
@@ -231,7 +231,7 @@ internal partial class Module1
         int num = 0;
         int num2 = 0;
         bool rightToLeft = false;
-        num2 = GetCustomControls((k*)((byte*)_this + 4)).IsRightToLeft(inx, ref rightToLeft);
+        num2 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).IsRightToLeft(inx, ref rightToLeft);
         num = (rightToLeft ? 1 : 0);
         *bRTL = num;
         return num2;
@@ -241,7 +241,7 @@ internal partial class Module1
     {
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        return GetCustomControls((k*)((byte*)_this + 4)).OnTextInput(cPAITokenSelection, new string(text));
+        return GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnTextInput(cPAITokenSelection, new string(text));
     }
 
     /// <summary>
@@ -253,7 +253,7 @@ internal partial class Module1
         int num = 0;
         int num2 = 0;
         bool rslt = false;
-        num2 = GetCustomControls((k*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
+        num2 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
         num = (rslt ? 1 : 0);
         *bDisplay = num;
         return num2;
@@ -264,7 +264,7 @@ internal partial class Module1
     /// This assumes a 32-bit process. The target is filled in later by SetCustomControls.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static k* InitCustomControlsRoot(k* _this)
+    internal unsafe static CustomControlsRoot* InitCustomControlsRoot(CustomControlsRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -276,7 +276,7 @@ internal partial class Module1
     /// cast instead of reaching a freed handle.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static void FreeCustomControlsRoot(k* _this)
+    internal unsafe static void FreeCustomControlsRoot(CustomControlsRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -288,7 +288,7 @@ internal partial class Module1
     /// Returns the object stored by SetCustomControls. Before that call the handle target is still
     /// null.
     /// </summary>
-    internal unsafe static IPAINetCustomControls GetCustomControls(k* _this)
+    internal unsafe static IPAINetCustomControls GetCustomControls(CustomControlsRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetCustomControls)gCHandle.Target;
@@ -300,7 +300,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomEditor_Destroy(CInternalCustomEditor* _this)
     {
-        int result = GetCustomEditor((r*)((byte*)_this + 4)).Destroy();
+        int result = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             CustomEditor_DeletingDestructor(_this, 1u);
@@ -310,7 +310,7 @@ internal partial class Module1
 
     internal unsafe static void* CustomEditor_DeletingDestructor(CInternalCustomEditor* _this, uint flags)
     {
-        jp(_this);
+        CustomEditor_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -322,7 +322,7 @@ internal partial class Module1
     {
         CPAICEInfo cPAICEInfo = new CPAICEInfo();
         cPAICEInfo.Attach(new IntPtr(ceinfo));
-        return GetCustomEditor((r*)((byte*)_this + 4)).GetInfoData(ref cPAICEInfo);
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).GetInfoData(ref cPAICEInfo);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ internal partial class Module1
     internal unsafe static int CustomEditor_GetSize(CInternalCustomEditor* _this, tagSIZE* size)
     {
         int result = 0;
-        Size size2 = GetCustomEditor((r*)((byte*)_this + 4)).GetSize();
+        Size size2 = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).GetSize();
         *(int*)size = size2.Width;
         *(int*)((byte*)size + 4) = size2.Height;
         return result;
@@ -340,7 +340,7 @@ internal partial class Module1
 
     internal unsafe static int CustomEditor_Paint(CInternalCustomEditor* _this, HDC__* dc)
     {
-        return GetCustomEditor((r*)((byte*)_this + 4)).Paint(dc);
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).Paint(dc);
     }
 
     /// <summary>
@@ -355,7 +355,7 @@ internal partial class Module1
         bool cancel = false;
         wPar = new IntPtr(wpar);
         lPar = new IntPtr(lpar);
-        uint rslt = (uint)GetCustomEditor((r*)((byte*)_this + 4)).OnWindowMessage((int)msg, lPar, wPar, ref cancel);
+        uint rslt = (uint)GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnWindowMessage((int)msg, lPar, wPar, ref cancel);
         num = (cancel ? 1 : 0);
         *bCancel = num;
         num2 = 0;
@@ -369,7 +369,7 @@ internal partial class Module1
         bool redraw = (byte)num != 0;
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        rslt = (uint)GetCustomEditor((r*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
+        rslt = (uint)GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
         *bRedraw = (redraw ? 1 : 0);
         return (int)rslt;
     }
@@ -380,19 +380,19 @@ internal partial class Module1
     internal unsafe static int CustomEditor_OnSize(CInternalCustomEditor* _this, tagSIZE* size)
     {
         Size size2 = new Size(*(int*)size, *(int*)((byte*)size + 4));
-        return GetCustomEditor((r*)((byte*)_this + 4)).OnSize(size2);
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSize(size2);
     }
 
     internal unsafe static int CustomEditor_UpdateCtrl(CInternalCustomEditor* _this, int inx, uint flags)
     {
-        return GetCustomEditor((r*)((byte*)_this + 4)).UpdateCtrl(inx, (int)flags);
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).UpdateCtrl(inx, (int)flags);
     }
 
     internal unsafe static int CustomEditor_OnTextInput(CInternalCustomEditor* _this, IPAITokenSelection* toksel, char* text)
     {
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        return GetCustomEditor((r*)((byte*)_this + 4)).OnTextInput(cPAITokenSelection, new string(text));
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnTextInput(cPAITokenSelection, new string(text));
     }
 
     /// <summary>
@@ -404,7 +404,7 @@ internal partial class Module1
         int num = 0;
         int num2 = 0;
         bool rslt = true;
-        num2 = GetCustomEditor((r*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
+        num2 = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
         num = (rslt ? 1 : 0);
         *bDisplay = num;
         return num2;
@@ -415,7 +415,7 @@ internal partial class Module1
     /// SetCustomEditor runs.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static r* InitCustomEditorRoot(r* _this)
+    internal unsafe static CustomEditorRoot* InitCustomEditorRoot(CustomEditorRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -423,7 +423,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeCustomEditorRoot(r* _this)
+    internal unsafe static void FreeCustomEditorRoot(CustomEditorRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -431,7 +431,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetCustomEditor GetCustomEditor(r* _this)
+    internal unsafe static IPAINetCustomEditor GetCustomEditor(CustomEditorRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetCustomEditor)gCHandle.Target;
@@ -443,7 +443,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int ExportWriter_Open(CInternalExportWriter* _this, char* filename)
     {
-        GetExportWriter((w*)((byte*)_this + 4)).Open(new string(filename));
+        GetExportWriter((ExportWriterRoot*)((byte*)_this + 4)).Open(new string(filename));
         return 0;
     }
 
@@ -460,13 +460,13 @@ internal partial class Module1
         cPAIStringList.Attach(new IntPtr(stringlist));
         cPAIExportOptions = new CPAIExportOptions();
         cPAIExportOptions.Attach(new IntPtr(exportoptions));
-        GetExportWriter((w*)((byte*)_this + 4)).Write(new string(filename), cPAIStringList, cPAIExportOptions);
+        GetExportWriter((ExportWriterRoot*)((byte*)_this + 4)).Write(new string(filename), cPAIStringList, cPAIExportOptions);
         return 0;
     }
 
     internal unsafe static int ExportWriter_Close(CInternalExportWriter* _this, char* filename)
     {
-        GetExportWriter((w*)((byte*)_this + 4)).Close(new string(filename));
+        GetExportWriter((ExportWriterRoot*)((byte*)_this + 4)).Close(new string(filename));
         return 0;
     }
 
@@ -476,7 +476,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int ExportWriter_Destroy(CInternalExportWriter* _this)
     {
-        GetExportWriter((w*)((byte*)_this + 4)).Destroy();
+        GetExportWriter((ExportWriterRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             ExportWriter_DeletingDestructor(_this, 1u);
@@ -486,7 +486,7 @@ internal partial class Module1
 
     internal unsafe static void* ExportWriter_DeletingDestructor(CInternalExportWriter* _this, uint flags)
     {
-        kg(_this);
+        ExportWriter_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -498,7 +498,7 @@ internal partial class Module1
     /// Same 32-bit handle-slot scheme as the other roots; the target is set by SetExportWriter.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static w* InitExportWriterRoot(w* _this)
+    internal unsafe static ExportWriterRoot* InitExportWriterRoot(ExportWriterRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -506,7 +506,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeExportWriterRoot(w* _this)
+    internal unsafe static void FreeExportWriterRoot(ExportWriterRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -514,7 +514,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetExportWriter GetExportWriter(w* _this)
+    internal unsafe static IPAINetExportWriter GetExportWriter(ExportWriterRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetExportWriter)gCHandle.Target;
@@ -524,43 +524,43 @@ internal partial class Module1
     {
         CPAIProject cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        return (int)GetExtProject((z*)((byte*)_this + 4)).Connect(cPAIProject);
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).Connect(cPAIProject);
     }
 
     internal unsafe static int ExtProject_GetInfo(CInternalExtProject* _this, PAISTRUCT_EXTPROJECT* data)
     {
         CPAIExtProject cPAIExtProject = new CPAIExtProject();
         cPAIExtProject.Attach(new IntPtr(data));
-        return (int)GetExtProject((z*)((byte*)_this + 4)).GetInfo(cPAIExtProject);
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).GetInfo(cPAIExtProject);
     }
 
     internal unsafe static int ExtProject_OpenFiles(CInternalExtProject* _this, char* fileid, int checkout, char* targetfolder, int cookie)
     {
         // A non-zero checkout becomes true; the cookie is passed on unchanged so the add-in can
         // match later calls.
-        return (int)GetExtProject((z*)((byte*)_this + 4)).OpenFiles(new string(fileid), (byte)((checkout != 0) ? 1 : 0) != 0, new string(targetfolder), cookie);
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).OpenFiles(new string(fileid), (byte)((checkout != 0) ? 1 : 0) != 0, new string(targetfolder), cookie);
     }
 
     internal unsafe static int ExtProject_Close(CInternalExtProject* _this)
     {
-        return (int)GetExtProject((z*)((byte*)_this + 4)).Close();
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).Close();
     }
 
     internal unsafe static int ExtProject_StoreFiles(CInternalExtProject* _this, char* fileid, int checkin, char* folder, int cookie)
     {
-        return (int)GetExtProject((z*)((byte*)_this + 4)).StoreFiles(new string(fileid), (byte)((checkin != 0) ? 1 : 0) != 0, new string(folder), cookie);
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).StoreFiles(new string(fileid), (byte)((checkin != 0) ? 1 : 0) != 0, new string(folder), cookie);
     }
 
     internal unsafe static int ExtProject_CheckInFile(CInternalExtProject* _this, char* fileid)
     {
-        return (int)GetExtProject((z*)((byte*)_this + 4)).CheckInFile(new string(fileid));
+        return (int)GetExtProject((ExtProjectRoot*)((byte*)_this + 4)).CheckInFile(new string(fileid));
     }
 
     /// <summary>
     /// Same 32-bit handle-slot scheme; the target is set by SetExtProject.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static z* InitExtProjectRoot(z* _this)
+    internal unsafe static ExtProjectRoot* InitExtProjectRoot(ExtProjectRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -568,7 +568,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeExtProjectRoot(z* _this)
+    internal unsafe static void FreeExtProjectRoot(ExtProjectRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -576,7 +576,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetExtProject GetExtProject(z* _this)
+    internal unsafe static IPAINetExtProject GetExtProject(ExtProjectRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetExtProject)gCHandle.Target;
@@ -588,7 +588,7 @@ internal partial class Module1
     internal unsafe static int GlossaryTranslator_Initialize(CInternalGlossaryTranslator* _this)
     {
         int result = 0;
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).Initialize();
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Initialize();
         result = num;
         return result;
     }
@@ -596,7 +596,7 @@ internal partial class Module1
     internal unsafe static int GlossaryTranslator_Destroy(CInternalGlossaryTranslator* _this)
     {
         int result = 0;
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).Destroy();
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Destroy();
         result = num;
         return result;
     }
@@ -613,7 +613,7 @@ internal partial class Module1
         // The native FILETIME is read as one 64-bit count of 100 ns ticks since 1601 UTC. The
         // DateTime therefore has kind Utc.
         long num = *(long*)timestamp;
-        int num2 = GetGlossaryTranslator((ad*)((byte*)_this + 4)).GetIndexState(DateTime.FromFileTimeUtc(num), cPAIGlossary, cPAIProject);
+        int num2 = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).GetIndexState(DateTime.FromFileTimeUtc(num), cPAIGlossary, cPAIProject);
         return num2;
     }
 
@@ -626,7 +626,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).CreateGlossaryIndex(cPAIGlossary, cPAIProject);
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CreateGlossaryIndex(cPAIGlossary, cPAIProject);
         return num;
     }
 
@@ -635,7 +635,7 @@ internal partial class Module1
         CPAIProject cPAIProject = null;
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        return GetGlossaryTranslator((ad*)((byte*)_this + 4)).CreateProjectIndex(new string(csvpath), cPAIProject);
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CreateProjectIndex(new string(csvpath), cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_CloseGlossary(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project)
@@ -647,7 +647,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).CloseGlossary(cPAIGlossary, cPAIProject);
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CloseGlossary(cPAIGlossary, cPAIProject);
         return num;
     }
 
@@ -664,7 +664,7 @@ internal partial class Module1
         cPAIProject.Attach(new IntPtr(project));
         cPAITranslations = new CPAITranslations();
         cPAITranslations.Attach(new IntPtr(trans));
-        int result = GetGlossaryTranslator((ad*)((byte*)_this + 4)).TranslateFromGlossary(cPAIGlossary, cPAIProject, new string(str), minmatch, cPAITranslations);
+        int result = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromGlossary(cPAIGlossary, cPAIProject, new string(str), minmatch, cPAITranslations);
         return result;
     }
 
@@ -677,7 +677,7 @@ internal partial class Module1
         cPAIProject.Attach(new IntPtr(project));
         cPAITranslations = new CPAITranslations();
         cPAITranslations.Attach(new IntPtr(trans));
-        int result = GetGlossaryTranslator((ad*)((byte*)_this + 4)).TranslateFromProject(cPAIProject, new string(str), minmatch, cPAITranslations);
+        int result = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromProject(cPAIProject, new string(str), minmatch, cPAITranslations);
         return result;
     }
 
@@ -690,7 +690,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).OnAddGlossary(cPAIGlossary, cPAIProject);
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnAddGlossary(cPAIGlossary, cPAIProject);
         return num;
     }
 
@@ -703,14 +703,14 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).OnRemoveGlossary(cPAIGlossary, cPAIProject);
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnRemoveGlossary(cPAIGlossary, cPAIProject);
         return num;
     }
 
     internal unsafe static int GlossaryTranslator_OnManageGlossaries(CInternalGlossaryTranslator* _this)
     {
         int result = 0;
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).OnManageGlossaries();
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnManageGlossaries();
         result = num;
         return result;
     }
@@ -724,7 +724,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((ad*)((byte*)_this + 4)).StoreTranslation(cPAIGlossary, cPAIProject, new string(srcstr), new string(trnstr), lang1, lang2, cat);
+        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).StoreTranslation(cPAIGlossary, cPAIProject, new string(srcstr), new string(trnstr), lang1, lang2, cat);
         return num;
     }
 
@@ -733,7 +733,7 @@ internal partial class Module1
     /// too; the target is set by SetGlossaryTranslator.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static ad* InitGlossaryTranslatorRoot(ad* _this)
+    internal unsafe static GlossaryTranslatorRoot* InitGlossaryTranslatorRoot(GlossaryTranslatorRoot* _this)
     {
         IntPtr num = (IntPtr)GCHandle.Alloc(null);
         *(IntPtr*)_this = num;
@@ -741,7 +741,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeGlossaryTranslatorRoot(ad* _this)
+    internal unsafe static void FreeGlossaryTranslatorRoot(GlossaryTranslatorRoot* _this)
     {
         IntPtr num = *(IntPtr*)_this;
         GCHandle gCHandle = (GCHandle)num;
@@ -749,7 +749,7 @@ internal partial class Module1
         *(IntPtr*)_this = IntPtr.Zero;
     }
 
-    internal unsafe static IPAINetGlossaryTranslator GetGlossaryTranslator(ad* _this)
+    internal unsafe static IPAINetGlossaryTranslator GetGlossaryTranslator(GlossaryTranslatorRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
         return (IPAINetGlossaryTranslator)gCHandle.Target;
@@ -775,13 +775,13 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSegmenter((ag*)((byte*)_this + 4)).MakeSegments(cPAIToken, (enmParsingTypes)action, cPAITokenSegments);
+        int num = (int)GetSegmenter((SegmenterRoot*)((byte*)_this + 4)).MakeSegments(cPAIToken, (enmParsingTypes)action, cPAITokenSegments);
         return num;
     }
 
     internal unsafe static int Segmenter_Destroy(CInternalSegmenter* _this)
     {
-        int result = (int)GetSegmenter((ag*)((byte*)_this + 4)).Destroy();
+        int result = (int)GetSegmenter((SegmenterRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             Segmenter_DeletingDestructor(_this, 1u);
@@ -791,7 +791,7 @@ internal partial class Module1
 
     internal unsafe static void* Segmenter_DeletingDestructor(CInternalSegmenter* _this, uint flags)
     {
-        lv(_this);
+        Segmenter_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -803,7 +803,7 @@ internal partial class Module1
     /// Same 32-bit handle-slot scheme; the target is set by SetSegmenter.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static ag* InitSegmenterRoot(ag* _this)
+    internal unsafe static SegmenterRoot* InitSegmenterRoot(SegmenterRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -811,7 +811,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeSegmenterRoot(ag* _this)
+    internal unsafe static void FreeSegmenterRoot(SegmenterRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -819,7 +819,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetSegmenter GetSegmenter(ag* _this)
+    internal unsafe static IPAINetSegmenter GetSegmenter(SegmenterRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetSegmenter)gCHandle.Target;
@@ -828,7 +828,7 @@ internal partial class Module1
     internal unsafe static int SpellCheck_SetLanguage(CInternalSpellCheck* _this, ushort langid, uint codepage)
     {
         // The 16-bit language id is widened to int; the code page passes through unchanged.
-        return (int)GetSpellCheck((aj*)((byte*)_this + 4)).SetLanguage((int)langid, codepage);
+        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).SetLanguage((int)langid, codepage);
     }
 
     /// <summary>
@@ -844,7 +844,7 @@ internal partial class Module1
         {
             array[num] = new string(paths[num]);
         }
-        return (int)GetSpellCheck((aj*)((byte*)_this + 4)).SetCustomDictionaries(array);
+        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).SetCustomDictionaries(array);
     }
 
     /// <summary>
@@ -860,7 +860,7 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSpellCheck((aj*)((byte*)_this + 4)).CheckSpelling(new string(word), flags, cPAISpellCheckResult);
+        int num = (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckSpelling(new string(word), flags, cPAISpellCheckResult);
         return num;
     }
 
@@ -873,13 +873,13 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSpellCheck((aj*)((byte*)_this + 4)).CheckWithDialog(new string(text), cPAISpellCheckResult);
+        int num = (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckWithDialog(new string(text), cPAISpellCheckResult);
         return num;
     }
 
     internal unsafe static int SpellCheck_Destroy(CInternalSpellCheck* _this)
     {
-        int result = (int)GetSpellCheck((aj*)((byte*)_this + 4)).Destroy();
+        int result = (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             SpellCheck_DeletingDestructor(_this, 1u);
@@ -889,7 +889,7 @@ internal partial class Module1
 
     internal unsafe static void* SpellCheck_DeletingDestructor(CInternalSpellCheck* _this, uint flags)
     {
-        me(_this);
+        SpellCheck_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -901,7 +901,7 @@ internal partial class Module1
     /// Same 32-bit handle-slot scheme; the target is set by SetSpellCheck.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static aj* InitSpellCheckRoot(aj* _this)
+    internal unsafe static SpellCheckRoot* InitSpellCheckRoot(SpellCheckRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -909,7 +909,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeSpellCheckRoot(aj* _this)
+    internal unsafe static void FreeSpellCheckRoot(SpellCheckRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -917,7 +917,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetSpellCheck GetSpellCheck(aj* _this)
+    internal unsafe static IPAINetSpellCheck GetSpellCheck(SpellCheckRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetSpellCheck)gCHandle.Target;
@@ -929,7 +929,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int StandardResourceInfo_GetType(CInternalStandardResourceInfo* _this, int* type)
     {
-        *type = GetStandardResourceInfo((am*)((byte*)_this + 4)).GetType();
+        *type = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetType();
         return 0;
     }
 
@@ -942,7 +942,7 @@ internal partial class Module1
         string text = null;
         text = null;
         bool temporaryFile = default(bool);
-        int data = GetStandardResourceInfo((am*)((byte*)_this + 4)).GetData(ref text, ref temporaryFile);
+        int data = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetData(ref text, ref temporaryFile);
         CopyStringToBuffer(text, filepath, 256);
         *bTemporary = (temporaryFile ? 1 : 0);
         return data;
@@ -960,7 +960,7 @@ internal partial class Module1
         int row = -1;
         int startCol = -1;
         int endCol = -1;
-        int textPosition = GetStandardResourceInfo((am*)((byte*)_this + 4)).GetTokenTextPosition(cPAIToken, ref row, ref startCol, ref endCol);
+        int textPosition = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetTokenTextPosition(cPAIToken, ref row, ref startCol, ref endCol);
         if (textPosition == 0)
         {
             *line = row;
@@ -972,7 +972,7 @@ internal partial class Module1
 
     internal unsafe static int StandardResourceInfo_Destroy(CInternalStandardResourceInfo* _this)
     {
-        int result = GetStandardResourceInfo((am*)((byte*)_this + 4)).Destroy();
+        int result = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).Destroy();
         if (_this != null)
         {
             StandardResourceInfo_DeletingDestructor(_this, 1u);
@@ -982,7 +982,7 @@ internal partial class Module1
 
     internal unsafe static void* StandardResourceInfo_DeletingDestructor(CInternalStandardResourceInfo* _this, uint flags)
     {
-        mq(_this);
+        StandardResourceInfo_Destructor(_this);
         if ((flags & 1u) != 0)
         {
             delete(_this);
@@ -994,7 +994,7 @@ internal partial class Module1
     /// Same 32-bit handle-slot scheme; the target is set by SetStandardResourceInfo.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static am* InitStandardResourceInfoRoot(am* _this)
+    internal unsafe static StandardResourceInfoRoot* InitStandardResourceInfoRoot(StandardResourceInfoRoot* _this)
     {
         int num = (int)(IntPtr)GCHandle.Alloc(null);
         *(int*)_this = num;
@@ -1002,7 +1002,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeStandardResourceInfoRoot(am* _this)
+    internal unsafe static void FreeStandardResourceInfoRoot(StandardResourceInfoRoot* _this)
     {
         int num = *(int*)_this;
         GCHandle gCHandle = (GCHandle)new IntPtr(num);
@@ -1010,7 +1010,7 @@ internal partial class Module1
         *(int*)_this = 0;
     }
 
-    internal unsafe static IPAINetStandardResourceInfo GetStandardResourceInfo(am* _this)
+    internal unsafe static IPAINetStandardResourceInfo GetStandardResourceInfo(StandardResourceInfoRoot* _this)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         return (IPAINetStandardResourceInfo)gCHandle.Target;
@@ -2196,7 +2196,7 @@ internal partial class Module1
     /// every Set* below.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static k* SetCustomControls(k* _this, IPAINetCustomControls value)
+    internal unsafe static CustomControlsRoot* SetCustomControls(CustomControlsRoot* _this, IPAINetCustomControls value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2204,7 +2204,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static r* SetCustomEditor(r* _this, IPAINetCustomEditor value)
+    internal unsafe static CustomEditorRoot* SetCustomEditor(CustomEditorRoot* _this, IPAINetCustomEditor value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2212,7 +2212,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static z* SetExtProject(z* _this, IPAINetExtProject value)
+    internal unsafe static ExtProjectRoot* SetExtProject(ExtProjectRoot* _this, IPAINetExtProject value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2220,7 +2220,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static aj* SetSpellCheck(aj* _this, IPAINetSpellCheck value)
+    internal unsafe static SpellCheckRoot* SetSpellCheck(SpellCheckRoot* _this, IPAINetSpellCheck value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2228,7 +2228,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static w* SetExportWriter(w* _this, IPAINetExportWriter value)
+    internal unsafe static ExportWriterRoot* SetExportWriter(ExportWriterRoot* _this, IPAINetExportWriter value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2236,7 +2236,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ag* SetSegmenter(ag* _this, IPAINetSegmenter value)
+    internal unsafe static SegmenterRoot* SetSegmenter(SegmenterRoot* _this, IPAINetSegmenter value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2244,7 +2244,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static am* SetStandardResourceInfo(am* _this, IPAINetStandardResourceInfo value)
+    internal unsafe static StandardResourceInfoRoot* SetStandardResourceInfo(StandardResourceInfoRoot* _this, IPAINetStandardResourceInfo value)
     {
         GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
         gCHandle.Target = value;
@@ -2252,7 +2252,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ad* SetGlossaryTranslator(ad* _this, IPAINetGlossaryTranslator value)
+    internal unsafe static GlossaryTranslatorRoot* SetGlossaryTranslator(GlossaryTranslatorRoot* _this, IPAINetGlossaryTranslator value)
     {
         GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
         gCHandle.Target = value;
@@ -2346,7 +2346,7 @@ internal partial class Module1
 
     internal unsafe static void CopyStringToBuffer(string source, char* dest, int maxelements)
     {
-        ni(dest, source, maxelements);
+        CopyTerminatedString(dest, source, maxelements);
     }
 
     /// <summary>
