@@ -27,9 +27,9 @@ internal unsafe partial class Module1
 
         uint* word = *(uint**)_This + *(int*)((byte*)_This + 32);
         int bit = *(int*)((byte*)_This + 36);
-        ulong v = ((ulong)value & ((1UL << (int)nbits) - 1)) << bit;
-        word[0] |= (uint)v;
-        word[1] |= (uint)(v >> 32);
+        ulong shifted = ((ulong)value & ((1UL << (int)nbits) - 1)) << bit;
+        word[0] |= (uint)shifted;
+        word[1] |= (uint)(shifted >> 32);
         bit = bit + (int)nbits;
         if (bit >= 32)
         {
@@ -48,7 +48,7 @@ internal unsafe partial class Module1
     {
         uint* word = *(uint**)_This + *(int*)((byte*)_This + 44);
         int bit = *(int*)((byte*)_This + 48);
-        ulong v = (((ulong)word[1] << 32) | word[0]) >> bit;
+        ulong window = (((ulong)word[1] << 32) | word[0]) >> bit;
         bit = bit + (int)nbits;
         if (bit >= 32)
         {
@@ -58,7 +58,7 @@ internal unsafe partial class Module1
 
         *(int*)((byte*)_This + 48) = bit;
         *(int*)((byte*)_This + 60) = (*(int*)((byte*)_This + 60) - (int)nbits);
-        return (uint)(v & ((1UL << (int)nbits) - 1));
+        return (uint)(window & ((1UL << (int)nbits) - 1));
     }
 
     internal static CompressedIndexTGramStruct* GetIndexArrayItem(CompressedIndex* _This, int pos)
@@ -114,13 +114,13 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int TGramCompare(TGramStruct* t1, TGramStruct* t2)
     {
-        int value = CompareTriGram(*(char**)t1, *(char**)t2);
-        if (value == 0)
+        int order = CompareTriGram(*(char**)t1, *(char**)t2);
+        if (order == 0)
         {
-            value = *(int*)((byte*)t1 + 8) - *(int*)((byte*)t2 + 8);
+            order = *(int*)((byte*)t1 + 8) - *(int*)((byte*)t2 + 8);
         }
 
-        return value;
+        return order;
     }
 
     /// <summary>
@@ -353,9 +353,9 @@ internal unsafe partial class Module1
             return false;
         }
 
-        bool value = file.WriteInt32Array(*(uint**)_This, *(int*)((byte*)_This + 32) + ((*(int*)((byte*)_This + 36) > 0) ? 1 : 0));
+        bool succeeded = file.WriteInt32Array(*(uint**)_This, *(int*)((byte*)_This + 32) + ((*(int*)((byte*)_This + 36) > 0) ? 1 : 0));
         file.Close();
-        return value;
+        return succeeded;
     }
 
     /// <summary>
@@ -375,10 +375,10 @@ internal unsafe partial class Module1
         *(int*)((byte*)_This + 12) = size / 4 + 2;
         *(int*)((byte*)_This + 32) = size / 4;
         *(int*)((byte*)_This + 36) = 0;
-        bool value = file.ReadInt32Array(*(uint**)_This);
+        bool succeeded = file.ReadInt32Array(*(uint**)_This);
         file.Close();
         ResetCompressedIndexState(_This);
-        return value;
+        return succeeded;
     }
 
     internal static bool writeCompressedTGramStruct(CompressedIndex* _This, string indexpath)
@@ -389,9 +389,9 @@ internal unsafe partial class Module1
             return false;
         }
 
-        bool value = file.WriteStructArray(GetIndexArrayItem(_This, 0), GetCompressedIndexCount(_This));
+        bool succeeded = file.WriteStructArray(GetIndexArrayItem(_This, 0), GetCompressedIndexCount(_This));
         file.Close();
-        return value;
+        return succeeded;
     }
 
     internal static bool readCompressedTGramStruct(CompressedIndex* _This, string indexpath)
@@ -406,9 +406,9 @@ internal unsafe partial class Module1
         delete(*(void**)((byte*)_This + 80));
         *(void**)((byte*)_This + 80) = AllocateArray((uint)(count + 1) * 16);
         *(int*)((byte*)_This + 20) = count;
-        bool value = file.ReadStructArray(GetIndexArrayItem(_This, 0));
+        bool succeeded = file.ReadStructArray(GetIndexArrayItem(_This, 0));
         file.Close();
-        return value;
+        return succeeded;
     }
 
     /// <summary>
@@ -425,9 +425,9 @@ internal unsafe partial class Module1
         *(int*)_This = file.GetSize() / 4;
         delete(*values);
         *values = (uint*)AllocateArray((uint)file.GetSize() + 4);
-        bool value = file.ReadInt32Array(*values);
+        bool succeeded = file.ReadInt32Array(*values);
         file.Close();
-        return value;
+        return succeeded;
     }
 
     internal static bool writeDocumentIndexInt32ToFile(DocumentIndex* _This, string indexpath, uint* values, int count)
@@ -438,9 +438,9 @@ internal unsafe partial class Module1
             return false;
         }
 
-        bool value = file.WriteInt32Array(values, count);
+        bool succeeded = file.WriteInt32Array(values, count);
         file.Close();
-        return value;
+        return succeeded;
     }
 
     /// <summary>
@@ -457,9 +457,9 @@ internal unsafe partial class Module1
         int size = (file.GetSize() > *(int*)_This * 4) ? file.GetSize() : *(int*)_This * 4;
         delete(*(void**)((byte*)_This + 8));
         *(void**)((byte*)_This + 8) = AllocateArray((uint)size + 4);
-        bool value = file.ReadDoubleArray(*(float**)((byte*)_This + 8));
+        bool succeeded = file.ReadDoubleArray(*(float**)((byte*)_This + 8));
         file.Close();
-        return value;
+        return succeeded;
     }
 
     internal static bool writeDocumentIndexWeightsToFile(DocumentIndex* _This, string indexpath)
@@ -470,9 +470,9 @@ internal unsafe partial class Module1
             return false;
         }
 
-        bool value = file.WriteDoubleArray(*(float**)((byte*)_This + 8), *(int*)_This);
+        bool succeeded = file.WriteDoubleArray(*(float**)((byte*)_This + 8), *(int*)_This);
         file.Close();
-        return value;
+        return succeeded;
     }
 
     /// <summary>
@@ -589,14 +589,14 @@ internal unsafe partial class Module1
             InsertBestMatch(&bestmatches, *(float*)(pairs + d * 8) / (norm * (*(float**)((byte*)_This + 8))[d]), d);
         }
 
-        List<int> list = new List<int>();
+        List<int> positions = new List<int>();
         for (int i = 0; i < GetBestMatchCount(&bestmatches); i++)
         {
-            list.Add(*(int*)((byte*)GetBestMatch(&bestmatches, i) + 4) - 1);
+            positions.Add(*(int*)((byte*)GetBestMatch(&bestmatches, i) + 4) - 1);
         }
 
         DisposeBestMatches(&bestmatches);
-        return list;
+        return positions;
     }
 
     internal static List<int> GetMatchingResult(TranslationMemory* _This, string query, bool bConcordance)

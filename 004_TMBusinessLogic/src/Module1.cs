@@ -94,16 +94,12 @@ internal unsafe partial class Module1
 
     internal static int GetDocumentIndexCount(DocumentIndex* _This)
     {
-        int value = default;
-        value = *(int*)_This;
-        return value;
+        return *(int*)_This;
     }
 
     internal static int GetTGramContainerCount(TGramContainer* _This)
     {
-        int value = default;
-        value = *(int*)_This;
-        return value;
+        return *(int*)_This;
     }
 
     /// <summary>
@@ -152,12 +148,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int FloorLog2(uint val)
     {
-        int value = default;
-        value = 0;
+        int topBit = default;
+        topBit = 0;
         if ((val & 4294901760U) != 0)
         {
             val = (val & 4294901760U);
-            value = (value + 16);
+            topBit = (topBit + 16);
         }
         else
         {
@@ -167,7 +163,7 @@ internal unsafe partial class Module1
         if ((val & 4278255360U) != 0)
         {
             val = (val & 4278255360U);
-            value = (value + 8);
+            topBit = (topBit + 8);
         }
         else
         {
@@ -177,7 +173,7 @@ internal unsafe partial class Module1
         if ((val & 4042322160U) != 0)
         {
             val = (val & 4042322160U);
-            value = (value + 4);
+            topBit = (topBit + 4);
         }
         else
         {
@@ -187,7 +183,7 @@ internal unsafe partial class Module1
         if ((val & 3435973836U) != 0)
         {
             val = (val & 3435973836U);
-            value = (value + 2);
+            topBit = (topBit + 2);
         }
         else
         {
@@ -196,10 +192,10 @@ internal unsafe partial class Module1
 
         if ((val & 2863311530U) != 0)
         {
-            value = (value + 1);
+            topBit = (topBit + 1);
         }
 
-        return value;
+        return topBit;
     }
 
     /// <summary>
@@ -248,29 +244,17 @@ internal unsafe partial class Module1
 
     internal static int CompareCompressedTGrams(CompressedIndexTGramStruct* t1, CompressedIndexTGramStruct* t2)
     {
-        int value = default;
-        {
-            value = CompareTriGram((char*)t1, (char*)t2);
-            return value;
-        }
+        return CompareTriGram((char*)t1, (char*)t2);
     }
 
     internal static int CompareTGramToCompressed(TGramStruct* t1, CompressedIndexTGramStruct* t2)
     {
-        int value = default;
-        {
-            value = CompareTriGram(*(char**)t1, (char*)t2);
-            return value;
-        }
+        return CompareTriGram(*(char**)t1, (char*)t2);
     }
 
     internal static int CompareCompressedToTGram(CompressedIndexTGramStruct* t1, TGramStruct* t2)
     {
-        int value = default;
-        {
-            value = CompareTriGram((char*)t1, *(char**)t2);
-            return value;
-        }
+        return CompareTriGram((char*)t1, *(char**)t2);
     }
 
     /// <summary>
@@ -280,7 +264,6 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int CalcS_Max(int* offsets, int n)
     {
-        int value = default;
         int s_max = default;
         int offset_sum = default;
         int i = default;
@@ -294,8 +277,7 @@ internal unsafe partial class Module1
                 s_max = (FloorLog2((uint)(offsets[i])) > s_max) ? FloorLog2((uint)(offsets[i])) : s_max;
             }
 
-            value = s_max;
-            return value;
+            return s_max;
         }
     }
 
@@ -372,9 +354,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int CompareTGramPointers(void* p1, void* p2)
     {
-        int value = default;
-        value = CompareTGramToCompressed((TGramStruct*)p1, (CompressedIndexTGramStruct*)p2);
-        return value;
+        return CompareTGramToCompressed((TGramStruct*)p1, (CompressedIndexTGramStruct*)p2);
     }
 
     /// <summary>
@@ -384,15 +364,13 @@ internal unsafe partial class Module1
     /// </summary>
     internal static uint ComputeBitWidth(CompressedIndex* _This)
     {
-        uint value = default;
         {
             if (*(int*)((byte*)_This + 60) < *(int*)((byte*)_This + 52))
             {
                 *(int*)((byte*)_This + 60) = (*(int*)((byte*)_This + 60) + 32);
             }
 
-            value = (uint)(*(int*)((byte*)_This + 60) / *(int*)((byte*)_This + 52));
-            return value;
+            return (uint)(*(int*)((byte*)_This + 60) / *(int*)((byte*)_This + 52));
         }
     }
 
@@ -405,16 +383,16 @@ internal unsafe partial class Module1
     internal static void AddIndicesToCompressedIndex(CompressedIndex* _This, int* offsets, int newnindices)
     {
         int s_max = default;
-        int _F = default;
+        int width = default;
         int s = default;
         int i = default;
         int j = default;
-        int _f1 = default;
-        int _f2 = default;
-        int k = default;
+        int s_low = default;
+        int s_first = default;
+        int run_end = default;
         int s_safe = default;
         int i_max = default;
-        int v = default;
+        int selector = default;
         int s_avail = default;
         bool found = default;
         {
@@ -430,7 +408,7 @@ internal unsafe partial class Module1
             // This 10 must equal the starting width that ResetCompressedIndexState and
             // ResetCompressedIndexBlock store at +52. The decoder applies its first selector
             // relative to that value.
-            _F = 10; // start nselector off at 10, highest possible nselector
+            width = 10; // start nselector off at 10, highest possible nselector
 
             s_avail = 32;
 
@@ -447,16 +425,16 @@ internal unsafe partial class Module1
             s_avail = (s_avail - 5);
             for (i = 0; i < newnindices;)
             {
-                _f1 = ((s_max - 3) < (_F - 3)) ? (s_max - 3) : (_F - 3);
-                if (_f1 < 1)
+                s_low = ((s_max - 3) < (width - 3)) ? (s_max - 3) : (width - 3);
+                if (s_low < 1)
                 {
-                    _f1 = 1;
+                    s_low = 1;
                 }
 
-                _f2 = (_f1);
-                if ((_f2 - _F) < -3)
+                s_first = (s_low);
+                if ((s_first - width) < -3)
                 {
-                    _f2 = (_F - 3);
+                    s_first = (width - 3);
                 }
 
                 // The 3 selector bits are taken from the word before the width is chosen. This
@@ -465,8 +443,8 @@ internal unsafe partial class Module1
                 s_avail = (s_avail - 3);
                 found = false;
                 // The selector can only move the width from -3 to +3 around the previous one, so
-                // seven widths starting at _f2 are tried, smallest first.
-                for (s = _f2; s <= (_f2 + 6); s = (s + 1))
+                // seven widths starting at s_first are tried, smallest first.
+                for (s = s_first; s <= (s_first + 6); s = (s + 1))
                 {
                     if (s_avail < s)
                     {
@@ -480,14 +458,14 @@ internal unsafe partial class Module1
                     i_max = 0;
                     if ((i + s_safe) < newnindices)
                     {
-                        k = (i + s_safe);
+                        run_end = (i + s_safe);
                     }
                     else
                     {
-                        k = (newnindices);
+                        run_end = (newnindices);
                     }
 
-                    for (j = i; j < k; j = (j + 1))
+                    for (j = i; j < run_end; j = (j + 1))
                     {
                         if ((offsets[j]) > i_max)
                         {
@@ -515,26 +493,26 @@ internal unsafe partial class Module1
 
                 // Selector 3 keeps the width, 0..2 narrow it and 4..6 widen it. The decoder adds
                 // selector-3 to its stored width.
-                v = s - _F + 3;
+                selector = s - width + 3;
 
                 // Selector 7 is the escape. The decoder then takes its width from +64 instead of
                 // from the previous width.
-                if (v > 6)
+                if (selector > 6)
                 {
-                    v = 7;
+                    selector = 7;
                     s = (s_max + 1);
                 }
 
-                mmsWriteBits(_This, (uint)v, 3);
+                mmsWriteBits(_This, (uint)selector, 3);
 
-                _F = s;
+                width = s;
                 // This writes exactly the number of values the decoder will expect from
                 // ComputeBitWidth for this width, so the two loops must keep the same arithmetic.
-                while (s_avail >= _F && i < newnindices)
+                while (s_avail >= width && i < newnindices)
                 {
-                    mmsWriteBits(_This, (uint)(offsets[i]), (uint)_F);
+                    mmsWriteBits(_This, (uint)(offsets[i]), (uint)width);
                     i = (i + 1);
-                    s_avail = s_avail - _F;
+                    s_avail = s_avail - width;
                 }
             }
         }
@@ -644,9 +622,7 @@ internal unsafe partial class Module1
 
     internal static int GetDocumentLength(Document* _This)
     {
-        int value = default;
-        value = *(int*)_This; // nlen
-        return value;
+        return *(int*)_This; // nlen
     }
 
     /// <summary>
@@ -757,12 +733,10 @@ internal unsafe partial class Module1
 
     internal static bool InitDocumentSet(DocumentSet* _This, char* filename)
     {
-        bool value = default;
         {
             *(char**)((byte*)_This + 16) = _wcsdup(filename);
             {
-                value = readDocumentSet(_This);
-                return value;
+                return readDocumentSet(_This);
             }
         }
     }
@@ -816,9 +790,7 @@ internal unsafe partial class Module1
 
     internal static int GetDocumentWeight(Document* _This)
     {
-        int value = default;
-        value = *(int*)((byte*)_This + 4); // normval
-        return value;
+        return *(int*)((byte*)_This + 4); // normval
     }
 
     internal static float NaturalLogFloat(float _X) => (float)log((double)_X);
@@ -838,7 +810,6 @@ internal unsafe partial class Module1
         int i = default;
         float sum = 0.0f;
         int cursor = 0;
-        float norm = default;
         {
             for (i = 1; i < n; i = (i + 1))
             {
@@ -852,8 +823,7 @@ internal unsafe partial class Module1
             // Adds the last run, which the loop never closes. With n of 0 or 1, i stays 1 and the
             // result is 1.
             sum = (float)(sum + (1.0 + NaturalLogSingle(i - cursor)) * (1.0 + NaturalLogSingle(i - cursor)));
-            norm = SquareRootSingle(sum);
-            return norm;
+            return SquareRootSingle(sum);
         }
     }
 
@@ -869,7 +839,6 @@ internal unsafe partial class Module1
         float sum = 0.0f;
         int cursor = 0;
         float weight = 0.0f;
-        float norm = default;
         {
             if (n == 0)
             {
@@ -905,8 +874,7 @@ internal unsafe partial class Module1
                 sum = 1.0f; // fix NaN from divide by zero
             }
 
-            norm = SquareRootSingle(sum);
-            value = norm;
+            value = SquareRootSingle(sum);
             return value;
         }
     }
@@ -932,13 +900,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static string TGramToString(TGramStruct* _This)
     {
-        string value = default;
-        string tgramstr = default;
-        {
-            tgramstr = new string(*(char**)_This, 0, 3);
-            value = tgramstr;
-            return value;
-        }
+        return new string(*(char**)_This, 0, 3);
     }
 
     internal static int TGramCompare(void* p1, void* p2)
@@ -972,17 +934,17 @@ internal unsafe partial class Module1
     internal static char* StringToWChar(string s)
     {
         char* uString = default;
-        int i = default;
+        int length = default;
         int size = default;
         {
-            i = s.Length;
-            size = ((uint)(i + 1) <= 2147483647u) ? ((i + 1) * 2) : -1;
+            length = s.Length;
+            size = ((uint)(length + 1) <= 2147483647u) ? ((length + 1) * 2) : -1;
             uString = (char*)AllocateArray((uint)size);
             IntPtr wp = Marshal.StringToHGlobalUni(s);
             char* str = (char*)wp.ToPointer();
-            memmove(uString, str, (uint)(i * 2));
+            memmove(uString, str, (uint)(length * 2));
             Marshal.FreeHGlobal(wp);
-            uString[i] = '\0';
+            uString[length] = '\0';
             return uString;
         }
     }
@@ -994,30 +956,26 @@ internal unsafe partial class Module1
     internal static char* StringToWchar(string s)
     {
         char* uString = default;
-        int i = default;
+        int length = default;
         int size = default;
         {
-            i = s.Length;
-            size = ((uint)(i + 3) <= 2147483647u) ? ((i + 3) * 2) : -1;
+            length = s.Length;
+            size = ((uint)(length + 3) <= 2147483647u) ? ((length + 3) * 2) : -1;
             uString = (char*)AllocateArray((uint)size);
             IntPtr wp = Marshal.StringToHGlobalUni(s);
             char* str = (char*)wp.ToPointer();
-            memmove(&uString[1], str, (uint)(i * 2));
+            memmove(&uString[1], str, (uint)(length * 2));
             Marshal.FreeHGlobal(wp);
             uString[0] = ' ';  // blank/seperator before string
-            uString[(i + 1)] = ' ';
-            uString[(i + 2)] = '\0';
+            uString[(length + 1)] = ' ';
+            uString[(length + 2)] = '\0';
             return uString;
         }
     }
 
     internal static int GetCompressedIndexCount(CompressedIndex* _This)
     {
-        int value = default;
-        {
-            value = *(int*)((byte*)_This + 20); // indexcount
-            return value;
-        }
+        return *(int*)((byte*)_This + 20); // indexcount
     }
 
     /// <summary>
@@ -1092,9 +1050,7 @@ internal unsafe partial class Module1
 
     internal static int GetBestMatchCount(CBestMatches* _This)
     {
-        int value = default;
-        value = *(int*)((byte*)_This + 8200); // nCount
-        return value;
+        return *(int*)((byte*)_This + 8200); // nCount
     }
 
     /// <summary>
@@ -1102,9 +1058,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static CMatch* GetBestMatch(CBestMatches* _This, int pos)
     {
-        CMatch* match;
-        match = (CMatch*)((byte*)_This + pos * 8);
-        return match;
+        return (CMatch*)((byte*)_This + pos * 8);
     }
 
     internal static void* DisposeCompressedIndexPtr(CompressedIndex* _This, uint allocatingBase)
@@ -1166,17 +1120,13 @@ internal unsafe partial class Module1
     {
         LoadDocumentIndex((DocumentIndex*)_This, filePath);
         LoadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 40), filePath);
-        bool value = default;
-        value = true;
-        return value;
+        return true;
     }
 
     internal static bool SaveTranslationMemory(TranslationMemory* _This, string filePath)
     {
         SaveDocumentIndex((DocumentIndex*)_This, filePath);
         ReadCompressedIndexFiles((CompressedIndex*)((byte*)_This + 40), filePath);
-        bool value = default;
-        value = true;
-        return value;
+        return true;
     }
 }
