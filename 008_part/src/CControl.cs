@@ -35,8 +35,7 @@ internal class CControl
 		this.RightLeftToggle = 0;
 		// -2 and the (-1,-1) padding are the starting markers set before parsing fills them in.
 		this.ParentID = -2;
-		Point point = new Point(-1, -1);
-		this.Padding = point;
+		this.Padding = new Point(-1, -1);
 		this.Children = new ArrayList();
 		this.CustomAttributes = new SortedList();
 		this.InitData = null;
@@ -45,16 +44,16 @@ internal class CControl
 	public void AddCustomAttribute(string attribute, object value)
 	{
 		// The value is stored as converter text. Flag 1 means the value was already a string.
-		string text = TypeDescriptor.GetConverter(value).ConvertToString(value);
-		int flag = ((value.GetType() == text.GetType()) ? 1 : 0);
+		string convertedText = TypeDescriptor.GetConverter(value).ConvertToString(value);
+		int isString = ((value.GetType() == convertedText.GetType()) ? 1 : 0);
 		// SortedList.Add throws if the attribute was already added to this control.
-		this.CustomAttributes.Add(attribute, new CControlPropertyValue(text, flag));
+		this.CustomAttributes.Add(attribute, new CControlPropertyValue(convertedText, isString));
 	}
 
 	public int IsCustomAttribute(string attribute)
 	{
-		bool flag = this.CustomAttributes.ContainsKey(attribute);
-		return (int)((flag ? 1 : 0));
+		bool found = this.CustomAttributes.ContainsKey(attribute);
+		return (int)((found ? 1 : 0));
 	}
 
 	/// <summary>
@@ -77,16 +76,16 @@ internal class CControl
 		}
 		if ((this.RightLeft != 2))
 		{
-			RightToLeft leftToRight;
+			RightToLeft direction;
 			if ((this.RightLeft == this.RightLeftToggle))
 			{
-				leftToRight = RightToLeft.No;
+				direction = RightToLeft.No;
 			}
 			else
 			{
-				leftToRight = RightToLeft.Yes;
+				direction = RightToLeft.Yes;
 			}
-			return leftToRight;
+			return direction;
 		}
 		return RightToLeft.Inherit;
 	}

@@ -38,38 +38,37 @@ internal class ImageResourceEntry : IDisposable
 	{
 		if (!h.GetType().ToString().EndsWith("System.Byte[]") && j != ImageResourceEntry.ResxFormat.Plain)
 		{
-			string text = "        <data name=\"MyData\" type=\"";
-			string text2 = h.GetType().AssemblyQualifiedName;
-			string assemblyQualifiedName = text2.GetType().AssemblyQualifiedName;
+			string header = "        <data name=\"MyData\" type=\"";
+			string qualifiedTypeName = h.GetType().AssemblyQualifiedName;
+			string versionPart = qualifiedTypeName.GetType().AssemblyQualifiedName;
 			if (j == ImageResourceEntry.ResxFormat.Versioned)
 			{
 				// Takes the version part after ", Version=" and places it after the type's own
 				// name, keeping the rest of the type's name after its first comma.
-				int num = assemblyQualifiedName.IndexOf(", Version=");
-				assemblyQualifiedName = assemblyQualifiedName.Substring(num + 1);
-				int num2 = assemblyQualifiedName.IndexOf(',');
-				assemblyQualifiedName = assemblyQualifiedName.Substring(0, num2);
-				num = text2.IndexOf(", Version=");
-				if (num > 0)
+				int versionIndex = versionPart.IndexOf(", Version=");
+				versionPart = versionPart.Substring(versionIndex + 1);
+				int versionEnd = versionPart.IndexOf(',');
+				versionPart = versionPart.Substring(0, versionEnd);
+				versionIndex = qualifiedTypeName.IndexOf(", Version=");
+				if (versionIndex > 0)
 				{
-					text = string.Concat(new string[]
+					header = string.Concat(new string[]
 					{
-						text,
-						text2.Substring(0, num),
+						header,
+						qualifiedTypeName.Substring(0, versionIndex),
 						", ",
-						assemblyQualifiedName
+						versionPart
 					});
-					text2 = text2.Substring(num + 1);
-					int num3 = text2.IndexOf(',');
-					text += text2.Substring(num3);
+					qualifiedTypeName = qualifiedTypeName.Substring(versionIndex + 1);
+					int restStart = qualifiedTypeName.IndexOf(',');
+					header += qualifiedTypeName.Substring(restStart);
 				}
 			}
 			else
 			{
-				assemblyQualifiedName = text2;
-				text += assemblyQualifiedName;
+				header += qualifiedTypeName;
 			}
-			return text + "\" mimetype=\"application/x-microsoft.net.object.bytearray.base64\">";
+			return header + "\" mimetype=\"application/x-microsoft.net.object.bytearray.base64\">";
 		}
 		return "        <data name=\"MyData\" type=\"System.Byte[], mscorlib\">";
 	}
@@ -80,19 +79,19 @@ internal class ImageResourceEntry : IDisposable
 	/// </summary>
 	private void RewriteResx(StreamReader h, StreamWriter j, object k, ImageResourceEntry.ResxFormat l)
 	{
-		string text = h.ReadLine();
-		if (text != null)
+		string line = h.ReadLine();
+		if (line != null)
 		{
 			do
 			{
-				if (text.IndexOf("<data name=\"MyData\"") > 0)
+				if (line.IndexOf("<data name=\"MyData\"") > 0)
 				{
-					text = this.BuildDataHeader(k, l);
+					line = this.BuildDataHeader(k, l);
 				}
-				j.WriteLine(text);
-				text = h.ReadLine();
+				j.WriteLine(line);
+				line = h.ReadLine();
 			}
-			while (text != null);
+			while (line != null);
 		}
 		j.Flush();
 	}
@@ -103,34 +102,34 @@ internal class ImageResourceEntry : IDisposable
 	/// </summary>
 	public object ConvertToResx(object h)
 	{
-		object value;
+		object result;
 		string typeName = h.GetType().ToString();
 		if (this.data == null)
 		{
-			value = null;
+			result = null;
 		}
 		else if (typeName.EndsWith("System.Byte[]"))
 		{
-			value = this.data;
+			result = this.data;
 		}
 		else
 		{
-			MemoryStream memoryStream = new MemoryStream();
-			MemoryStream memoryStream2 = new MemoryStream();
-			ResXResourceWriter resXResourceWriter = new ResXResourceWriter(memoryStream);
+			MemoryStream resxStream = new MemoryStream();
+			MemoryStream rewrittenStream = new MemoryStream();
+			ResXResourceWriter resXResourceWriter = new ResXResourceWriter(resxStream);
 			resXResourceWriter.AddResource("MyData", this.data);
 			resXResourceWriter.Generate();
-			memoryStream.Seek(0L, SeekOrigin.Begin);
-			StreamReader h2 = new StreamReader(memoryStream);
-			StreamWriter j = new StreamWriter(memoryStream2);
-			this.RewriteResx(h2, j, h, ImageResourceEntry.ResxFormat.Unqualified);
-			memoryStream2.Flush();
-			memoryStream2.Seek(0L, SeekOrigin.Begin);
-			IDictionaryEnumerator enumerator = new ResXResourceReader(memoryStream2).GetEnumerator();
+			resxStream.Seek(0L, SeekOrigin.Begin);
+			StreamReader reader = new StreamReader(resxStream);
+			StreamWriter writer = new StreamWriter(rewrittenStream);
+			this.RewriteResx(reader, writer, h, ImageResourceEntry.ResxFormat.Unqualified);
+			rewrittenStream.Flush();
+			rewrittenStream.Seek(0L, SeekOrigin.Begin);
+			IDictionaryEnumerator enumerator = new ResXResourceReader(rewrittenStream).GetEnumerator();
 			enumerator.MoveNext();
-			value = enumerator.Value;
+			result = enumerator.Value;
 		}
-		return value;
+		return result;
 	}
 
 	/// <summary>
@@ -139,27 +138,27 @@ internal class ImageResourceEntry : IDisposable
 	/// </summary>
 	private object ConvertData(object h, ImageResourceEntry.ResxFormat j)
 	{
-		string text = h.GetType().ToString();
+		string typeName = h.GetType().ToString();
 		if (this.data == null)
 		{
 			return null;
 		}
-		if (text.EndsWith("System.Byte[]") && j != ImageResourceEntry.ResxFormat.Plain)
+		if (typeName.EndsWith("System.Byte[]") && j != ImageResourceEntry.ResxFormat.Plain)
 		{
 			return this.data;
 		}
-		MemoryStream memoryStream = new MemoryStream();
-		MemoryStream memoryStream2 = new MemoryStream();
-		ResXResourceWriter resXResourceWriter = new ResXResourceWriter(memoryStream);
+		MemoryStream resxStream = new MemoryStream();
+		MemoryStream rewrittenStream = new MemoryStream();
+		ResXResourceWriter resXResourceWriter = new ResXResourceWriter(resxStream);
 		resXResourceWriter.AddResource("MyData", this.data);
 		resXResourceWriter.Generate();
-		memoryStream.Seek(0L, SeekOrigin.Begin);
-		StreamReader h2 = new StreamReader(memoryStream);
-		StreamWriter j2 = new StreamWriter(memoryStream2);
-		this.RewriteResx(h2, j2, h, j);
-		memoryStream2.Flush();
-		memoryStream2.Seek(0L, SeekOrigin.Begin);
-		IDictionaryEnumerator enumerator = new ResXResourceReader(memoryStream2).GetEnumerator();
+		resxStream.Seek(0L, SeekOrigin.Begin);
+		StreamReader reader = new StreamReader(resxStream);
+		StreamWriter writer = new StreamWriter(rewrittenStream);
+		this.RewriteResx(reader, writer, h, j);
+		rewrittenStream.Flush();
+		rewrittenStream.Seek(0L, SeekOrigin.Begin);
+		IDictionaryEnumerator enumerator = new ResXResourceReader(rewrittenStream).GetEnumerator();
 		enumerator.MoveNext();
 		return enumerator.Value;
 	}
@@ -176,33 +175,33 @@ internal class ImageResourceEntry : IDisposable
 			this.kind = 10u;
 			return;
 		}
-		string text = h.GetType().ToString();
-		if (text.EndsWith("System.Byte[]"))
+		string typeName = h.GetType().ToString();
+		if (typeName.EndsWith("System.Byte[]"))
 		{
 			this.kind = 0u;
 			this.data = (byte[])h;
 			return;
 		}
-		if (text.EndsWith("System.Windows.Forms.ImageListStreamer"))
+		if (typeName.EndsWith("System.Windows.Forms.ImageListStreamer"))
 		{
 			this.kind = 1u;
-			MemoryStream memoryStream = new MemoryStream();
-			new BinaryFormatter().Serialize(memoryStream, h);
-			memoryStream.Close();
+			MemoryStream serializedStream = new MemoryStream();
+			new BinaryFormatter().Serialize(serializedStream, h);
+			serializedStream.Close();
 			// GetBuffer can return more bytes than were written, so the data may carry trailing
 			// zero bytes.
-			this.data = memoryStream.GetBuffer();
+			this.data = serializedStream.GetBuffer();
 			return;
 		}
-		if (text.EndsWith(".Icon"))
+		if (typeName.EndsWith(".Icon"))
 		{
 			this.kind = 2u;
 		}
-		else if (text.EndsWith(".Cursor"))
+		else if (typeName.EndsWith(".Cursor"))
 		{
 			this.kind = 3u;
 		}
-		else if (text.EndsWith(".Bitmap"))
+		else if (typeName.EndsWith(".Bitmap"))
 		{
 			this.kind = 4u;
 		}
@@ -210,18 +209,18 @@ internal class ImageResourceEntry : IDisposable
 		{
 			this.kind = 10u;
 		}
-		MemoryStream memoryStream2 = new MemoryStream();
-		ResXResourceWriter resXResourceWriter = new ResXResourceWriter(memoryStream2);
+		MemoryStream resxStream = new MemoryStream();
+		ResXResourceWriter resXResourceWriter = new ResXResourceWriter(resxStream);
 		resXResourceWriter.AddResource("MyData", h);
 		resXResourceWriter.Generate();
-		MemoryStream memoryStream3 = new MemoryStream();
-		memoryStream2.Seek(0L, SeekOrigin.Begin);
-		StreamReader h2 = new StreamReader(memoryStream2);
-		StreamWriter j = new StreamWriter(memoryStream3);
-		this.RewriteResx(h2, j, h, ImageResourceEntry.ResxFormat.Plain);
-		memoryStream3.Flush();
-		memoryStream3.Seek(0L, SeekOrigin.Begin);
-		IDictionaryEnumerator enumerator = new ResXResourceReader(memoryStream3).GetEnumerator();
+		MemoryStream rewrittenStream = new MemoryStream();
+		resxStream.Seek(0L, SeekOrigin.Begin);
+		StreamReader reader = new StreamReader(resxStream);
+		StreamWriter writer = new StreamWriter(rewrittenStream);
+		this.RewriteResx(reader, writer, h, ImageResourceEntry.ResxFormat.Plain);
+		rewrittenStream.Flush();
+		rewrittenStream.Seek(0L, SeekOrigin.Begin);
+		IDictionaryEnumerator enumerator = new ResXResourceReader(rewrittenStream).GetEnumerator();
 		enumerator.MoveNext();
 		this.data = (byte[])enumerator.Value;
 		// For bitmaps, the object is rebuilt from the stored bytes and its RawFormat GUID is
@@ -229,37 +228,37 @@ internal class ImageResourceEntry : IDisposable
 		if (this.kind == 4u)
 		{
 			Image image = (Image)this.ConvertData(h, ImageResourceEntry.ResxFormat.Versioned);
-			Guid t = new Guid(3110812843u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
-			Guid g;
-			if (image.RawFormat.Guid == t)
+			Guid bmpGuid = new Guid(3110812843u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
+			Guid gifGuid;
+			if (image.RawFormat.Guid == bmpGuid)
 			{
 				this.kind = 4u;
 			}
 			else
 			{
-				g = new Guid(3110812848u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
-				if (image.RawFormat.Guid == g)
+				gifGuid = new Guid(3110812848u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
+				if (image.RawFormat.Guid == gifGuid)
 				{
 					this.kind = 5u;
 				}
 				else
 				{
-					Guid t2 = new Guid(3110812846u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
-					if (image.RawFormat.Guid == t2)
+					Guid jpegGuid = new Guid(3110812846u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
+					if (image.RawFormat.Guid == jpegGuid)
 					{
 						this.kind = 8u;
 					}
 					else
 					{
-						Guid t3 = new Guid(3110812847u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
-						if (image.RawFormat.Guid == t3)
+						Guid pngGuid = new Guid(3110812847u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
+						if (image.RawFormat.Guid == pngGuid)
 						{
 							this.kind = 9u;
 						}
 						else
 						{
-							Guid g2 = new Guid(3110812845u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
-							if (image.RawFormat.Guid == g2)
+							Guid wmfGuid = new Guid(3110812845u, 1832, 4563, 157, 123, 0, 0, 248, 30, 243, 46);
+							if (image.RawFormat.Guid == wmfGuid)
 							{
 								this.kind = 7u;
 							}
@@ -276,16 +275,16 @@ internal class ImageResourceEntry : IDisposable
 
 	public int HasData()
 	{
-		int num;
+		int hasData;
 		if (this.data == null)
 		{
-			num = 0;
+			hasData = 0;
 		}
 		else
 		{
-			num = 1;
+			hasData = 1;
 		}
-		return num;
+		return hasData;
 	}
 
 	public int IsIcon()
@@ -303,18 +302,18 @@ internal class ImageResourceEntry : IDisposable
 	/// </summary>
 	public int IsSerializedKind()
 	{
-		int num;
+		int isSerialized;
 		switch (this.kind)
 		{
 		case 0u:
 		case 1u:
-			num = 1;
+			isSerialized = 1;
 			break;
 		default:
-			num = 0;
+			isSerialized = 0;
 			break;
 		}
-		return num;
+		return isSerialized;
 	}
 
 	/// <summary>
