@@ -94,15 +94,15 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomControls_MapDialogRect(CInternalCustomControls* _this, tagRECT* rect, int bDLUToPixels)
     {
-        Rectangle size = new Rectangle(rect->left, rect->top, rect->right - rect->left, rect->bottom - rect->top);
+        Rectangle currentRect = new Rectangle(rect->left, rect->top, rect->right - rect->left, rect->bottom - rect->top);
         // Only exactly 1 counts as true; any other non-zero value maps to DLU-from-pixels.
         bool toPixels = bDLUToPixels == 1;
-        int result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).MapDialogRect(ref size, toPixels);
+        int result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).MapDialogRect(ref currentRect, toPixels);
         // All four edges are written back, even if the add-in returns a failure code.
-        rect->bottom = size.Bottom;
-        rect->left = size.Left;
-        rect->right = size.Right;
-        rect->top = size.Top;
+        rect->bottom = currentRect.Bottom;
+        rect->left = currentRect.Left;
+        rect->right = currentRect.Right;
+        rect->top = currentRect.Top;
         return result;
     }
 
@@ -113,33 +113,33 @@ internal partial class Module1
     internal unsafe static int CustomControls_GetCtrlRect(CInternalCustomControls* _this, int inx, tagRECT* rc, int type, uint flags)
     {
         Rectangle currentRect = new Rectangle(rc->left, rc->top, rc->right - rc->left, rc->bottom - rc->top);
-        int num3 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetCtrlRect(inx, ref currentRect, (enmCtrlRectQueryType)type);
+        int result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetCtrlRect(inx, ref currentRect, (enmCtrlRectQueryType)type);
         // The frame thickness on each side is the gap between the form's outer desktop bounds and
         // its client area, with the client origin taken from pt_client_pos.
         Rectangle desktopBounds = GlobalGUIInfo.customEditor_Form.DesktopBounds;
         Rectangle clientRectangle = GlobalGUIInfo.customEditor_Form.ClientRectangle;
         clientRectangle.X = desktopBounds.X + GlobalGUIInfo.pt_client_pos.X;
         clientRectangle.Y = desktopBounds.Y + GlobalGUIInfo.pt_client_pos.Y;
-        int num4 = 0;
-        int num5 = 0;
-        int num6 = 0;
-        int num7 = 0;
+        int topBorder = 0;
+        int leftBorder = 0;
+        int rightBorder = 0;
+        int bottomBorder = 0;
         // For example, desktop bounds (100,100,400,300) and pt_client_pos (8,30) give top 30 and
         // left 8; right and bottom are the leftover widths of the frame.
-        num4 = clientRectangle.Top - desktopBounds.Top;
-        num5 = clientRectangle.Left - desktopBounds.Left;
-        num6 = desktopBounds.Right - clientRectangle.Right;
-        num7 = desktopBounds.Bottom - clientRectangle.Bottom;
+        topBorder = clientRectangle.Top - desktopBounds.Top;
+        leftBorder = clientRectangle.Left - desktopBounds.Left;
+        rightBorder = desktopBounds.Right - clientRectangle.Right;
+        bottomBorder = desktopBounds.Bottom - clientRectangle.Bottom;
         // Index 0 or below is the editor itself. Unless flag bit 0 is set, the form's client area
         // is resized to the requested size. The rectangle is then grown by the frame on every side
         // so it describes the whole window.
         if (inx <= 0 && (flags & 1u) == 0)
         {
             GlobalGUIInfo.customEditor_Form.ClientSize = new Size(currentRect.Width, currentRect.Height);
-            currentRect.X -= num5;
-            currentRect.Y -= num4;
-            currentRect.Width += num5 + num6;
-            currentRect.Height += num4 + num7;
+            currentRect.X -= leftBorder;
+            currentRect.Y -= topBorder;
+            currentRect.Width += leftBorder + rightBorder;
+            currentRect.Height += topBorder + bottomBorder;
         }
         // Flag bit 2 moves the rectangle by the client origin and then by the resource-editor
         // offset. Both shifts add together.
@@ -154,7 +154,7 @@ internal partial class Module1
         rc->left = currentRect.Left;
         rc->right = currentRect.Right;
         rc->top = currentRect.Top;
-        return num3;
+        return result;
     }
 
     /// <summary>
@@ -164,9 +164,9 @@ internal partial class Module1
     internal unsafe static int CustomControls_GetEditFlags(CInternalCustomControls* _this, int inx, uint* caps)
     {
         uint result = 0u;
-        enmCtrlEditFlags dataLength = enmCtrlEditFlags.ected_Default;
-        result = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetEditFlags(inx, ref dataLength);
-        *(int*)caps = (int)dataLength;
+        enmCtrlEditFlags flags = enmCtrlEditFlags.ected_Default;
+        result = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).GetEditFlags(inx, ref flags);
+        *(int*)caps = (int)flags;
         return (int)result;
     }
 
@@ -188,14 +188,14 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomControls_OnSelChange(CInternalCustomControls* _this, IPAITokenSelection* toksel, int* bRedraw)
     {
-        int num = ((*bRedraw != 0) ? 1 : 0);
-        uint rslt = 0u;
-        bool redraw = (byte)num != 0;
+        int redrawFlag = ((*bRedraw != 0) ? 1 : 0);
+        uint result = 0u;
+        bool redraw = (byte)redrawFlag != 0;
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        rslt = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
+        result = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
         *bRedraw = (redraw ? 1 : 0);
-        return (int)rslt;
+        return (int)result;
     }
 
     internal unsafe static int CustomControls_UpdateVisibility(CInternalCustomControls* _this)
@@ -208,8 +208,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomControls_OnWindowMessage(CInternalCustomControls* _this, uint ui, uint wp, int lp, int* bCancel)
     {
-        int num = 0;
-        int num2 = 0;
+        int cancelFlag = 0;
         IntPtr wPar = default(IntPtr);
         IntPtr lPar = default(IntPtr);
         bool cancel = false;
@@ -219,22 +218,21 @@ internal partial class Module1
         lPar = new IntPtr(lp);
         // The add-in takes lParam before wParam, so the order here is the reverse of the native
         // argument order.
-        uint rslt = (uint)GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnWindowMessage((int)ui, lPar, wPar, ref cancel);
-        num = (cancel ? 1 : 0);
-        *bCancel = num;
-        num2 = 0;
-        return num2;
+        GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnWindowMessage((int)ui, lPar, wPar, ref cancel);
+        cancelFlag = (cancel ? 1 : 0);
+        *bCancel = cancelFlag;
+        return 0;
     }
 
     internal unsafe static int CustomControls_IsRightToLeft(CInternalCustomControls* _this, int inx, int* bRTL)
     {
-        int num = 0;
-        int num2 = 0;
+        int rtlFlag = 0;
+        int result = 0;
         bool rightToLeft = false;
-        num2 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).IsRightToLeft(inx, ref rightToLeft);
-        num = (rightToLeft ? 1 : 0);
-        *bRTL = num;
-        return num2;
+        result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).IsRightToLeft(inx, ref rightToLeft);
+        rtlFlag = (rightToLeft ? 1 : 0);
+        *bRTL = rtlFlag;
+        return result;
     }
 
     internal unsafe static int CustomControls_OnTextInput(CInternalCustomControls* _this, IPAITokenSelection* toksel, char* text)
@@ -250,13 +248,13 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomControls_OnFilterToken(CInternalCustomControls* _this, int inx, int* bDisplay)
     {
-        int num = 0;
-        int num2 = 0;
-        bool rslt = false;
-        num2 = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
-        num = (rslt ? 1 : 0);
-        *bDisplay = num;
-        return num2;
+        int displayFlag = 0;
+        int result = 0;
+        bool display = false;
+        result = GetCustomControls((CustomControlsRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref display);
+        displayFlag = (display ? 1 : 0);
+        *bDisplay = displayFlag;
+        return result;
     }
 
     /// <summary>
@@ -266,8 +264,8 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static CustomControlsRoot* InitCustomControlsRoot(CustomControlsRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
@@ -278,9 +276,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void FreeCustomControlsRoot(CustomControlsRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
@@ -290,8 +288,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static IPAINetCustomControls GetCustomControls(CustomControlsRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetCustomControls)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetCustomControls)handle.Target;
     }
 
     /// <summary>
@@ -331,11 +329,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomEditor_GetSize(CInternalCustomEditor* _this, tagSIZE* size)
     {
-        int result = 0;
-        Size size2 = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).GetSize();
-        *(int*)size = size2.Width;
-        *(int*)((byte*)size + 4) = size2.Height;
-        return result;
+        Size sizeValue = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).GetSize();
+        *(int*)size = sizeValue.Width;
+        *(int*)((byte*)size + 4) = sizeValue.Height;
+        return 0;
     }
 
     internal unsafe static int CustomEditor_Paint(CInternalCustomEditor* _this, HDC__* dc)
@@ -348,30 +345,28 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomEditor_OnWindowMessage(CInternalCustomEditor* _this, uint msg, uint wpar, int lpar, int* bCancel)
     {
-        int num = 0;
-        int num2 = 0;
+        int cancelFlag = 0;
         IntPtr wPar = default(IntPtr);
         IntPtr lPar = default(IntPtr);
         bool cancel = false;
         wPar = new IntPtr(wpar);
         lPar = new IntPtr(lpar);
-        uint rslt = (uint)GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnWindowMessage((int)msg, lPar, wPar, ref cancel);
-        num = (cancel ? 1 : 0);
-        *bCancel = num;
-        num2 = 0;
-        return num2;
+        GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnWindowMessage((int)msg, lPar, wPar, ref cancel);
+        cancelFlag = (cancel ? 1 : 0);
+        *bCancel = cancelFlag;
+        return 0;
     }
 
     internal unsafe static int CustomEditor_OnSelChange(CInternalCustomEditor* _this, IPAITokenSelection* toksel, int* bRedraw)
     {
-        int num = ((*bRedraw != 0) ? 1 : 0);
-        uint rslt = 0u;
-        bool redraw = (byte)num != 0;
+        int redrawFlag = ((*bRedraw != 0) ? 1 : 0);
+        uint result = 0u;
+        bool redraw = (byte)redrawFlag != 0;
         CPAITokenSelection cPAITokenSelection = new CPAITokenSelection();
         cPAITokenSelection.Attach(new IntPtr(toksel));
-        rslt = (uint)GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
+        result = (uint)GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSelChange(cPAITokenSelection, ref redraw);
         *bRedraw = (redraw ? 1 : 0);
-        return (int)rslt;
+        return (int)result;
     }
 
     /// <summary>
@@ -379,8 +374,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomEditor_OnSize(CInternalCustomEditor* _this, tagSIZE* size)
     {
-        Size size2 = new Size(*(int*)size, *(int*)((byte*)size + 4));
-        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSize(size2);
+        Size sizeValue = new Size(*(int*)size, *(int*)((byte*)size + 4));
+        return GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnSize(sizeValue);
     }
 
     internal unsafe static int CustomEditor_UpdateCtrl(CInternalCustomEditor* _this, int inx, uint flags)
@@ -401,13 +396,13 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int CustomEditor_OnFilterToken(CInternalCustomEditor* _this, int inx, int* bDisplay)
     {
-        int num = 0;
-        int num2 = 0;
-        bool rslt = true;
-        num2 = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref rslt);
-        num = (rslt ? 1 : 0);
-        *bDisplay = num;
-        return num2;
+        int displayFlag = 0;
+        int result = 0;
+        bool display = true;
+        result = GetCustomEditor((CustomEditorRoot*)((byte*)_this + 4)).OnFilterToken(inx, ref display);
+        displayFlag = (display ? 1 : 0);
+        *bDisplay = displayFlag;
+        return result;
     }
 
     /// <summary>
@@ -417,24 +412,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static CustomEditorRoot* InitCustomEditorRoot(CustomEditorRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeCustomEditorRoot(CustomEditorRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetCustomEditor GetCustomEditor(CustomEditorRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetCustomEditor)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetCustomEditor)handle.Target;
     }
 
     /// <summary>
@@ -500,24 +495,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static ExportWriterRoot* InitExportWriterRoot(ExportWriterRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeExportWriterRoot(ExportWriterRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetExportWriter GetExportWriter(ExportWriterRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetExportWriter)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetExportWriter)handle.Target;
     }
 
     internal unsafe static int ExtProject_Connect(CInternalExtProject* _this, IPAIProject* project)
@@ -562,24 +557,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static ExtProjectRoot* InitExtProjectRoot(ExtProjectRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeExtProjectRoot(ExtProjectRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetExtProject GetExtProject(ExtProjectRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetExtProject)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetExtProject)handle.Target;
     }
 
     /// <summary>
@@ -587,18 +582,12 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int GlossaryTranslator_Initialize(CInternalGlossaryTranslator* _this)
     {
-        int result = 0;
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Initialize();
-        result = num;
-        return result;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Initialize();
     }
 
     internal unsafe static int GlossaryTranslator_Destroy(CInternalGlossaryTranslator* _this)
     {
-        int result = 0;
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Destroy();
-        result = num;
-        return result;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).Destroy();
     }
 
     internal unsafe static int GlossaryTranslator_GetIndexState(CInternalGlossaryTranslator* _this, _FILETIME* timestamp, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project)
@@ -612,9 +601,8 @@ internal partial class Module1
         cPAIProject.Attach(new IntPtr(project));
         // The native FILETIME is read as one 64-bit count of 100 ns ticks since 1601 UTC. The
         // DateTime therefore has kind Utc.
-        long num = *(long*)timestamp;
-        int num2 = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).GetIndexState(DateTime.FromFileTimeUtc(num), cPAIGlossary, cPAIProject);
-        return num2;
+        long fileTime = *(long*)timestamp;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).GetIndexState(DateTime.FromFileTimeUtc(fileTime), cPAIGlossary, cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_CreateGlossaryIndex(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project)
@@ -626,8 +614,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CreateGlossaryIndex(cPAIGlossary, cPAIProject);
-        return num;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CreateGlossaryIndex(cPAIGlossary, cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_CreateProjectIndex(CInternalGlossaryTranslator* _this, char* csvpath, IPAIProject* project)
@@ -647,8 +634,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CloseGlossary(cPAIGlossary, cPAIProject);
-        return num;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).CloseGlossary(cPAIGlossary, cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_TranslateFromGlossary(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project, char* str, int minmatch, IPAITranslations* trans)
@@ -664,8 +650,7 @@ internal partial class Module1
         cPAIProject.Attach(new IntPtr(project));
         cPAITranslations = new CPAITranslations();
         cPAITranslations.Attach(new IntPtr(trans));
-        int result = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromGlossary(cPAIGlossary, cPAIProject, new string(str), minmatch, cPAITranslations);
-        return result;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromGlossary(cPAIGlossary, cPAIProject, new string(str), minmatch, cPAITranslations);
     }
 
     internal unsafe static int GlossaryTranslator_TranslateFromProject(CInternalGlossaryTranslator* _this, IPAIProject* project, char* str, int minmatch, IPAITranslations* trans)
@@ -677,8 +662,7 @@ internal partial class Module1
         cPAIProject.Attach(new IntPtr(project));
         cPAITranslations = new CPAITranslations();
         cPAITranslations.Attach(new IntPtr(trans));
-        int result = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromProject(cPAIProject, new string(str), minmatch, cPAITranslations);
-        return result;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).TranslateFromProject(cPAIProject, new string(str), minmatch, cPAITranslations);
     }
 
     internal unsafe static int GlossaryTranslator_OnAddGlossary(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project)
@@ -690,8 +674,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnAddGlossary(cPAIGlossary, cPAIProject);
-        return num;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnAddGlossary(cPAIGlossary, cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_OnRemoveGlossary(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project)
@@ -703,16 +686,12 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnRemoveGlossary(cPAIGlossary, cPAIProject);
-        return num;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnRemoveGlossary(cPAIGlossary, cPAIProject);
     }
 
     internal unsafe static int GlossaryTranslator_OnManageGlossaries(CInternalGlossaryTranslator* _this)
     {
-        int result = 0;
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnManageGlossaries();
-        result = num;
-        return result;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).OnManageGlossaries();
     }
 
     internal unsafe static int GlossaryTranslator_StoreTranslation(CInternalGlossaryTranslator* _this, PAISTRUCT_GLOSSARY* glossary, IPAIProject* project, char* srcstr, char* trnstr, ushort lang1, ushort lang2, int cat)
@@ -724,8 +703,7 @@ internal partial class Module1
         cPAIGlossary.Attach(new IntPtr(glossary));
         cPAIProject = new CPAIProject();
         cPAIProject.Attach(new IntPtr(project));
-        int num = GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).StoreTranslation(cPAIGlossary, cPAIProject, new string(srcstr), new string(trnstr), lang1, lang2, cat);
-        return num;
+        return GetGlossaryTranslator((GlossaryTranslatorRoot*)((byte*)_this + 4)).StoreTranslation(cPAIGlossary, cPAIProject, new string(srcstr), new string(trnstr), lang1, lang2, cat);
     }
 
     /// <summary>
@@ -735,24 +713,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static GlossaryTranslatorRoot* InitGlossaryTranslatorRoot(GlossaryTranslatorRoot* _this)
     {
-        IntPtr num = (IntPtr)GCHandle.Alloc(null);
-        *(IntPtr*)_this = num;
+        IntPtr handleValue = (IntPtr)GCHandle.Alloc(null);
+        *(IntPtr*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeGlossaryTranslatorRoot(GlossaryTranslatorRoot* _this)
     {
-        IntPtr num = *(IntPtr*)_this;
-        GCHandle gCHandle = (GCHandle)num;
-        gCHandle.Free();
+        IntPtr handleValue = *(IntPtr*)_this;
+        GCHandle handle = (GCHandle)handleValue;
+        handle.Free();
         *(IntPtr*)_this = IntPtr.Zero;
     }
 
     internal unsafe static IPAINetGlossaryTranslator GetGlossaryTranslator(GlossaryTranslatorRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
-        return (IPAINetGlossaryTranslator)gCHandle.Target;
+        GCHandle handle = (GCHandle)(*(IntPtr*)_this);
+        return (IPAINetGlossaryTranslator)handle.Target;
     }
 
     /// <summary>
@@ -775,8 +753,7 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSegmenter((SegmenterRoot*)((byte*)_this + 4)).MakeSegments(cPAIToken, (enmParsingTypes)action, cPAITokenSegments);
-        return num;
+        return (int)GetSegmenter((SegmenterRoot*)((byte*)_this + 4)).MakeSegments(cPAIToken, (enmParsingTypes)action, cPAITokenSegments);
     }
 
     internal unsafe static int Segmenter_Destroy(CInternalSegmenter* _this)
@@ -805,24 +782,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static SegmenterRoot* InitSegmenterRoot(SegmenterRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeSegmenterRoot(SegmenterRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetSegmenter GetSegmenter(SegmenterRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetSegmenter)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetSegmenter)handle.Target;
     }
 
     internal unsafe static int SpellCheck_SetLanguage(CInternalSpellCheck* _this, ushort langid, uint codepage)
@@ -837,14 +814,14 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int SpellCheck_SetCustomDictionaries(CInternalSpellCheck* _this, int count, char** paths)
     {
-        int num = 0;
-        string[] array = null;
-        array = new string[count];
-        for (num = 0; num < count; num++)
+        int i = 0;
+        string[] dictionaryPaths = null;
+        dictionaryPaths = new string[count];
+        for (i = 0; i < count; i++)
         {
-            array[num] = new string(paths[num]);
+            dictionaryPaths[i] = new string(paths[i]);
         }
-        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).SetCustomDictionaries(array);
+        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).SetCustomDictionaries(dictionaryPaths);
     }
 
     /// <summary>
@@ -860,8 +837,7 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckSpelling(new string(word), flags, cPAISpellCheckResult);
-        return num;
+        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckSpelling(new string(word), flags, cPAISpellCheckResult);
     }
 
     internal unsafe static int SpellCheck_CheckWithDialog(CInternalSpellCheck* _this, char* text, IPAISpellCheckResult* result)
@@ -873,8 +849,7 @@ internal partial class Module1
         {
             return 1;
         }
-        int num = (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckWithDialog(new string(text), cPAISpellCheckResult);
-        return num;
+        return (int)GetSpellCheck((SpellCheckRoot*)((byte*)_this + 4)).CheckWithDialog(new string(text), cPAISpellCheckResult);
     }
 
     internal unsafe static int SpellCheck_Destroy(CInternalSpellCheck* _this)
@@ -903,24 +878,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static SpellCheckRoot* InitSpellCheckRoot(SpellCheckRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeSpellCheckRoot(SpellCheckRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetSpellCheck GetSpellCheck(SpellCheckRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetSpellCheck)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetSpellCheck)handle.Target;
     }
 
     /// <summary>
@@ -939,13 +914,13 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int StandardResourceInfo_GetData(CInternalStandardResourceInfo* _this, char* filepath, int* bTemporary)
     {
-        string text = null;
-        text = null;
+        string filepathValue = null;
+        filepathValue = null;
         bool temporaryFile = default(bool);
-        int data = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetData(ref text, ref temporaryFile);
-        CopyStringToBuffer(text, filepath, 256);
+        int result = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetData(ref filepathValue, ref temporaryFile);
+        CopyStringToBuffer(filepathValue, filepath, 256);
         *bTemporary = (temporaryFile ? 1 : 0);
-        return data;
+        return result;
     }
 
     /// <summary>
@@ -960,14 +935,14 @@ internal partial class Module1
         int row = -1;
         int startCol = -1;
         int endCol = -1;
-        int textPosition = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetTokenTextPosition(cPAIToken, ref row, ref startCol, ref endCol);
-        if (textPosition == 0)
+        int result = GetStandardResourceInfo((StandardResourceInfoRoot*)((byte*)_this + 4)).GetTokenTextPosition(cPAIToken, ref row, ref startCol, ref endCol);
+        if (result == 0)
         {
             *line = row;
             *col = startCol;
             *len = endCol;
         }
-        return textPosition;
+        return result;
     }
 
     internal unsafe static int StandardResourceInfo_Destroy(CInternalStandardResourceInfo* _this)
@@ -996,24 +971,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static StandardResourceInfoRoot* InitStandardResourceInfoRoot(StandardResourceInfoRoot* _this)
     {
-        int num = (int)(IntPtr)GCHandle.Alloc(null);
-        *(int*)_this = num;
+        int handleValue = (int)(IntPtr)GCHandle.Alloc(null);
+        *(int*)_this = handleValue;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeStandardResourceInfoRoot(StandardResourceInfoRoot* _this)
     {
-        int num = *(int*)_this;
-        GCHandle gCHandle = (GCHandle)new IntPtr(num);
-        gCHandle.Free();
+        int handleValue = *(int*)_this;
+        GCHandle handle = (GCHandle)new IntPtr(handleValue);
+        handle.Free();
         *(int*)_this = 0;
     }
 
     internal unsafe static IPAINetStandardResourceInfo GetStandardResourceInfo(StandardResourceInfoRoot* _this)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        return (IPAINetStandardResourceInfo)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        return (IPAINetStandardResourceInfo)handle.Target;
     }
 
     /// <summary>
@@ -1025,8 +1000,8 @@ internal partial class Module1
     {
         if (_collectorAppTools != null)
         {
-            string text = string.Format("Unhandled Exception in Add-In. Component='{0}' Method='{1}' Message='{2}'", component, method, ex.Message);
-            component.ApplicationTools.WriteLog(text, ATLogType.Error);
+            string message = string.Format("Unhandled Exception in Add-In. Component='{0}' Method='{1}' Message='{2}'", component, method, ex.Message);
+            component.ApplicationTools.WriteLog(message, ATLogType.Error);
         }
         return -2147221400;
     }
@@ -1123,17 +1098,17 @@ internal partial class Module1
         {
             return 1;
         }
-        uint num = 0u;
+        int result = 0;
         try
         {
-            num = (uint)addIn.Exit();
+            result = addIn.Exit();
             AddInManager.UnloadAddIn(AddInIndex);
         }
         catch (Exception ex)
         {
             return HandleException(ex, "Exit", addIn);
         }
-        return (int)num;
+        return result;
     }
 
     /// <summary>
@@ -1143,7 +1118,7 @@ internal partial class Module1
     internal unsafe static int PAIFN_GetErrorText(int hr, char* text, int ntext)
     {
         AddIn addIn = null;
-        string value = null;
+        string textValue = null;
         addIn = AddInManager.RequestAddInComponent<AddIn>(AddInIndex);
         if (addIn == null)
         {
@@ -1151,10 +1126,10 @@ internal partial class Module1
         }
         try
         {
-            value = string.Empty;
-            uint result = (uint)addIn.GetErrorText(hr, ref value);
-            CopyStringToBuffer(value, text, ntext);
-            return (int)result;
+            textValue = string.Empty;
+            int result = addIn.GetErrorText(hr, ref textValue);
+            CopyStringToBuffer(textValue, text, ntext);
+            return result;
         }
         catch (Exception ex)
         {
@@ -1283,9 +1258,9 @@ internal partial class Module1
     internal unsafe static int PAIFN_ParseFile(char* filename, int action, IPAICustomFile* customfile)
     {
         Parser parser = null;
-        string filename2 = null;
+        string filenameValue = null;
         CPAICustomFile cPAICustomFile = null;
-        filename2 = null;
+        filenameValue = null;
         cPAICustomFile = null;
         parser = AddInManager.RequestAddInComponent<Parser>(AddInIndex);
         if (parser == null)
@@ -1294,11 +1269,10 @@ internal partial class Module1
         }
         try
         {
-            filename2 = new string(filename);
+            filenameValue = new string(filename);
             cPAICustomFile = new CPAICustomFile();
             cPAICustomFile.Attach(new IntPtr(customfile));
-            int num = (int)parser.ParseFile(filename2, (enmParsingTypes)action, cPAICustomFile);
-            return num;
+            return (int)parser.ParseFile(filenameValue, (enmParsingTypes)action, cPAICustomFile);
         }
         catch (Exception ex)
         {
@@ -1329,9 +1303,9 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_EditCustomRscOptions(IPAIResource** rscs, int numrsc)
     {
-        int num = 0;
+        int i = 0;
         Parser parser = null;
-        CPAIResource[] array = null;
+        CPAIResource[] resources = null;
         CPAIResource cPAIResource = null;
         parser = AddInManager.RequestAddInComponent<Parser>(AddInIndex);
         if (parser == null)
@@ -1342,14 +1316,14 @@ internal partial class Module1
         {
             // rscs must hold numrsc pointers. Each is wrapped in order, so the add-in's array
             // index matches the native index.
-            array = new CPAIResource[numrsc];
-            for (num = 0; num < numrsc; num++)
+            resources = new CPAIResource[numrsc];
+            for (i = 0; i < numrsc; i++)
             {
                 cPAIResource = new CPAIResource();
-                cPAIResource.Attach(new IntPtr(rscs[num]));
-                array[num] = cPAIResource;
+                cPAIResource.Attach(new IntPtr(rscs[i]));
+                resources[i] = cPAIResource;
             }
-            return parser.EditCustomRscOptions(array);
+            return parser.EditCustomRscOptions(resources);
         }
         catch (Exception ex)
         {
@@ -1359,9 +1333,9 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_EditCustomFileOptions(IPAIFileOptions** opts, int numopts, int select)
     {
-        int num = 0;
+        int i = 0;
         Parser parser = null;
-        CPAIFileOptions[] array = null;
+        CPAIFileOptions[] fileOptions = null;
         CPAIFileOptions cPAIFileOptions = null;
         parser = AddInManager.RequestAddInComponent<Parser>(AddInIndex);
         if (parser == null)
@@ -1372,14 +1346,14 @@ internal partial class Module1
         {
             // Same wrapping as EditCustomRscOptions. select is passed through as the initially
             // chosen entry.
-            array = new CPAIFileOptions[numopts];
-            for (num = 0; num < numopts; num++)
+            fileOptions = new CPAIFileOptions[numopts];
+            for (i = 0; i < numopts; i++)
             {
                 cPAIFileOptions = new CPAIFileOptions();
-                cPAIFileOptions.Attach(new IntPtr(opts[num]));
-                array[num] = cPAIFileOptions;
+                cPAIFileOptions.Attach(new IntPtr(opts[i]));
+                fileOptions[i] = cPAIFileOptions;
             }
-            return parser.EditCustomFileOptions(array, select);
+            return parser.EditCustomFileOptions(fileOptions, select);
         }
         catch (Exception ex)
         {
@@ -1394,11 +1368,11 @@ internal partial class Module1
     internal unsafe static int PAIFN_GetTargetPathRule(int index, char** name, char** desc, char** path)
     {
         Parser parser = null;
-        string name2 = null;
-        string text = null;
-        string text2 = null;
-        text = null;
-        text2 = null;
+        string nameValue = null;
+        string descValue = null;
+        string pathValue = null;
+        descValue = null;
+        pathValue = null;
         parser = AddInManager.RequestAddInComponent<Parser>(AddInIndex);
         if (parser == null)
         {
@@ -1406,19 +1380,19 @@ internal partial class Module1
         }
         try
         {
-            name2 = new string(name[0]);
-            text = new string(desc[0]);
-            text2 = new string(path[0]);
-            uint targetPathRule = (uint)parser.GetTargetPathRule(index, ref name2, ref text, ref text2);
+            nameValue = new string(name[0]);
+            descValue = new string(desc[0]);
+            pathValue = new string(path[0]);
+            int result = parser.GetTargetPathRule(index, ref nameValue, ref descValue, ref pathValue);
             // Any non-zero add-in result becomes 1, and the caller's pointers are left untouched.
-            if (targetPathRule != 0)
+            if (result != 0)
             {
                 return 1;
             }
-            *name = AllocBstr(name2);
-            *desc = AllocBstr(text);
-            *path = AllocBstr(text2);
-            return (int)targetPathRule;
+            *name = AllocBstr(nameValue);
+            *desc = AllocBstr(descValue);
+            *path = AllocBstr(pathValue);
+            return result;
         }
         catch (Exception ex)
         {
@@ -1442,7 +1416,7 @@ internal partial class Module1
         try
         {
             target = string.Empty;
-            uint queryTargetPath = (uint)parser.QueryTargetPath(new string(par), new string(projectpath), new string(srcpath), langid, ref target);
+            parser.QueryTargetPath(new string(par), new string(projectpath), new string(srcpath), langid, ref target);
             if (target != string.Empty)
             {
                 *result = AllocBstr(target);
@@ -1462,7 +1436,7 @@ internal partial class Module1
     internal unsafe static int PAIFN_TagString(char* str, char** tagstr, int reason, uint flags)
     {
         Tagging tagging = null;
-        string text = null;
+        string taggedString = null;
         tagging = AddInManager.RequestAddInComponent<Tagging>(AddInIndex);
         if (tagging == null)
         {
@@ -1470,12 +1444,12 @@ internal partial class Module1
         }
         try
         {
-            text = tagging.TagString(new string(str), (enmTagReasons)reason, (int)flags);
-            if (text == null)
+            taggedString = tagging.TagString(new string(str), (enmTagReasons)reason, (int)flags);
+            if (taggedString == null)
             {
                 return 1;
             }
-            *tagstr = AllocBstr(text);
+            *tagstr = AllocBstr(taggedString);
             return 0;
         }
         catch (Exception ex)
@@ -1490,7 +1464,7 @@ internal partial class Module1
     internal unsafe static int PAIFN_UntagString(char* tagged_str, char** orig_string, int reason, uint flags)
     {
         Tagging tagging = null;
-        string text = null;
+        string originalString = null;
         tagging = AddInManager.RequestAddInComponent<Tagging>(AddInIndex);
         if (tagging == null)
         {
@@ -1498,12 +1472,12 @@ internal partial class Module1
         }
         try
         {
-            text = tagging.UntagString(new string(tagged_str), (enmTagReasons)reason, (int)flags);
-            if (text == null)
+            originalString = tagging.UntagString(new string(tagged_str), (enmTagReasons)reason, (int)flags);
+            if (originalString == null)
             {
                 return 1;
             }
-            *orig_string = AllocBstr(text);
+            *orig_string = AllocBstr(originalString);
             return 0;
         }
         catch (Exception ex)
@@ -1515,12 +1489,12 @@ internal partial class Module1
     internal unsafe static int PAIFN_GetCommonTag(int index, char** name, char** tagstrLeft, char** tagstrRight, int reason, uint flags)
     {
         CustomResource customResource = null;
-        string name2 = null;
-        string text = null;
-        string text2 = null;
-        name2 = null;
-        text = null;
-        text2 = null;
+        string nameValue = null;
+        string tagLeft = null;
+        string tagRight = null;
+        nameValue = null;
+        tagLeft = null;
+        tagRight = null;
         customResource = AddInManager.RequestAddInComponent<CustomResource>(AddInIndex);
         if (customResource == null)
         {
@@ -1530,25 +1504,25 @@ internal partial class Module1
         {
             // The outputs start empty, so an add-in that leaves one unset still yields a valid
             // empty BSTR.
-            name2 = string.Empty;
-            text = string.Empty;
-            text2 = string.Empty;
-            uint commonTag = (uint)customResource.GetCommonTag(index, ref name2, ref text, ref text2, reason, (int)flags);
-            if (commonTag != 0)
+            nameValue = string.Empty;
+            tagLeft = string.Empty;
+            tagRight = string.Empty;
+            uint result = customResource.GetCommonTag(index, ref nameValue, ref tagLeft, ref tagRight, reason, (int)flags);
+            if (result != 0)
             {
                 return 1;
             }
             // The left tag is always allocated. The name and the right tag are allocated only when
             // the name is non-empty, so for an unnamed tag the caller's name and right pointers
             // are left as they were.
-            if (!string.IsNullOrEmpty(name2))
+            if (!string.IsNullOrEmpty(nameValue))
             {
-                *name = AllocBstr(name2);
+                *name = AllocBstr(nameValue);
             }
-            *tagstrLeft = AllocBstr(text);
-            if (!string.IsNullOrEmpty(name2))
+            *tagstrLeft = AllocBstr(tagLeft);
+            if (!string.IsNullOrEmpty(nameValue))
             {
-                *tagstrRight = AllocBstr(text2);
+                *tagstrRight = AllocBstr(tagRight);
             }
             return 0;
         }
@@ -1571,9 +1545,9 @@ internal partial class Module1
         {
             cPAIToolInfo = new CPAIToolInfo();
             cPAIToolInfo.Attach(new IntPtr(toolinfo));
-            uint toolInfo = tools.GetToolInfo(nIndex, ref cPAIToolInfo);
+            uint result = tools.GetToolInfo(nIndex, ref cPAIToolInfo);
             toolinfo = (PAISTRUCT_TOOLINFO*)cPAIToolInfo.GetPtr().ToPointer();
-            return (int)toolInfo;
+            return (int)result;
         }
         catch (Exception ex)
         {
@@ -1596,13 +1570,13 @@ internal partial class Module1
         try
         {
             cPAITagging = null;
-            int taggingData = (int)tools.GetTaggingData(tagFormat, ref cPAITagging);
+            int result = (int)tools.GetTaggingData(tagFormat, ref cPAITagging);
             if (cPAITagging == null)
             {
                 return 1;
             }
             data = (PAISTRUCT_TAGGING*)cPAITagging.GetPtr().ToPointer();
-            return taggingData;
+            return result;
         }
         catch (Exception ex)
         {
@@ -1636,9 +1610,9 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_ToolHandleExport(char* format, IPAIProject* project, PAISTRUCT_EXPORTTARGET_FILE* files, int count)
     {
-        int num = 0;
+        int i = 0;
         Tools tools = null;
-        List<CPAIExportTargetFile> list = null;
+        List<CPAIExportTargetFile> exportFiles = null;
         CPAIProject cPAIProject = null;
         CPAIExportTargetFile cPAIExportTargetFile = null;
         cPAIProject = null;
@@ -1650,23 +1624,22 @@ internal partial class Module1
         }
         try
         {
-            list = new List<CPAIExportTargetFile>();
+            exportFiles = new List<CPAIExportTargetFile>();
             cPAIProject = new CPAIProject();
             cPAIProject.Attach(new IntPtr(project));
-            for (num = 0; num < count; num++)
+            for (i = 0; i < count; i++)
             {
                 // The native entries are 522 bytes each: a 260-character path (520 bytes) followed
                 // by a 16-bit language id at offset 520. For example, entry 2 starts at byte 1044
                 // and its language id is at byte 1564.
-                byte* entry = (byte*)files + num * 522;
+                byte* entry = (byte*)files + i * 522;
                 cPAIExportTargetFile = new CPAIExportTargetFile();
                 cPAIExportTargetFile.Attach(new IntPtr(entry));
                 cPAIExportTargetFile.Path = new string((char*)entry);
                 cPAIExportTargetFile.LangID = *(ushort*)(entry + 520);
-                list.Add(cPAIExportTargetFile);
+                exportFiles.Add(cPAIExportTargetFile);
             }
-            int result = (int)tools.ToolHandleExport(new string(format), cPAIProject, list);
-            return result;
+            return (int)tools.ToolHandleExport(new string(format), cPAIProject, exportFiles);
         }
         catch (Exception ex)
         {
@@ -1692,8 +1665,7 @@ internal partial class Module1
             cPAIOptimizeLayout.Attach(new IntPtr(options));
             cPAIResource = new CPAIResource();
             cPAIResource.Attach(new IntPtr(resource));
-            int result = (int)tools.ToolOptimizeLayout(nIndex, cPAIResource, cPAIOptimizeLayout);
-            return result;
+            return (int)tools.ToolOptimizeLayout(nIndex, cPAIResource, cPAIOptimizeLayout);
         }
         catch (Exception ex)
         {
@@ -1714,8 +1686,7 @@ internal partial class Module1
         {
             cPAIApplicationTools = new CPAIApplicationTools();
             cPAIApplicationTools.Attach(new IntPtr(apptools));
-            int result = (int)tools.ExecuteTool(nIndex, cPAIApplicationTools);
-            return result;
+            return (int)tools.ExecuteTool(nIndex, cPAIApplicationTools);
         }
         catch (Exception ex)
         {
@@ -1747,8 +1718,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            int result = (int)tokenCheck.BeginCheckTokens(cPAIResource, cPAITokenCheck);
-            return result;
+            return (int)tokenCheck.BeginCheckTokens(cPAIResource, cPAITokenCheck);
         }
         catch (Exception ex)
         {
@@ -1782,8 +1752,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            int result = (int)tokenCheck.CheckToken(cPAIToken, cPAIResource, cPAITokenCheck);
-            return result;
+            return (int)tokenCheck.CheckToken(cPAIToken, cPAIResource, cPAITokenCheck);
         }
         catch (Exception ex)
         {
@@ -1813,8 +1782,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            int result = (int)tokenCheck.EndCheckTokens(cPAIResource, cPAITokenCheck);
-            return result;
+            return (int)tokenCheck.EndCheckTokens(cPAIResource, cPAITokenCheck);
         }
         catch (Exception ex)
         {
@@ -1825,7 +1793,7 @@ internal partial class Module1
     internal unsafe static int PAIFN_GetCustomCheckOption(int check, char** text)
     {
         TokenCheck tokenCheck = null;
-        string check2 = null;
+        string textValue = null;
         tokenCheck = AddInManager.RequestAddInComponent<TokenCheck>(AddInIndex);
         if (tokenCheck == null)
         {
@@ -1833,15 +1801,15 @@ internal partial class Module1
         }
         try
         {
-            check2 = string.Empty;
-            uint customCheckOption = tokenCheck.GetCustomCheckOption(check, ref check2);
+            textValue = string.Empty;
+            uint result = tokenCheck.GetCustomCheckOption(check, ref textValue);
             // *text is written only for a non-empty option string; the add-in's own result code is
             // returned either way.
-            if (check2 != string.Empty)
+            if (textValue != string.Empty)
             {
-                *text = AllocBstr(check2);
+                *text = AllocBstr(textValue);
             }
-            return (int)customCheckOption;
+            return (int)result;
         }
         catch (Exception ex)
         {
@@ -1851,7 +1819,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_Translate(char* str, int minmatch, int maxcount, IPAITranslations* trans)
     {
-        int result = 0;
         Translations translations = null;
         CPAITranslations cPAITranslations = null;
         cPAITranslations = null;
@@ -1868,8 +1835,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)translations.Translate(new string(str), minmatch, maxcount, cPAITranslations);
-            return result;
+            return (int)translations.Translate(new string(str), minmatch, maxcount, cPAITranslations);
         }
         catch (Exception ex)
         {
@@ -1879,7 +1845,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_GetTranslateData(PAISTRUCT_TRANSLATEDATA* transdata)
     {
-        int translateData;
         Translations translations = null;
         CPAITranslateData cPAITranslateData = null;
         translations = AddInManager.RequestAddInComponent<Translations>(AddInIndex);
@@ -1891,8 +1856,7 @@ internal partial class Module1
         {
             cPAITranslateData = new CPAITranslateData();
             cPAITranslateData.Attach(new IntPtr(transdata));
-            translateData = (int)translations.GetTranslateData(cPAITranslateData);
-            return translateData;
+            return (int)translations.GetTranslateData(cPAITranslateData);
         }
         catch (Exception ex)
         {
@@ -1985,7 +1949,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_GetTerminology(char* str, IPAITranslations* trans, int cookie)
     {
-        int result = 0;
         Translations translations = null;
         CPAITranslations cPAITranslations = null;
         cPAITranslations = null;
@@ -2002,8 +1965,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)translations.GetTerminology(new string(str), cPAITranslations, cookie);
-            return result;
+            return (int)translations.GetTerminology(new string(str), cPAITranslations, cookie);
         }
         catch (Exception ex)
         {
@@ -2013,7 +1975,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_GetSyncTerminology(char* str, IPAITranslations* trans)
     {
-        int result = 0;
         Translations translations = null;
         CPAITranslations cPAITranslations = null;
         cPAITranslations = null;
@@ -2030,8 +1991,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)translations.GetSyncTerminology(new string(str), cPAITranslations);
-            return result;
+            return (int)translations.GetSyncTerminology(new string(str), cPAITranslations);
         }
         catch (Exception ex)
         {
@@ -2041,7 +2001,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_SearchTerminology(char* term, IPAITranslations* trans)
     {
-        int result = 0;
         Translations translations = null;
         CPAITranslations cPAITranslations = null;
         cPAITranslations = null;
@@ -2058,8 +2017,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)translations.SearchTerminology(new string(term), cPAITranslations);
-            return result;
+            return (int)translations.SearchTerminology(new string(term), cPAITranslations);
         }
         catch (Exception ex)
         {
@@ -2069,7 +2027,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_GetConcordances(char* str, int minmatch, int maxcount, IPAITranslations* trans)
     {
-        int result = 0;
         Translations translations = null;
         CPAITranslations cPAITranslations = null;
         cPAITranslations = null;
@@ -2086,8 +2043,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)translations.GetConcordances(new string(str), minmatch, maxcount, cPAITranslations);
-            return result;
+            return (int)translations.GetConcordances(new string(str), minmatch, maxcount, cPAITranslations);
         }
         catch (Exception ex)
         {
@@ -2115,7 +2071,6 @@ internal partial class Module1
 
     internal unsafe static int PAIFN_GetSpellCheckData(ushort langid, PAISTRUCT_SPELLCHECKDATA* spellcheckdata)
     {
-        int result = 0;
         Spelling spelling = null;
         CPAISpellCheckData cPAISpellCheckData = null;
         cPAISpellCheckData = null;
@@ -2132,8 +2087,7 @@ internal partial class Module1
             {
                 return 1;
             }
-            result = (int)spelling.GetSpellCheckData(langid, cPAISpellCheckData);
-            return result;
+            return (int)spelling.GetSpellCheckData(langid, cPAISpellCheckData);
         }
         catch (Exception ex)
         {
@@ -2198,64 +2152,64 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static CustomControlsRoot* SetCustomControls(CustomControlsRoot* _this, IPAINetCustomControls value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static CustomEditorRoot* SetCustomEditor(CustomEditorRoot* _this, IPAINetCustomEditor value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static ExtProjectRoot* SetExtProject(ExtProjectRoot* _this, IPAINetExtProject value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static SpellCheckRoot* SetSpellCheck(SpellCheckRoot* _this, IPAINetSpellCheck value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static ExportWriterRoot* SetExportWriter(ExportWriterRoot* _this, IPAINetExportWriter value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static SegmenterRoot* SetSegmenter(SegmenterRoot* _this, IPAINetSegmenter value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static StandardResourceInfoRoot* SetStandardResourceInfo(StandardResourceInfoRoot* _this, IPAINetStandardResourceInfo value)
     {
-        GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)_this);
+        handle.Target = value;
         return _this;
     }
 
     [DebuggerStepThrough]
     internal unsafe static GlossaryTranslatorRoot* SetGlossaryTranslator(GlossaryTranslatorRoot* _this, IPAINetGlossaryTranslator value)
     {
-        GCHandle gCHandle = (GCHandle)(*(IntPtr*)_this);
-        gCHandle.Target = value;
+        GCHandle handle = (GCHandle)(*(IntPtr*)_this);
+        handle.Target = value;
         return _this;
     }
 
@@ -2315,9 +2269,9 @@ internal partial class Module1
 
     internal unsafe static void ObjectToVariant(object obj, tagVARIANT* variant)
     {
-        IntPtr intPtr = new IntPtr(variant);
-        Marshal.GetNativeVariantForObject(obj, intPtr);
-        variant = (tagVARIANT*)intPtr.ToPointer();
+        IntPtr variantPtr = new IntPtr(variant);
+        Marshal.GetNativeVariantForObject(obj, variantPtr);
+        variant = (tagVARIANT*)variantPtr.ToPointer();
     }
 
     /// <summary>
@@ -2325,10 +2279,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static byte[] CopyToByteArray(void* source, int size)
     {
-        byte[] array = null;
-        array = new byte[size];
-        Marshal.Copy(new IntPtr(source), array, 0, size);
-        return array;
+        byte[] bytes = null;
+        bytes = new byte[size];
+        Marshal.Copy(new IntPtr(source), bytes, 0, size);
+        return bytes;
     }
 
     internal unsafe static object VariantToObject(tagVARIANT* variant)
