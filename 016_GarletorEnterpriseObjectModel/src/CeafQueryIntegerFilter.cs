@@ -194,6 +194,8 @@ namespace Garletor.Enterprise.ObjectModel
                     {
                         _value2 = Int32.Parse(reader.GetAttribute("value2"), CultureInfo.InvariantCulture);
                     }
+                    reader.Skip();
+                    break;
                 }
             }
         }

@@ -63,7 +63,7 @@ namespace Garletor.Enterprise.ObjectModel
         throw new ArgumentNullException("reader");
       }
 
-      // Every "picklistFilter" element met overwrites the values; the last one in the input wins.
+      // Reading stops after the first "picklistFilter" element.
       while (reader.Read())
       {
         if (reader.IsStartElement("picklistFilter", "http://schemas.garletor.com/2008/CeafQuery"))
@@ -71,6 +71,8 @@ namespace Garletor.Enterprise.ObjectModel
           // A missing attribute yields null here rather than an exception.
           DefinitionName = reader.GetAttribute("defName");
           _pickListValue = reader.GetAttribute("value");
+          reader.Skip();
+          break;
         }
       }
     }

@@ -121,6 +121,11 @@ namespace Garletor.Enterprise.ObjectModel
           reader.Read();
           _relatedObjectIds.Add(new Guid(reader.Value));
         }
+        else if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "relatedObjectFilter")
+        {
+          reader.Read();
+          break;
+        }
       }
     }
 
