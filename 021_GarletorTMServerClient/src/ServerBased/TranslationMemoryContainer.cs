@@ -337,21 +337,12 @@ namespace Garletor.TMServer.Client.ServerBased
                 throw new ArgumentNullException("name");
             }
 
-            this.ContainerInfo.Name = name;
-            this.ContainerInfo.Description = description;
             this.ContainerInfo.Status = status;
             this.ContainerInfo.StatusMessage = statusMessage;
             this.ContainerInfo.SetProperty("DatabaseUsername", userName);
             this.ContainerInfo.SetProperty("DatabasePassword", password);
 
-            ICeafObjectCollection objectCollection = GenericObjectModelManager.CreateCeafObjectCollection();
-            objectCollection.Add(ContainerInfo);
-
-            using (var connection = Connect<IObjectProvider>())
-            {
-                connection.Execute("garletor.tm.updatecontainer",
-                                   null, null, objectCollection as IXmlSerializable);
-            }
+            this.Update(name, description);
         }
 
         public void Update(String name, String description)
