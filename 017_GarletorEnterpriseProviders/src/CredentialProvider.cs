@@ -21,6 +21,8 @@ namespace Garletor.Enterprise.Providers
     private Dictionary<string, Credential> _credentials;
     private static byte[] _tripleDesKey = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0a, 0x0b, 0x0c, 0x0d, 0x0e, 0x0f, 0x10, 0x11, 0x12, 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 };
     private static byte[] _tripleDesIV = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+    // Marks a password protected for the current user; passwords without it are of older files (TripleDES, fixed key).
+    private const string _userProtectedPrefix = "user:";
 
     public CredentialProvider()
     {
@@ -150,32 +152,31 @@ namespace Garletor.Enterprise.Providers
     #region Encryption and Decryption
 
     /// <summary>
-    /// Encrypts the given password with the TripleDES algorithm using
-    /// a fixed key.
+    /// Encrypts the given password for the current user (the data protection API), so that
+    /// only the same user account can decrypt it.
     /// </summary>
     /// <param name="password">The password to encrypt</param>
-    /// <returns>A string that encodes the password in BASE64 encoding.</returns>
+    /// <returns>A string that encodes the password in BASE64 encoding, after the "user:" prefix.</returns>
     private static string EncryptPassword( string password )
     {
-      TripleDES tripleDes = TripleDES.Create();
-      ICryptoTransform encryptor = tripleDes.CreateEncryptor( _tripleDesKey, _tripleDesIV );
-      MemoryStream memoryStream = new MemoryStream();
-      CryptoStream cryptoStream = new CryptoStream( memoryStream, encryptor, CryptoStreamMode.Write );
       byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes( password );
-      cryptoStream.Write( passwordBytes, 0, passwordBytes.Length );
-      cryptoStream.Close();
-      return Convert.ToBase64String( memoryStream.ToArray() );
+      return _userProtectedPrefix + Convert.ToBase64String( ProtectedData.Protect( passwordBytes, null, DataProtectionScope.CurrentUser ) );
     }
 
     /// <summary>
-    /// Decrypts the given BASE64 encoded password with the TripleDES algorithm using a
-    /// fixed key.
+    /// Decrypts the given BASE64 encoded password: one with the "user:" prefix for the current
+    /// user, one without (of older files) with the TripleDES algorithm using a fixed key.
     /// </summary>
-    /// <param name="base64EncryptedPassword">The password to encrypt with the TripleDES algorithm using
-    /// a fixed key and encode with BASE64 encoding</param>
+    /// <param name="base64EncryptedPassword">The password, encrypted and encoded with BASE64 encoding</param>
     /// <returns>The decrypted password.</returns>
     private static string DecryptPassword( string base64EncryptedPassword )
     {
+      if( base64EncryptedPassword.StartsWith( _userProtectedPrefix, StringComparison.Ordinal ) )
+      {
+        byte[] protectedPassword = Convert.FromBase64String( base64EncryptedPassword.Substring( _userProtectedPrefix.Length ) );
+        return Encoding.UTF8.GetString( ProtectedData.Unprotect( protectedPassword, null, DataProtectionScope.CurrentUser ) );
+      }
+
       byte[] encryptedPassword = Convert.FromBase64String( base64EncryptedPassword );
       TripleDES tripleDes = TripleDES.Create();
       ICryptoTransform decryptor = tripleDes.CreateDecryptor( _tripleDesKey, _tripleDesIV );

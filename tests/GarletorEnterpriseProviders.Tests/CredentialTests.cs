@@ -44,6 +44,28 @@ namespace GarletorEnterpriseProviders.Tests
         }
 
         [Fact]
+        public void CredentialsOfAnOlderFileLoadAndAreSavedProtectedForTheUser()
+        {
+            string path = TempFile();
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            // "s3cret" as older files hold it
+            File.WriteAllText(path, "<CredentialProvider><Credential key=\"host1:8808_Tcp\"><AuthenticationMode>Windows</AuthenticationMode>" +
+                "<Username>ann</Username><Password>fGfKWzVviis=</Password></Credential></CredentialProvider>");
+
+            var loaded = new CredentialProvider();
+            loaded.Load(path);
+            loaded.Save(path);
+            var reloaded = new CredentialProvider();
+            reloaded.Load(path);
+            string text = File.ReadAllText(path);
+            Directory.Delete(Path.GetDirectoryName(path), true);
+
+            Assert.Equal("s3cret", loaded.GetCachedCredential(One).Password);
+            Assert.Equal("s3cret", reloaded.GetCachedCredential(One).Password);
+            Assert.DoesNotContain("fGfKWzVviis=", text);
+        }
+
+        [Fact]
         public void LoadingStopsAtABadCredential()
         {
             string path = TempFile();
