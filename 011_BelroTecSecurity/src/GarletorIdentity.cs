@@ -612,6 +612,12 @@ namespace BelroTec.Security
         [System.Security.Permissions.StrongNameIdentityPermission(System.Security.Permissions.SecurityAction.LinkDemand, PublicKey="002400000480000094000000060200000024000052534131000400000100010013f795cf308f1cb7b368d9dec675d92d677449fe6849aca68a1400e21445c2d01e7e5994b9f2b01306a5208c750e9f7beedc3efac831f003f9a55b391048e7ad665a4c5a8efafc09b636db82394a47285ea8aef41109c693801d167945027381708f96533cc31fc4de1e12bfd440c6c06d0bd712629b1906336e69993bc084c0")]
         public string CreateExecutionTicket()
         {
+            if (_ticket == null)
+            {
+                // Built without decrypting (from a ticket, xml or another identity): the ticket itself tells the user.
+                return new GarletorIdentity(_encryptedTicket, true).CreateExecutionTicket();
+            }
+
             var executionTicket = new AuthenticationTicket(_ticket.Version, _userGuid, _name, DateTime.Now, new DateTime(3000, 12, 25), _createAuthenticationTicketUserData());           
             _log.Debug("Created an expiry free execution ticket.");
             return Authentication.Encrypt(executionTicket);

@@ -36,6 +36,18 @@ namespace BelroTecSecurity.Tests
         }
 
         [Fact]
+        public void IdentityNotDecryptedGivesAnExecutionTicketForTheUserOfItsTicket()
+        {
+            var identity = new GarletorIdentity(NewTicket(DateTime.Now.AddMinutes(5)));
+
+            AuthenticationTicket execution = Authentication.Decrypt(identity.CreateExecutionTicket());
+
+            Assert.Equal("alice", execution.Name);
+            Assert.Equal(UserGuid, execution.Id);
+            Assert.True(execution.ExpirationDate.Year >= 3000);
+        }
+
+        [Fact]
         public void ExpiredTicketGivesAnUnauthenticatedIdentity()
         {
             var identity = new GarletorIdentity(NewTicket(DateTime.Now.AddMinutes(-1)), true);
