@@ -609,6 +609,7 @@ namespace BelroTec.Security
         /// <summary>
         /// Creates an execution ticket with effectively no expiration date.
         /// </summary>
+        /// <exception cref="SecurityException"><para>The identity is not authenticated (its ticket expired or its log-on failed).</para></exception>
         [System.Security.Permissions.StrongNameIdentityPermission(System.Security.Permissions.SecurityAction.LinkDemand, PublicKey="002400000480000094000000060200000024000052534131000400000100010013f795cf308f1cb7b368d9dec675d92d677449fe6849aca68a1400e21445c2d01e7e5994b9f2b01306a5208c750e9f7beedc3efac831f003f9a55b391048e7ad665a4c5a8efafc09b636db82394a47285ea8aef41109c693801d167945027381708f96533cc31fc4de1e12bfd440c6c06d0bd712629b1906336e69993bc084c0")]
         public string CreateExecutionTicket()
         {
@@ -616,6 +617,11 @@ namespace BelroTec.Security
             {
                 // Built without decrypting (from a ticket, xml or another identity): the ticket itself tells the user.
                 return new GarletorIdentity(_encryptedTicket, true).CreateExecutionTicket();
+            }
+
+            if (!_authenticated)
+            {
+                throw new SecurityException("An execution ticket needs an authenticated identity.");
             }
 
             var executionTicket = new AuthenticationTicket(_ticket.Version, _userGuid, _name, DateTime.Now, new DateTime(3000, 12, 25), _createAuthenticationTicketUserData());           

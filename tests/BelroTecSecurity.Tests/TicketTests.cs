@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using BelroTec.Security;
 using Xunit;
 
@@ -54,6 +55,14 @@ namespace BelroTecSecurity.Tests
 
             Assert.False(identity.IsAuthenticated);
             Assert.Equal(Guid.Empty, Authentication.Decrypt(identity.Ticket).Id);
+        }
+
+        [Fact]
+        public void ExpiredTicketGivesNoExecutionTicket()
+        {
+            var identity = new GarletorIdentity(NewTicket(DateTime.Now.AddMinutes(-1)), true);
+
+            Assert.Throws<SecurityException>(() => identity.CreateExecutionTicket());
         }
 
         [Fact]
