@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using Garletor.Enterprise.Api.DataContract.Platform;
 using Garletor.Enterprise.Api.Entities;
 using Garletor.Enterprise.Api.Factories;
 using Garletor.Enterprise.Client;
@@ -44,6 +45,26 @@ namespace GarletorEnterpriseClient.Tests
             Assert.False(BusinessDataContext.AssertOrganizationAffinity(new[] { user, stranger }, organization, false));
             var error = Assert.Throws<InvalidOperationException>(() => BusinessDataContext.AssertOrganizationAffinity(stranger, organization, true));
             Assert.Contains(organization.ToString(), error.Message);
+        }
+    }
+
+    public class ParameterTests
+    {
+        [Fact]
+        public void DatesAndDoublesReadBackUnchanged()
+        {
+            var parameters = new Parameters();
+            var when = new DateTime(2024, 5, 6, 7, 8, 9, 123, DateTimeKind.Utc);
+            parameters.SetValue("When", when);
+            parameters.SetValue("Ratio", 0.1 + 0.2);
+
+            var copy = Parameters.Create(parameters.ToXml());
+
+            Assert.Equal(when, copy.GetDateTime("When"));
+            Assert.Equal(DateTimeKind.Utc, copy.GetDateTime("When").Kind);
+            Assert.Equal(0.1 + 0.2, copy.GetDouble("Ratio"));
+            var stored = Parameters.Create("<Parameters><Parameter name=\"When\" type=\"System.DateTime\" isArray=\"False\"><Value>05/06/2024 07:08:09</Value></Parameter></Parameters>");
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), stored.GetDateTime("When"));
         }
     }
 }

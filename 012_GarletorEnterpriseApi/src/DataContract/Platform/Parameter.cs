@@ -208,7 +208,7 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					}
 					else if (valueType == typeof(DateTime))
 					{
-						DateTime value = DateTime.Parse(reader.ReadElementContentAsString(), CultureInfo.InvariantCulture);
+						DateTime value = DateTime.Parse(reader.ReadElementContentAsString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 
 						if (isArray)
 						{
@@ -399,7 +399,7 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					}	
 					else
 					{
-						writer.WriteElementString("Value", Convert.ToString(item, CultureInfo.InvariantCulture));
+						writer.WriteElementString("Value", _toText(item));
 					}
 				}
 			}
@@ -424,12 +424,28 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					}	
 					else
 					{
-						writer.WriteElementString("Value", Convert.ToString(_value, CultureInfo.InvariantCulture));
+						writer.WriteElementString("Value", _toText(_value));
 					}
 				}
 			}
 
 			writer.WriteEndElement();	
+		}
+
+		// Dates keep their milliseconds and kind, doubles all their digits; _readValue reads these and the older general forms.
+		private static string _toText(object value)
+		{
+			if (value is DateTime)
+			{
+				return ((DateTime)value).ToString("o", CultureInfo.InvariantCulture);
+			}
+
+			if (value is double)
+			{
+				return XmlConvert.ToString((double)value);
+			}
+
+			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 #endregion
 	}
