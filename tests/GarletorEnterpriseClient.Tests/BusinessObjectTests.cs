@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Xml;
 using Garletor.Enterprise.Api.DataContract.Platform;
 using Garletor.Enterprise.Api.Entities;
@@ -65,6 +66,17 @@ namespace GarletorEnterpriseClient.Tests
             Assert.Equal(0.1 + 0.2, copy.GetDouble("Ratio"));
             var stored = Parameters.Create("<Parameters><Parameter name=\"When\" type=\"System.DateTime\" isArray=\"False\"><Value>05/06/2024 07:08:09</Value></Parameter></Parameters>");
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), stored.GetDateTime("When"));
+        }
+
+        [Fact]
+        public void TypesTheWriterNeverWritesAsObjectsAreRefused()
+        {
+            string xml = "<Parameters><Parameter name=\"V\" type=\"" + typeof(Version).AssemblyQualifiedName + "\" isArray=\"False\"><Value>"
+                + "<Version xmlns=\"http://schemas.datacontract.org/2004/07/System\"><_Build>3</_Build><_Major>1</_Major><_Minor>2</_Minor><_Revision>4</_Revision></Version>"
+                + "</Value></Parameter></Parameters>";
+
+            var error = Assert.Throws<TargetInvocationException>(() => Parameters.Create(xml));
+            Assert.IsType<InvalidOperationException>(error.InnerException);
         }
     }
 }

@@ -319,6 +319,12 @@ namespace Garletor.Enterprise.Api.DataContract.Platform
 					}
 					else
 					{
+						// Only the types WriteXml writes as objects come back through the serializer.
+						if ((valueType.GetInterface(typeof(IXmlSerializable).FullName) == null) && (valueType.GetCustomAttributes(typeof(DataContractAttribute), false).Length != 1))
+						{
+							throw new InvalidOperationException("Parameter value type is neither IXmlSerializable nor a data contract.");
+						}
+
 						DataContractSerializer dc = new DataContractSerializer(valueType);
 						
 						reader.Read();						
