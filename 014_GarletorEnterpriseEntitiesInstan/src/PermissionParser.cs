@@ -84,12 +84,13 @@ namespace Garletor.Enterprise.Entities.Instance
                     // comment child has no attributes and makes this throw.
                     foreach (XmlNode permissionNode in objTypeNode.ChildNodes)
                     {
-                        // Only pid, name and the parent's type are read here. The allow attribute
-                        // is not.
+                        // Pid, name and the parent's type are read here, and allow="1", the form
+                        // Serialize writes for an allowed permission.
                         ICeafPermission perm = new CeafPermission(int.Parse(permissionNode.Attributes["pid"].Value,
                                                                             CultureInfo.InvariantCulture),
                                                                   objectType,
                                                                   permissionNode.Attributes["name"].Value);
+                        perm.IsAllowed = permissionNode.Attributes["allow"] != null && permissionNode.Attributes["allow"].Value == "1";
                         foreach (XmlNode dependentPermissionNode in permissionNode.ChildNodes)
                         {
                             // Each child of a permission is a dependent. Its pid is parsed with

@@ -29,8 +29,8 @@ namespace GarletorEnterpriseEntitiesInstan.Tests
                 permissions.Select(p => p.ObjectType + ":" + p.PermissionId + ":" + p.Name).ToArray());
             Assert.Equal(new[] { 10 }, permissions[1].DependentPermissionIds);
             Assert.Empty(permissions[0].DependentPermissionIds);
-            // The allow attribute is written, not read back.
-            Assert.False(permissions[0].IsAllowed);
+            Assert.True(permissions[0].IsAllowed);
+            Assert.False(permissions[1].IsAllowed);
         }
 
         [Fact]
@@ -48,6 +48,7 @@ namespace GarletorEnterpriseEntitiesInstan.Tests
             ICeafPermission[] read = template.Permissions;
             Assert.Equal(new[] { 10, 11, 20 }, read.Select(p => p.PermissionId).ToArray());
             Assert.Equal(new[] { 10 }, read[1].DependentPermissionIds);
+            Assert.Equal(new[] { false, true, false }, read.Select(p => p.IsAllowed).ToArray());
         }
     }
 }
