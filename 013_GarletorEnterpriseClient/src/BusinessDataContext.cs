@@ -58,7 +58,7 @@ namespace Garletor.Enterprise.Client
 			{
 				if (Container != null)
 				{
-					if ((Container).NewDefinitions || (Container).NewDefinitions)
+					if ((Container).NewObjects || (Container).NewDefinitions)
 					{
 						return true;
 					}

@@ -36,6 +36,17 @@ namespace GarletorEnterpriseClient.Tests
         }
 
         [Fact]
+        public void ContextHoldingANewObjectIsModified()
+        {
+            var context = new BusinessDataContext();
+            Assert.False(context.IsModified);
+
+            new User(context) { Username = "bob" };
+
+            Assert.True(context.IsModified);
+        }
+
+        [Fact]
         public void ObjectsOfAnotherOrganizationAreRefused()
         {
             Guid organization = Guid.NewGuid();
