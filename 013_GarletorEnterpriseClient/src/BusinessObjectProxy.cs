@@ -416,11 +416,16 @@ namespace Garletor.Enterprise.Client
 			using (XmlWriter xw = XmlWriter.Create(sb, ws))
 			{
 				xw.WriteStartElement("Data", "http://schemas.garletor.com/2008/CeafData");
+				var writtenContainers = new HashSet<ICeafObjectCollection>();
 				foreach (var businessObject in businessObjects)
 				{
 					// Every modified object in each business object's container is written, not
-					// just its entity. If business objects share a container, its objects are
-					// written once per business object.
+					// just its entity. A container shared by several business objects is written
+					// once.
+					if (!writtenContainers.Add(businessObject.Context.Container))
+					{
+						continue;
+					}
 					foreach (var ceafObject in businessObject.Context.Container)
 					{
 						if (ceafObject.IsModified || ceafObject.PropertiesModified)

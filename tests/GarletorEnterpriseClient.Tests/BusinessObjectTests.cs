@@ -1,9 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Xml;
+using Garletor.Enterprise.Api;
+using Garletor.Enterprise.Api.Client;
+using Garletor.Enterprise.Api.Connection;
 using Garletor.Enterprise.Api.DataContract.Platform;
 using Garletor.Enterprise.Api.Entities;
 using Garletor.Enterprise.Api.Factories;
+using Garletor.Enterprise.Api.ObjectModel;
 using Garletor.Enterprise.Client;
 using Xunit;
 
@@ -44,6 +53,80 @@ namespace GarletorEnterpriseClient.Tests
             new User(context) { Username = "bob" };
 
             Assert.True(context.IsModified);
+        }
+
+        [Fact]
+        public void UsersSharingAContextAreSentOnceEach()
+        {
+            var server = new FakeServer();
+            var context = new BusinessDataContext();
+            Guid organization = Guid.NewGuid();
+            var alice = new User(context) { Username = "alice", ParentId = organization, OrganizationId = organization, Connection = server.Connection };
+            var bob = new User(context) { Username = "bob", ParentId = organization, OrganizationId = organization };
+
+            alice.SaveObjects(new IBusinessObject[] { alice, bob });
+
+            var sent = new XmlDocument();
+            sent.LoadXml(server.Saved.Single());
+            Assert.Equal(2, sent.DocumentElement.ChildNodes.Count);
+        }
+
+        /// <summary>
+        /// Stands in for the connection, its object provider and its principal: allows every role,
+        /// answers GetObjectIds with Ids and an empty collection to queries, and keeps what it is sent.
+        /// </summary>
+        private sealed class FakeServer : RealProxy, IRemotingTypeInfo
+        {
+            public Guid[] Ids = new Guid[0];
+            public readonly List<ICeafQuery> Queries = new List<ICeafQuery>();
+            public readonly List<string> Saved = new List<string>();
+
+            public FakeServer() : base(typeof(IServerConnection))
+            {
+            }
+
+            public IServerConnection Connection
+            {
+                get { return (IServerConnection)GetTransparentProxy(); }
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o)
+            {
+                return true;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result;
+                switch (call.MethodName)
+                {
+                    case "CreateInstanceProvider":
+                    case "get_CurrentPrincipal":
+                        result = GetTransparentProxy();
+                        break;
+                    case "IsInRole":
+                        result = true;
+                        break;
+                    case "GetObjectIds":
+                        result = Ids;
+                        break;
+                    case "GetObjectCollection":
+                        Queries.Add((ICeafQuery)call.Args[2]);
+                        result = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
+                        break;
+                    case "Save":
+                        Saved.Add((string)call.Args[0]);
+                        result = null;
+                        break;
+                    default:
+                        result = null;
+                        break;
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         [Fact]
