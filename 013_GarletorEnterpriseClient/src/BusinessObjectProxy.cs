@@ -575,13 +575,17 @@ namespace Garletor.Enterprise.Client
 					}
 				}
 			}
-			else
+			else if (ids.Length > 0)
 			{
-				// The whole organization.
-				query = CeafManagers.QueryManager.CreateQuery(SearchScope.Organization, QueryOptions.None, objectType);
+				// Ids only.
+				query = CeafManagers.QueryManager.CreateQuery(SearchScope.Ids, QueryOptions.None, objectType);
 
-				// When all the ids fit in one chunk, a single query over the whole organization is
-				// used instead of listing the ids.
+				// When all the ids fit in one chunk, a single query lists them all. With no ids
+				// nothing is queried, as a query without ids answers the whole organization.
+				foreach (Guid objectId in ids)
+				{
+					query.ObjectTypes[objectType].AddObject(objectId);
+				}
 				foreach (var item in _getEnumerator<TBusiness, TInterface, TProxy>(query, Connection, OrganizationScope, Id))
 				{
 					yield return item;

@@ -71,6 +71,23 @@ namespace GarletorEnterpriseClient.Tests
             Assert.Equal(2, sent.DocumentElement.ChildNodes.Count);
         }
 
+        [Fact]
+        public void EnumeratingQueriesOnlyTheIdsFoundUnderTheObject()
+        {
+            Guid user = Guid.NewGuid();
+            var server = new FakeServer { Ids = new[] { user } };
+            var entity = new BusinessDataContext().CreateProxy<ICeafOrganization>("org");
+            var organization = new Organization(server.Connection, entity);
+
+            organization.GetEnumerator<User, IUser, ICeafUser>(200, "usr", SearchScope.IncludeSubGroups).ToList();
+            server.Ids = new Guid[0];
+            organization.GetEnumerator<User, IUser, ICeafUser>(200, "usr", SearchScope.IncludeSubGroups).ToList();
+
+            ICeafQuery query = server.Queries.Single();
+            Assert.Equal(SearchScope.Ids, query.SearchScope);
+            Assert.Equal(new[] { user }, query.ObjectTypes["usr"].ObjectIds);
+        }
+
         /// <summary>
         /// Stands in for the connection, its object provider and its principal: allows every role,
         /// answers GetObjectIds with Ids and an empty collection to queries, and keeps what it is sent.
