@@ -794,12 +794,13 @@ namespace Garletor.Enterprise.ObjectModel
 
         public void ReadXml(XmlReader reader)
         {
-            // Reading into a proxy that has no object yet does nothing rather than creating one,
-            // so the XML content is silently skipped; ReadXml never creates the object here.
-            if (_ceafObject != null)
+            // A proxy with no object yet reads into a new one; without a type to create it with,
+            // the object is created untyped and takes its type from the XML.
+            if (_ceafObject == null && _objectType == null)
             {
-                ((IXmlSerializable)CurrentObject).ReadXml(reader);
+                _ceafObject = new CeafObject();
             }
+            ((IXmlSerializable)CurrentObject).ReadXml(reader);
         }
 
         public void WriteXml(XmlWriter writer)

@@ -68,6 +68,20 @@ namespace GarletorEnterpriseObjectModel.Tests
         }
 
         [Fact]
+        public void ProxyWithNoObjectYetReadsTheObjectXml()
+        {
+            ICeafObject doc = CeafManagers.ObjectModelManager.CreateCeafObjectCollection().CreateObject("doc", true, true);
+            doc.ParentGuid = doc.OrganizationGuid = Guid.NewGuid();
+            doc.SetProperty("docTitle", "Report");
+            var proxy = new CeafObjectProxy("doc");
+
+            proxy.ReadXml(System.Xml.XmlReader.Create(doc.ToMemoryStream()));
+
+            Assert.Equal(doc.UniqueId, proxy.UniqueId);
+            Assert.Equal("Report", proxy.CurrentObject.GetString("docTitle"));
+        }
+
+        [Fact]
         public void CollectionXmlIsCheckedAgainstTheDataSchema()
         {
             ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
