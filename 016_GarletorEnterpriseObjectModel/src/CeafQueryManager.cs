@@ -37,6 +37,7 @@ namespace Garletor.Enterprise.ObjectModel
       // The object type asks for both the objects and their definitions, unlike the object-id
       // overload below, which asks for definitions only.
       query.AddObjectType(new CeafObjectType(objectType, QueryOptions.IncludeObjects | QueryOptions.IncludeObjectDefinitions));
+      query.OrganizationId = organizationId;
 
       return query;
     }

@@ -29,6 +29,16 @@ namespace GarletorEnterpriseObjectModel.Tests
         }
 
         [Fact]
+        public void DefinitionQueryForAnOrganizationIsLimitedToThatOrganization()
+        {
+            Guid org = Guid.NewGuid();
+
+            ICeafQuery read = CeafManagers.QueryManager.CreateQuery(CeafManagers.QueryManager.CreateObjectTypeDefinitionQuery(org, "usr").ToXml());
+
+            Assert.Equal(org, read.OrganizationId);
+        }
+
+        [Fact]
         public void QueryInsideALargerDocumentLeavesTheFollowingElementsToTheCaller()
         {
             string xml = "<Wrap>\n  <Query searchScope=\"Ids\" xmlns=\"http://schemas.garletor.com/2008/CeafQuery\">\n"
