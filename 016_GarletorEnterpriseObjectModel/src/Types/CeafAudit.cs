@@ -210,9 +210,8 @@ namespace Garletor.Enterprise.ObjectModel.Types
 		/// <value><c>true</c> if this instance is value null(empty); otherwise, <c>false</c>.</value>
 		public override bool IsNull
 		{
-			// This returns true when all four fields are set, so its result is the opposite of its
-			// name; callers rely on this exact expression.
-			get { return _action != null && !_userId.Equals(Guid.Empty) && _created != DateTime.MinValue && _message != null; }
+			// True only when none of the four fields is set.
+			get { return _action == null && _userId.Equals(Guid.Empty) && _created == DateTime.MinValue && _message == null; }
 		}
 
 		/// <summary>
