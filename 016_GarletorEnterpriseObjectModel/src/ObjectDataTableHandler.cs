@@ -70,16 +70,16 @@ namespace Garletor.Enterprise.ObjectModel
                         case "orgGuid":
                             element.SetAttribute("orgGuid", reader.GetGuid(i).ToString().ToUpper(CultureInfo.InvariantCulture));
                             break;
-                        // Private, static and pending are marked present whenever not null,
-                        // whatever their stored value, unlike the flags in the definition handler.
+                        // Private, static and pending are marked only when stored true, as the
+                        // flags in the definition handler are; readers take any such attribute as set.
                         case "private":
-                            element.SetAttribute("private", "1");
+                            if (reader.GetBoolean(i)) element.SetAttribute("private", "1");
                             break;
                         case "static":
-                            element.SetAttribute("static", "1");
+                            if (reader.GetBoolean(i)) element.SetAttribute("static", "1");
                             break;
                         case "pending":
-                            element.SetAttribute("pending", "1");
+                            if (reader.GetBoolean(i)) element.SetAttribute("pending", "1");
                             break;
                         case "timestamp":
                             element.SetAttribute("timestamp", reader.GetInt64(i).ToString(CultureInfo.InvariantCulture));

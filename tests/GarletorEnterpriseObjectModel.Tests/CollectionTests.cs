@@ -82,6 +82,24 @@ namespace GarletorEnterpriseObjectModel.Tests
         }
 
         [Fact]
+        public void ObjectRowWithFlagsStoredFalseIsNotMarkedPrivateStaticOrPending()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Object:id", typeof(int));
+            table.Columns.Add("private", typeof(bool));
+            table.Columns.Add("static", typeof(bool));
+            table.Columns.Add("pending", typeof(bool));
+            table.Rows.Add(1, false, false, true);
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<Data />");
+
+            new CeafCoreDataManager().CreateDataTableHandler(table.CreateDataReader())
+                .ToXml(table.CreateDataReader(), doc, new System.Collections.Generic.Dictionary<int, System.Xml.XmlNode>(), null);
+
+            Assert.Equal("<Data><Object id=\"1\" pending=\"1\" xmlns=\"http://schemas.garletor.com/2008/CeafData\" /></Data>", doc.OuterXml);
+        }
+
+        [Fact]
         public void CollectionXmlIsCheckedAgainstTheDataSchema()
         {
             ICeafObjectCollection collection = CeafManagers.ObjectModelManager.CreateCeafObjectCollection();
