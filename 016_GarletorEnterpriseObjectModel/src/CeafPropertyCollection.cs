@@ -303,8 +303,21 @@ namespace Garletor.Enterprise.ObjectModel
             {
                 throw new InvalidOperationException("ICeafProperty<T>.Name cannot be null.");
             }
-            // Removes every value stored under the item's name, not just this item.
-            return Remove(item.Name);
+            lock (_lock)
+            {
+                // Only this value is removed; the name goes once its last value is gone, so
+                // FindFirst never meets an empty list.
+                if (_properties.ContainsKey(item.Name) && _properties[item.Name].Remove(item))
+                {
+                    --_propertyCount;
+                    if (_properties[item.Name].Count == 0)
+                    {
+                        _properties.Remove(item.Name);
+                    }
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
