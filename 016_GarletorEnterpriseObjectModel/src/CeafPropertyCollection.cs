@@ -145,7 +145,8 @@ namespace Garletor.Enterprise.ObjectModel
             {
                 throw new InvalidOperationException("ICeafProperty<T>.Name cannot be null.");
             }
-            return Contains(item.Name);
+            // The item itself must be stored, not just another value under its name.
+            return Contains(item.Name) && _properties[item.Name].Contains(item);
         }
 
         /// <summary>
