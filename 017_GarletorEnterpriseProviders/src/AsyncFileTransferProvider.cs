@@ -141,26 +141,12 @@ namespace Garletor.Enterprise.Providers
 			try
 			{
 				// A result of 0 marks end of input; the zero-length write that follows still runs
-				// so the write callback can raise TransferComplete.
+				// so the write callback can raise TransferComplete. The next read is queued by the
+				// write callback, so writes never overlap and complete in order.
 				state.BytesRead = state.InputStream.EndRead(ar);
 				state.TotalTransferred += state.BytesRead;
 
 				state.OutputStream.BeginWrite(state.Buffer, 0, state.BytesRead, _writeCallback, state);
-
-				// Each chunk gets a fresh buffer and state, so the next read can overlap the
-				// pending write without overwriting its bytes.
-				if (state.BytesRead != 0)
-				{
-					// TotalTransferred carries forward, so each state holds the running total
-					// including its own chunk.
-					var newState = new TransferState(state.InputStream, state.OutputStream)
-					{
-						Buffer = new byte[_bufferSize],
-						TotalTransferred = state.TotalTransferred
-					};
-
-					newState.InputStream.BeginRead(newState.Buffer, 0, _bufferSize, _readCallback, newState);
-				}
 			}
 			catch (ArgumentNullException ex){ _processException(ex);}
 			catch (ArgumentException ex){ _processException(ex);}
@@ -177,8 +163,8 @@ namespace Garletor.Enterprise.Providers
 			{
 				state.OutputStream.EndWrite(ar);
 
-				// Reads and writes overlap, so completion is raised by the zero-byte write and
-				// earlier writes may still finish after it.
+				// Each write ends before the next read is queued, so the zero-byte write is the
+				// last and completion follows every earlier write.
 				if (state.BytesRead == 0 && TransferComplete != null)
 					_sendEvent(TransferComplete,
 					           new AsyncFileTransferEventArgs
@@ -195,6 +181,20 @@ namespace Garletor.Enterprise.Providers
 					           	TotalTransferred = state.TotalTransferred,
 					           	State = _userState
 					           });
+
+				// Each chunk gets a fresh buffer and state.
+				if (state.BytesRead != 0)
+				{
+					// TotalTransferred carries forward, so each state holds the running total
+					// including its own chunk.
+					var newState = new TransferState(state.InputStream, state.OutputStream)
+					{
+						Buffer = new byte[_bufferSize],
+						TotalTransferred = state.TotalTransferred
+					};
+
+					newState.InputStream.BeginRead(newState.Buffer, 0, _bufferSize, _readCallback, newState);
+				}
 			}
 			catch (ArgumentNullException ex){ _processException(ex); }
 			catch (ArgumentException ex){ _processException(ex); }
