@@ -199,6 +199,8 @@ namespace Garletor.Enterprise.Providers
 			catch (ArgumentNullException ex){ _processException(ex); }
 			catch (ArgumentException ex){ _processException(ex); }
 			catch (IOException ex){ _processException(ex); }
+			catch (ObjectDisposedException ex){ _processException(ex); }
+			catch (NotSupportedException ex){ _processException(ex); }
 		}
 
 		/// <summary>

@@ -11,10 +11,13 @@ namespace GarletorEnterpriseProviders.Tests
     {
         /// <summary>
         /// Completes each write on the thread pool, holding writes of one byte or more for a tenth
-        /// of a second, and stores the bytes when EndWrite is called.
+        /// of a second, and stores the bytes when EndWrite is called. An exception the callback
+        /// lets out is kept in Escaped instead of ending the test run.
         /// </summary>
         private class SlowWriteStream : MemoryStream
         {
+            public Exception Escaped;
+
             public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
             {
                 var result = new TaskCompletionSource<ArraySegment<byte>>(state);
@@ -23,7 +26,14 @@ namespace GarletorEnterpriseProviders.Tests
                     if (count > 0)
                         Thread.Sleep(100);
                     result.SetResult(new ArraySegment<byte>(buffer, offset, count));
-                    callback(result.Task);
+                    try
+                    {
+                        callback(result.Task);
+                    }
+                    catch (Exception ex)
+                    {
+                        Escaped = ex;
+                    }
                 });
                 return result.Task;
             }
@@ -50,6 +60,23 @@ namespace GarletorEnterpriseProviders.Tests
 
             Assert.True(done.WaitOne(5000));
             Assert.Equal(20, lengthAtComplete);
+        }
+
+        [Fact]
+        public void DestinationClosedDuringAWriteRaisesTransferError()
+        {
+            var destination = new SlowWriteStream();
+            var provider = new AsyncFileTransferProvider();
+            var failed = new ManualResetEvent(false);
+            Exception error = null;
+            provider.TransferError += (s, e) => { error = e.Exception; failed.Set(); };
+
+            provider.Transfer(new MemoryStream(new byte[10]), destination, 10, null);
+            destination.Dispose();
+
+            Assert.True(failed.WaitOne(5000));
+            Assert.IsType<ObjectDisposedException>(error);
+            Assert.Null(destination.Escaped);
         }
     }
 }
