@@ -24,7 +24,7 @@ namespace Garletor.Enterprise.Providers
 		private int _bufferSize;
 		private object _userState;
 		/// <summary>
-		/// Only stored; the transfer code here never closes either stream.
+		/// When set, both streams are closed once the transfer completes or fails.
 		/// </summary>
 		private readonly bool _ownsStreams;
 
@@ -113,10 +113,10 @@ namespace Garletor.Enterprise.Providers
    
    		_userState = userState;
 
+			var state = new TransferState(sourceStream, destinationStream) {Buffer = new byte[_bufferSize]};
+
 			try
 			{
-				var state = new TransferState(sourceStream, destinationStream) {Buffer = new byte[_bufferSize]};
-				
 				// The first read is queued before TransferStarted fires, so callbacks may run
 				// before or during that event.
 				sourceStream.BeginRead(state.Buffer, 0, _bufferSize, _readCallback, state);
@@ -124,10 +124,10 @@ namespace Garletor.Enterprise.Providers
 				if (TransferStarted != null)
 					_sendEvent(TransferStarted, new AsyncFileTransferEventArgs{State = _userState});
 			}
-			catch (IOException ex){ _processException(ex);}
-			catch (ArgumentException ex){ _processException(ex);}
-			catch (ObjectDisposedException ex){ _processException(ex);}
-			catch (NotSupportedException ex){ _processException(ex);}
+			catch (IOException ex){ _processException(ex, state);}
+			catch (ArgumentException ex){ _processException(ex, state);}
+			catch (ObjectDisposedException ex){ _processException(ex, state);}
+			catch (NotSupportedException ex){ _processException(ex, state);}
 		}
 
 		#endregion Implementation of IAsyncFileTransferProvider
@@ -148,11 +148,11 @@ namespace Garletor.Enterprise.Providers
 
 				state.OutputStream.BeginWrite(state.Buffer, 0, state.BytesRead, _writeCallback, state);
 			}
-			catch (ArgumentNullException ex){ _processException(ex);}
-			catch (ArgumentException ex){ _processException(ex);}
-			catch (IOException ex){ _processException(ex);}
-			catch (ObjectDisposedException ex){ _processException(ex);}
-			catch (NotSupportedException ex){ _processException(ex);}
+			catch (ArgumentNullException ex){ _processException(ex, state);}
+			catch (ArgumentException ex){ _processException(ex, state);}
+			catch (IOException ex){ _processException(ex, state);}
+			catch (ObjectDisposedException ex){ _processException(ex, state);}
+			catch (NotSupportedException ex){ _processException(ex, state);}
 		}
 
 		private void _writeCallback(IAsyncResult ar)
@@ -195,26 +195,38 @@ namespace Garletor.Enterprise.Providers
 
 					newState.InputStream.BeginRead(newState.Buffer, 0, _bufferSize, _readCallback, newState);
 				}
+				else
+					_closeStreams(state);
 			}
-			catch (ArgumentNullException ex){ _processException(ex); }
-			catch (ArgumentException ex){ _processException(ex); }
-			catch (IOException ex){ _processException(ex); }
-			catch (ObjectDisposedException ex){ _processException(ex); }
-			catch (NotSupportedException ex){ _processException(ex); }
+			catch (ArgumentNullException ex){ _processException(ex, state); }
+			catch (ArgumentException ex){ _processException(ex, state); }
+			catch (IOException ex){ _processException(ex, state); }
+			catch (ObjectDisposedException ex){ _processException(ex, state); }
+			catch (NotSupportedException ex){ _processException(ex, state); }
 		}
 
 		/// <summary>
 		/// With no TransferError subscriber the exception is rethrown on the callback thread, where
 		/// no caller of Transfer can catch it.
 		/// </summary>
-		private void _processException(Exception e)
+		private void _processException(Exception e, TransferState state)
 		{
 			var errorHandler = TransferError;
+			_closeStreams(state);
 
 			if (errorHandler != null)
 				errorHandler(this, new AsyncFileTransferEventArgs { Exception = e, State = _userState});
 			else
 				throw e;
+		}
+
+		private void _closeStreams(TransferState state)
+		{
+			if (!_ownsStreams)
+				return;
+
+			state.InputStream.Close();
+			state.OutputStream.Close();
 		}
 
 		private void _sendEvent(EventHandler<AsyncFileTransferEventArgs> handler, AsyncFileTransferEventArgs args)

@@ -63,6 +63,17 @@ namespace GarletorEnterpriseProviders.Tests
         }
 
         [Fact]
+        public void OwnedStreamsAreClosedWhenTheTransferEnds()
+        {
+            var source = new MemoryStream(new byte[10]);
+            var destination = new MemoryStream();
+
+            new AsyncFileTransferProvider(true).Transfer(source, destination, 10, null);
+
+            Assert.True(SpinWait.SpinUntil(() => !source.CanRead && !destination.CanWrite, 5000));
+        }
+
+        [Fact]
         public void DestinationClosedDuringAWriteRaisesTransferError()
         {
             var destination = new SlowWriteStream();
