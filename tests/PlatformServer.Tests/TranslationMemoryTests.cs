@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Security;
 using System.ServiceModel;
 using Garletor.Enterprise.Api;
 using Garletor.LanguagePlatform.Core;
@@ -65,6 +66,21 @@ namespace PlatformServer.Tests
             Assert.NotEmpty(tm.SearchText(new SearchSettings { Mode = SearchMode.ConcordanceSearch }, "file"));
             Assert.Throws<FaultException<PlatformServiceFault>>(() =>
                 tm.AddTranslationUnit(new TranslationUnit(Segment("en-US", "Move the file"), Segment("de-DE", "Datei verschieben")), new ImportSettings()));
+            connection.LogOff();
+        }
+
+        [Fact]
+        public void ContainerRefusesTheAddEditAndDeleteRolesTheUserLacks()
+        {
+            var connection = _server.Connect();
+            connection.LogOn("reader", "pass");
+            var server = (TranslationProviderServer)new TranslationProviderManager().Connect(connection);
+            var container = (TranslationMemoryContainer)server.GetContainers(connection.CurrentIdentity.ParentGuid).Single();
+
+            container.AssertPermission("view");
+            Assert.Throws<SecurityException>(() => container.AssertAddPermission());
+            Assert.Throws<SecurityException>(() => container.AssertEditPermission());
+            Assert.Throws<SecurityException>(() => container.AssertDeletePermission());
             connection.LogOff();
         }
     }

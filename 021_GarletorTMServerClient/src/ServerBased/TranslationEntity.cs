@@ -128,14 +128,17 @@ namespace Garletor.TMServer.Client.ServerBased
 
         public void AssertAddPermission()
         {
+            AssertPermission("add");
         }
 
         public void AssertDeletePermission()
         {
+            AssertPermission("delete");
         }
 
         public void AssertEditPermission()
         {
+            AssertPermission("edit");
         }
         #endregion
 
