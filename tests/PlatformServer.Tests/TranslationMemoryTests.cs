@@ -66,6 +66,7 @@ namespace PlatformServer.Tests
             Assert.NotEmpty(tm.SearchText(new SearchSettings { Mode = SearchMode.ConcordanceSearch }, "file"));
             Assert.Throws<FaultException<PlatformServiceFault>>(() =>
                 tm.AddTranslationUnit(new TranslationUnit(Segment("en-US", "Move the file"), Segment("de-DE", "Datei verschieben")), new ImportSettings()));
+            Assert.Throws<SecurityException>(() => ((ServerBasedTranslationMemory)tm).AssertAddPermission());
             connection.LogOff();
         }
 

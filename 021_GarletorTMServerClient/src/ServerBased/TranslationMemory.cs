@@ -700,11 +700,11 @@ namespace Garletor.TMServer.Client.ServerBased
         {
         }
 
-        public void AssertAddPermission() { }
+        public void AssertAddPermission() { AssertPermission("add"); }
 
-        public void AssertDeletePermission() { }
+        public void AssertDeletePermission() { AssertPermission("delete"); }
 
-        public void AssertEditPermission() { }
+        public void AssertEditPermission() { AssertPermission("edit"); }
 
         #endregion
 
