@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using DnDesktopTM.Data;
+using DnDesktopTM.TranslationManagers;
 using Pass.AddIn.Core;
 using PassHost;
 using Xunit;
@@ -176,6 +177,37 @@ namespace DnDesktopTM.Tests
                 session.TranslateFromProject(TranslationType.FuzzyMatch, "Sabe the flie", 70, 0, null);
                 session.TranslateFromProject(TranslationType.FuzzyMatch, "Sabe the flie", 77, 0, null);
             }));
+        }
+
+        [Fact]
+        public void AGlossaryAddedAgainAfterTheLastWasRemovedIsSearchedAndRemovable()
+        {
+            Run("state");
+            HostProject hostProject = new HostProject(null, _project);
+            GCHandle projectHandle = GCHandle.Alloc(hostProject);
+            GCHandle glossaryHandle = GCHandle.Alloc(hostProject.Glossary("terms.csv"));
+            GCHandle transHandle = GCHandle.Alloc(new HostTranslations(_host.Tools, TranslationType.PreTranslate, 1033, 1031, 0, null));
+            CPAIProject project = new CPAIProject();
+            project.Attach(GCHandle.ToIntPtr(projectHandle));
+            CPAIGlossary glossary = new CPAIGlossary();
+            glossary.Attach(GCHandle.ToIntPtr(glossaryHandle));
+            CPAITranslations trans = new CPAITranslations();
+            trans.Attach(GCHandle.ToIntPtr(transHandle));
+            TranslationReqData reqData = new TranslationReqData { SrcStr = "Open the file", SrcLang = 1033, TrgLang = 1031, MinMatch = 100, MaxCount = 5 };
+
+            ProjectGlossariesManager manager = new ProjectGlossariesManager(null);
+            manager.AddGlossary(glossary, project);
+            // The thread of the context runs before the glossary is removed, and stops then.
+            System.Threading.Thread.Sleep(500);
+            manager.RemoveGlossary(glossary);
+            manager.AddGlossary(glossary, project);
+            Assert.Equal(1, manager.RequestAutoTranslation(glossary, reqData, trans));
+            manager.RemoveGlossary(glossary);
+            Assert.Equal(TMState.Unknown, manager.GetGlossaryIndexState(glossary));
+            manager.RemoveProjectGlossaries();
+            projectHandle.Free();
+            glossaryHandle.Free();
+            transHandle.Free();
         }
 
         [Fact]

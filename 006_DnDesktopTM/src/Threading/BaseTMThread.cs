@@ -31,12 +31,14 @@ namespace DnDesktopTM.Threading
         }
 
         /// <summary>
-        /// Starts at most one thread; calling it again while m_Thread is set does nothing.
+        /// Starts at most one thread; calling it again while m_Thread is set does nothing. After
+        /// Stop, it starts a new thread.
         /// </summary>
         public void Start()
         {
             if (m_Thread == null)
             {
+                m_Stop = false;
                 ThreadStart ts = new ThreadStart(this.Run);
                 m_Thread = new Thread(ts);
                 m_Thread.Start();

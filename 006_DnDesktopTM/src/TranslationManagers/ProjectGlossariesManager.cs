@@ -116,9 +116,9 @@ namespace DnDesktopTM.TranslationManagers
             // A thread is never started for a context that has no glossaries.
             if (m_PrjGloConnList.GetCount() > 0)
             {
-                // A thread is started only from NA. A thread that has been stopped is not
-                // restarted here.
-                if (m_PrjGloThread.Status == ThreadStatus.NA)
+                // A thread is started when it is not running: at first, or again after it was
+                // stopped.
+                if (m_PrjGloThread.Status != ThreadStatus.Running)
                 {
                     m_PrjGloThread.InitTranslationMemoryList(m_PrjGloConnList);
                     m_PrjGloThread.Start();
@@ -127,7 +127,7 @@ namespace DnDesktopTM.TranslationManagers
 
             if (m_EmbGloConnList.GetCount() > 0)
             {
-                if (m_EmbGloThread.Status == ThreadStatus.NA)
+                if (m_EmbGloThread.Status != ThreadStatus.Running)
                 {
                     m_EmbGloThread.InitTranslationMemoryList(m_EmbGloConnList);
                     m_EmbGloThread.Start();
@@ -202,9 +202,10 @@ namespace DnDesktopTM.TranslationManagers
                 // path.
                 m_PrjGloConnList.AddConnection(glossaryConnection);
 
-                // If the thread has not started yet, it is initialised from the whole list, which
-                // already holds the new connection.
-                if (m_PrjGloThread.Status == ThreadStatus.NA)
+                // If the thread is not running (not started yet, or stopped when the last glossary
+                // was removed), it is initialised from the whole list, which already holds the new
+                // connection.
+                if (m_PrjGloThread.Status != ThreadStatus.Running)
                 {
                     m_PrjGloThread.InitTranslationMemoryList(m_PrjGloConnList);
                     m_PrjGloThread.Start();
@@ -222,7 +223,7 @@ namespace DnDesktopTM.TranslationManagers
             {
                 m_EmbGloConnList.AddConnection(glossaryConnection);
 
-                if (m_EmbGloThread.Status == ThreadStatus.NA)
+                if (m_EmbGloThread.Status != ThreadStatus.Running)
                 {
                     m_EmbGloThread.InitTranslationMemoryList(m_EmbGloConnList);
                     m_EmbGloThread.Start();
