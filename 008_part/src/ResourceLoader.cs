@@ -33,7 +33,7 @@ internal partial class ResourceLoader : IDisposable
 
 	/// <summary>
 	/// Each group (images, icons, markup) tries its types in order and stops at the first nonzero
-	/// result; a later group overwrites the earlier result, so only the last group's result is
+	/// result; a nonzero result also skips the later groups, so the first nonzero result is
 	/// returned.
 	/// </summary>
 	private int ProbeResourceTypes(bool reload)
@@ -71,7 +71,7 @@ internal partial class ResourceLoader : IDisposable
 				}
 			}
 		}
-		if (this.ProbeIcons != 0)
+		if (result == 0 && this.ProbeIcons != 0)
 		{
 			result = this.ProbeResourceType("Ico", reload, false);
 			if (result == 0)
@@ -79,7 +79,7 @@ internal partial class ResourceLoader : IDisposable
 				result = this.ProbeResourceType("Cur", reload, false);
 			}
 		}
-		else if (this.DisableFallbacks == 0)
+		else if (result == 0 && this.DisableFallbacks == 0)
 		{
 			result = this.ProbeResourceType("Ico", reload, true);
 			if (result == 0)
@@ -87,7 +87,7 @@ internal partial class ResourceLoader : IDisposable
 				result = this.ProbeResourceType("Cur", reload, true);
 			}
 		}
-		if (this.ProbeMarkup != 0)
+		if (result == 0 && this.ProbeMarkup != 0)
 		{
 			result = this.ProbeResourceType("Htm", reload, false);
 			if (result == 0)
@@ -95,7 +95,7 @@ internal partial class ResourceLoader : IDisposable
 				result = this.ProbeResourceType("Xml", reload, false);
 			}
 		}
-		else if (this.DisableFallbacks == 0)
+		else if (result == 0 && this.DisableFallbacks == 0)
 		{
 			result = this.ProbeResourceType("Htm", reload, true);
 			if (result == 0)
