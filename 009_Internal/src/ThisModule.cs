@@ -1556,7 +1556,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The add-in supplies its own tagging object; a null object gives 1.
+    /// The add-in fills the caller's tagging struct through the object attached to it; an add-in
+    /// that sets the object to null gives 1.
     /// </summary>
     internal unsafe static int PAIFN_ToolGetTaggingData(int tagFormat, PAISTRUCT_TAGGING* data)
     {
@@ -1569,7 +1570,8 @@ internal partial class Module1
         }
         try
         {
-            cPAITagging = null;
+            cPAITagging = new CPAITagging();
+            cPAITagging.Attach(new IntPtr(data));
             int result = (int)tools.GetTaggingData(tagFormat, ref cPAITagging);
             if (cPAITagging == null)
             {

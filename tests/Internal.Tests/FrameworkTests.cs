@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Pass.AddIn.Core;
@@ -70,7 +71,7 @@ namespace Internal.Tests
             {
                 Directory.Delete(Configs.Root, true);
             }
-            Configs.Write("good", "<addin class=\"Internal.Tests.TestAddIn\" assembly=\"" + Configs.Assembly + "\"><parser class=\"Internal.Tests.TestParser\" /></addin>");
+            Configs.Write("good", "<addin class=\"Internal.Tests.TestAddIn\" assembly=\"" + Configs.Assembly + "\"><parser class=\"Internal.Tests.TestParser\" /><tools class=\"Internal.Tests.TestTools\" /></addin>");
             Configs.Write("off", "<addin class=\"Internal.Tests.TestAddIn\" assembly=\"" + Configs.Assembly + "\" enabled=\"false\" />");
             Configs.Write("broken", "<addin class=\"Internal.Tests.TestAddIn\"");
         }
@@ -95,6 +96,18 @@ namespace Internal.Tests
             Assert.Contains("PAIFN_Initialize", entry.Implemented);
             Assert.DoesNotContain("PAIFN_Translate", entry.Implemented);
             Assert.Contains(host.Tools.Log, line => line.StartsWith("log atlogError: Error while detecting Add-Ins."));
+        }
+
+        [Fact]
+        public void TaggingDataFillsTheHostsStruct()
+        {
+            Host host = new Host(Path.GetDirectoryName(typeof(AddInManager).Assembly.Location), new HostApplicationTools());
+            host.Start();
+            host.Switch(Assert.Single(host.AddIns));
+            Dictionary<string, object> data = new Dictionary<string, object>();
+
+            Assert.Equal(0, host.Bridge.Call("PAIFN_ToolGetTaggingData", 3, host.Bridge.Handle(data)));
+            Assert.Equal(3, data["Format"]);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using Pass.AddIn.Core;
 using Pass.AddIn.Framework;
 using Xunit;
@@ -20,6 +22,16 @@ namespace Internal.Tests
     {
         public override long ParseFile(string filename, enmParsingTypes action, CPAICustomFile customFile)
         {
+            return 0;
+        }
+    }
+
+    /// <summary>Fills the host's tagging struct it is handed with the format.</summary>
+    public class TestTools : Tools
+    {
+        public override uint GetTaggingData(int tagFormat, ref CPAITagging tagging)
+        {
+            ((IDictionary<string, object>)GCHandle.FromIntPtr(tagging.GetPtr()).Target)["Format"] = tagFormat;
             return 0;
         }
     }
