@@ -101,7 +101,11 @@ namespace Garletor.TMServer.Client.Tools
               {
                   _batchExportedEventHandler -= value;
 
-                  _disposeEventTimer();
+                  // The timer goes with the last handler; the others still hear of each batch.
+                  if (_batchExportedEventHandler == null)
+                  {
+                      _disposeEventTimer();
+                  }
               }
           }
       }
