@@ -547,45 +547,26 @@ namespace Garletor.Enterprise.Client
 				 ids = objectProvider.GetObjectIds(Id, objectType, searchScope);
 			}
 			ICeafQuery query = null;
-			// When there are more ids than one chunk holds, they are queried in batches of
-			// chunkSize. For example, 2500 ids with a chunk size of 1000 give batches of 1000,
-			// 1000 and 500.
-			if (ids.Length > chunkSize)
-			{
-				int i = 0;
-				int offset = 0;
-				// Offset is only advanced inside the inner loop, so each pass consumes between 1
-				// and chunkSize ids and the outer loop always ends.
-				while (offset < ids.Length)
-				{
-					// Ids only.
-					query = CeafManagers.QueryManager.CreateQuery(SearchScope.Ids, QueryOptions.None, objectType);
-
-					i = 0;
-					while (i < chunkSize && offset < ids.Length)
-					{
-						query.ObjectTypes[objectType].AddObject(ids[offset]);
-						++i;
-						++offset;
-					}
-
-					foreach (var item in _getEnumerator<TBusiness, TInterface, TProxy>(query, Connection, OrganizationScope, Id))
-					{
-						yield return item;
-					}
-				}
-			}
-			else if (ids.Length > 0)
+			// The ids are queried in batches of chunkSize. For example, 2500 ids with a chunk size of
+			// 1000 give batches of 1000, 1000 and 500. No ids give no query, as a query without ids
+			// answers the whole organization.
+			int i = 0;
+			int offset = 0;
+			// Offset is only advanced inside the inner loop, so each pass consumes between 1
+			// and chunkSize ids and the outer loop always ends.
+			while (offset < ids.Length)
 			{
 				// Ids only.
 				query = CeafManagers.QueryManager.CreateQuery(SearchScope.Ids, QueryOptions.None, objectType);
 
-				// When all the ids fit in one chunk, a single query lists them all. With no ids
-				// nothing is queried, as a query without ids answers the whole organization.
-				foreach (Guid objectId in ids)
+				i = 0;
+				while (i < chunkSize && offset < ids.Length)
 				{
-					query.ObjectTypes[objectType].AddObject(objectId);
+					query.ObjectTypes[objectType].AddObject(ids[offset]);
+					++i;
+					++offset;
 				}
+
 				foreach (var item in _getEnumerator<TBusiness, TInterface, TProxy>(query, Connection, OrganizationScope, Id))
 				{
 					yield return item;
